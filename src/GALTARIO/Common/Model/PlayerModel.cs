@@ -1,0 +1,13 @@
+using UnityEngine;
+using GALTARIO.Game.Model.Resource;
+
+namespace GALTARIO.Common.Model
+{
+	public class PlayerModel : SubModel
+	{
+		public PlayerModel ()
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using InControl;
+using UnityEngine;
+using GALTARIO.Common.Model;
+using GALTARIO.Common.Scene;
+using GALTARIO.Game.Model;
+using GALTARIO.Game.Scene;
+using GALTARIO.Game.Skill;
+using GALTARIO.Util;
+using CodeStage.AntiCheat.ObscuredTypes;
+using GALTARIO.Game.Network;
+using GALTARIO.Game.Weapons;
+using GALTARIO.Common.Core;
+using GALTARIO.Game.Hud;
+
+namespace GALTARIO.Game.Actor
+{
+    /**
+     * State Logic
+     * Player, Enemy = LocalEnemyActor
+     * Netbot = NetworkEnemyActor 
+     */
+    public class Flying360Mech : LocalEnemyActor
+	{
+        /// <summary>
+        /// Adds nothing to the base setup. It exists as a distinct type for this mech.
+        /// </summary>
+        protected override void initComponents()
+        {
+            base.initComponents();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace GALTARIO.Game.Navigation
+{
+    public enum MoveState
+    {
+        /// <summary>
+        /// None is the default of an unset field.
+        /// </summary>
+        None,
+        Following,
+        Stopped,
+        Fleeing
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using GALTARIO.Game.Sensor;
+
+namespace GALTARIO.Game.Weapon.Shooting
+{
+    public class ShootingControllerAutofire : ShootingController
+    {
+        public RaycastSensor sensor;
+
+        /// <summary>
+        /// Fires automatically whenever the sensor's ray hits an actor; the sensor must be assigned
+        /// or this throws.
+        /// </summary>
+        public override bool CanShoot()
+        {
+            return sensor.IsRrayHit && sensor.CurrentActor != null;
+        }
+
+        public override float GetTargetDistance()
+        {
+            return sensor.TargetDistance;
+        }
+
+        /// <summary>
+        /// Fire is "pressed" exactly when CanShoot is true, so no player input is involved.
+        /// </summary>
+        public override bool IsFirePressed()
+        {
+            return CanShoot();
+        }
+    }
+}

@@ -1,0 +1,203 @@
+using UnityEngine;
+using EVDEFEN.Common.Game;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Four corner marks spread apart as the least accurate weapon gets less accurate; the centre
+/// sprite changes while auto-fire is held.
+/// </summary>
+public class Crosshair : MonoBehaviour {
+
+    public string PlayerTag = "Player";
+    public Transform Player;
+    public float MaxOffset = 50f;
+    public bool IsDiagonal;
+    public bool normalSprite;
+    public Sprite normalCenter;
+    public Sprite altCenter;
+    public FireControllerPlayer fireControllerPlayer;
+    private WeaponSystem[] _weapons;
+    private RectTransform t1;
+    private RectTransform t2;
+    private RectTransform t3;
+    private RectTransform t4;
+    private Vector2 p1;
+    private Vector2 p2;
+    private Vector2 p3;
+    private Vector2 p4;
+    public GameObject center;
+    public Image currentCenter;
+    private Vector2 temp;
+    private bool registered;
+
+    void Start () {
+        if (Player == null)
+        {
+            if (!string.IsNullOrEmpty(PlayerTag))
+            {
+                GameObject playerObj = GameObject.FindGameObjectWithTag(PlayerTag);
+                if (playerObj != null)
+                {
+                    Player = playerObj.transform;
+                    fireControllerPlayer = playerObj.GetComponent<FireControllerPlayer>();
+                }
+            }
+        }
+
+        // Throws if Player is neither assigned nor found by tag.
+        _weapons = Player.GetComponentsInChildren<WeaponSystem>();
+
+        if (transform.FindChild("center"))
+        {
+            center = transform.FindChild("center").gameObject;
+            currentCenter = center.GetComponent<Image>();
+        }
+
+        // Without a child named "center" and no sprite set, currentCenter is null and this throws.
+        if (normalCenter == null)
+        {
+            normalCenter = currentCenter.sprite;
+        }
+
+        if (altCenter == null)
+        {
+            altCenter = normalCenter;
+        }
+
+        t1 = transform.FindChild("tl").GetComponent<RectTransform>();
+        t2 = transform.FindChild("tr").GetComponent<RectTransform>();
+        t3 = transform.FindChild("bl").GetComponent<RectTransform>();
+        t4 = transform.FindChild("br").GetComponent<RectTransform>();
+
+        // Rest positions; each frame's offset is measured from these, not from the last frame.
+        p1 = t1.anchoredPosition;
+        p2 = t2.anchoredPosition;
+        p3 = t3.anchoredPosition;
+        p4 = t4.anchoredPosition;
+
+        temp = new Vector2();
+
+
+    }
+
+    /// <summary>
+    /// The flag keeps a second OnEnable from subscribing twice; unsubscribing happens only in
+    /// OnDestroy.
+    /// </summary>
+    private void OnEnable()
+    {
+        if (!registered)
+        {
+            registered = true;
+            TypeConnector<PlayerTracker>.Instance.SubscribeToTopic(OnPlayerTracker, null);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if ( registered )
+        {
+            TypeConnector<PlayerTracker>.Instance.UnsubscribeFromTopic(OnPlayerTracker, null);
+            registered = false;
+        }
+    }
+
+    private void OnPlayerTracker( PlayerTracker playerTracker, bool enabled )
+    {
+        if ( enabled ) {
+            if ( playerTracker.player != null ) {
+                fireControllerPlayer = playerTracker.player.GetComponent<FireControllerPlayer>();
+            }
+            else if ( Player != null ) {
+                fireControllerPlayer = Player.gameObject.GetComponent<FireControllerPlayer>();
+            }
+        } else {
+            // A disabled tracker clears the fire controller, so the centre goes back to normal.
+            fireControllerPlayer = null;
+        }
+
+    }
+
+    void Update () {
+
+        if (_weapons.Length == 0)
+        {
+            return;
+        }
+        // While time is stopped the crosshair hides once; it shows again when time runs.
+        if (Time.timeScale == 0 && t1.gameObject.activeSelf == true)
+        {
+            currentCenter.sprite = normalCenter;
+            normalSprite = true;
+
+            center.SetActive(false);
+            t1.gameObject.SetActive(false);
+            t2.gameObject.SetActive(false);
+            t3.gameObject.SetActive(false);
+            t4.gameObject.SetActive(false);
+            return;
+        }
+        else if (t1.gameObject.activeSelf == false && Time.timeScale > 0)
+        {
+            center.SetActive(true);
+            t1.gameObject.SetActive(true);
+            t2.gameObject.SetActive(true);
+            t3.gameObject.SetActive(true);
+            t4.gameObject.SetActive(true);
+        }
+          
+        float mostInnacurateWeaponsAccuracy = _weapons[0].CurrentWeapon.CurrentAccuracy;
+
+
+        // Ratio of current to base accuracy, taken from the weapon with the lowest current value.
+        float percent = mostInnacurateWeaponsAccuracy/ _weapons[0].CurrentWeapon.accuracy;
+        for (int i = 1; i < _weapons.Length; ++i)
+        {
+            if (_weapons[i].CurrentWeapon.CurrentAccuracy < mostInnacurateWeaponsAccuracy)
+            {
+                mostInnacurateWeaponsAccuracy = _weapons[i].CurrentWeapon.CurrentAccuracy;
+                percent = mostInnacurateWeaponsAccuracy / _weapons[i].CurrentWeapon.accuracy;
+            }
+        }
+
+
+
+        // Offset is (1 - percent) times MaxOffset: at percent 0.6 and MaxOffset 50 each corner
+        // moves 20 units out diagonally.
+        float newPercent = ((-percent + 1)/1) * MaxOffset;
+
+        temp.x = p1.x - newPercent;
+        temp.y = p1.y + newPercent;
+        t1.anchoredPosition = temp;
+
+        temp.x = p2.x + newPercent;
+        temp.y = p2.y + newPercent;
+        t2.anchoredPosition = temp;
+
+        temp.x = p3.x - newPercent;
+        temp.y = p3.y - newPercent;
+        t3.anchoredPosition = temp;
+
+        temp.x = p4.x + newPercent;
+        temp.y = p4.y - newPercent;
+        t4.anchoredPosition = temp;
+
+        // The sprite is only swapped when the state changes, not every frame.
+        if (fireControllerPlayer != null && fireControllerPlayer.isAutoFirePressed == true)
+        {
+            if (normalSprite == true)
+            {
+
+                currentCenter.sprite = altCenter;
+                normalSprite = false;
+            }
+        }
+        else if (normalSprite == false)
+        {
+            currentCenter.sprite = normalCenter;
+            normalSprite = true;
+        }
+
+    }
+}
