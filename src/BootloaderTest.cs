@@ -1,11 +1,12 @@
 /*
  * Prepares input when the scene boots. Awake enables every MouseController under this object,
  * inactive ones included, when a mouse is present. Start loads the "keymap" text resource, parses
- * it into key mappings, initialises TgInput for touch and hands the scene's touch joystick view
+ * it into key mappings, initialises GALTARIOInput for touch and hands the scene's touch joystick view
  * controller to the touch joystick. After that it runs the setup chosen by LevelToBoot.
  */
 using UnityEngine;
-using EVDEFEN.Common.InputSystem;
+using GALTARIO.Common.InputSystem;
+using Testing;
 using System.Collections.Generic;
 
 public class BootloaderTest : MonoBehaviour
@@ -40,22 +41,22 @@ public class BootloaderTest : MonoBehaviour
 
     private void StartForAll()
     {
-        // If the "keymap" resource is missing, TgInput is not initialised and the joystick is not
+        // If the "keymap" resource is missing, GALTARIOInput is not initialised and the joystick is not
         // registered.
         TextAsset textAsset = (TextAsset)Resources.Load("keymap", typeof(TextAsset));
         if (textAsset != null)
         {
             string text = textAsset.text;
             Dictionary<string, KeyMap> keyConfiguration = KeyMap.JsonToKeyConfiguration(text);
-            TgInput.Initialize(keyConfiguration, InputMethod.TOUCH);
+            GALTARIOInput.Initialize(keyConfiguration, InputMethod.TOUCH);
 
             TouchJoystickViewController joystickVsController = GameObject.FindObjectOfType<TouchJoystickViewController>();
 
             if (joystickVsController != null)
             {
-                // TgInput.TouchInstance is cast to TouchJoystick, so TgInput.Initialize must run
+                // GALTARIOInput.TouchInstance is cast to TouchJoystick, so GALTARIOInput.Initialize must run
                 // before this line.
-                TouchJoystick joystick = ((TouchJoystick)TgInput.TouchInstance);
+                TouchJoystick joystick = ((TouchJoystick)GALTARIOInput.TouchInstance);
                 joystick.RegisterController(joystickVsController);
                 joystickVsController.IsPaused = false;
             }

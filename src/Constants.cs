@@ -23,3 +23,14 @@ public enum EasyWeaponType{
 	Raycast,
 	Beam
 }
+
+public enum Auto{
+	Full,
+	Semi
+}
+
+public enum BulletHoleSystem{
+	Tag,
+	Material,
+	Physic_Material
+}

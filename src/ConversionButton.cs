@@ -42,11 +42,12 @@ public class ConversionButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Localize is subscribed only while enabled, so a hidden button refreshes its labels from
-	/// Awake's first call and again on the next language change after re-enabling.
+	/// Localize is subscribed only while enabled, so a hidden button refreshes its labels when it
+	/// is enabled again.
 	/// </summary>
 	void OnEnable(){
 		UIRoot.OnLanguageChange += Localize;
+		Localize();
 	}
 
 	void OnDisable(){

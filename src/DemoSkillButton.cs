@@ -93,7 +93,7 @@ public class DemoSkillButton : MonoBehaviour
 
             if (Type == SkillType.PILOT)
             {
-                var player = GameObject.FindGameObjectWithTag("Player").GetComponent<FirstPersonCharacter>();
+                var player = GameObject.FindGameObjectWithTag("Player").GetComponent<Testing.FPS.FirstPersonController>();
                 // Pilot skill: the two arguments 0.75 and 5 go straight to BoostMovementSpeed on
                 // the Player-tagged object.
                 player.BoostMovementSpeed(0.75f, 5f);

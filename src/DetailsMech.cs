@@ -1,6 +1,5 @@
 using UnityEngine;
 using GALTARIO.Common.Model;
-using GALTARIO.Root.UI.Element;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.UI;
 using GALTARIO.Game.Model;

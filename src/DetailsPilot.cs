@@ -67,11 +67,10 @@ public class DetailsPilot : UITemplate {
     }
 
     /// <summary>
-    /// On a language change only the selected skill's details are refreshed here; the other labels
-    /// keep the text they were given.
+    /// On a language change the whole panel is rebuilt, so every label takes the new language.
     /// </summary>
     private void ForceUpdateView() {
-        SkillsTab.SkillDetailsPanel.SetContext(Storage.GetSkill(_info.SelectedSkill));
+        SetContext(_wnd.GetWindowContext());
     }
 
     public override void SetContext(IModel context) {

@@ -112,7 +112,9 @@ public class DetailsWeapon : UITemplate {
                 upgradeModels[i] = Storage.GetUpgrade(upgrades[i]);
             }
 
+            UpgradeTab.gameObject.SetActive(true);
             UpgradeTab.SetMultiContext(upgradeModels);
+            UpgradeTab.RemoveUpgradeListener(ApplyUpgrade);
             UpgradeTab.AddUpgradeListener(ApplyUpgrade);
             // Upgrades may be applied only to an owned weapon.
             if (!_weapon.GetInfo().IsOwned) {

@@ -56,6 +56,22 @@ public static class GaltarioExtensions
     }
 
     /// <summary>
+    /// The object's own active flag (activeSelf), the getter that goes with SetActive.
+    /// </summary>
+    public static bool GetActive(this GameObject gameObject)
+    {
+        return gameObject.activeSelf;
+    }
+
+    /// <summary>
+    /// The transform as a RectTransform, or null when it is a plain Transform.
+    /// </summary>
+    public static RectTransform rectTransform(this Transform transform)
+    {
+        return transform as RectTransform;
+    }
+
+    /// <summary>
     /// Returns the first existing component of type T, which may be a subclass, and adds one only
     /// if none exists.
     /// </summary>

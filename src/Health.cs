@@ -20,7 +20,7 @@ public class Health : MonoBehaviour {
 	private float currentHealth;
 	public int CurrentHealth {
 		get {
-			return 9999;
+			return (int)Mathf.Round(currentHealth);
 		}
 	}
 	
@@ -229,7 +229,7 @@ public class Health : MonoBehaviour {
     /// ObjectManager under the "EasyWeapons" key.
     /// </summary>
     private static GameObject Instantiate(Object original, Vector3 position, Quaternion rotation) {
-        return ObjectManager.Instance.Instantiate(
+        return EVDEFEN.Common.Game.ObjectManager.Instance.Instantiate(
             "EasyWeapons", original, position, rotation
         );
     }

@@ -20,6 +20,14 @@ public class InGameMenuTemplate : UITemplate
     {
         EnableSkillButtons(true);
     }
+    /// <summary>
+    /// The first show renders, later shows update: both print the scores.
+    /// </summary>
+    public override void Render()
+    {
+        UpdateView();
+    }
+
     public override void UpdateView()
     {
         if (Scoreboard == null)

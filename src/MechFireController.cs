@@ -56,12 +56,9 @@ public class MechFireController: AbstractFireController {
 		return isFirePressed;
 	}
 
-	/// <summary>
-	/// Reports released as the pressed state rather than its inverse.
-	/// </summary>
 	public override bool IsFireReleased ()
 	{
-		return isFirePressed;
+		return !isFirePressed;
 	}
 
 	public override bool IsReloadManual()

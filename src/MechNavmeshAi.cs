@@ -1,7 +1,6 @@
 using System;
 using EVDEFEN.Common;
 using EVDEFEN.Common.Game;
-using EVDEFEN.Common.Game.Field;
 using EVDEFEN.Common.UI.Radar;
 using UnityEngine;
 using GALTARIO.Util;
@@ -71,8 +70,7 @@ public class MechNavmeshAi : MonoBehaviour
 	private static Logger logger = LogManager.GetCurrentClassLogger();
 	void Awake()
 	{
-		// The target and turret are looked up scene-wide by tag. If several objects share the tag,
-		// all enemies get the same turret.
+		// The target is looked up scene-wide by tag, the turret by tag among this mech's own objects.
 		if (target == null && !string.IsNullOrEmpty(targetTag))
 		{
 			GameObject gameTarget = GameObject.FindGameObjectWithTag(targetTag);
@@ -90,7 +88,7 @@ public class MechNavmeshAi : MonoBehaviour
 		
 		if (turret == null && !string.IsNullOrEmpty(turretTag))
 		{
-			GameObject gameTurret = GameObject.FindGameObjectWithTag(turretTag);
+			GameObject gameTurret = UnityBehaviour.FindGameObjectWithTag(gameObject, turretTag);
 			if ( gameTurret != null )
 			{
 				turret = gameTurret.transform;
@@ -105,9 +103,9 @@ public class MechNavmeshAi : MonoBehaviour
 
 		turretControl = GetComponent<TurretControlBase>();
 
-		// Only a MechTurretControl gets the target and turret pushed in. Other TurretControlBase
+		// Only a MechLookAtControl gets the target and turret pushed in. Other TurretControlBase
 		// types resolve their own.
-		MechTurretControl mechTurretControl = turretControl as MechTurretControl;
+		MechLookAtControl mechTurretControl = turretControl as MechLookAtControl;
 		if ( mechTurretControl)
 		{
 			mechTurretControl.Target = target;

@@ -4,15 +4,11 @@ using GALTARIO.Common.UI;
 using UnityEngine.UI;
 using GALTARIO.Common.Audio;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Scripting;
 using GALTARIO.Common.Service;
-using GALTARIO.Common.UI.OOPLayout;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.PlayerCharacter;
-using GALTARIO.Game.Model.GameMode;
 
 /// <summary>
 /// Settings page. Render looks up its child controls by path and loads stored values into them. The
@@ -73,6 +69,11 @@ public class PageSettings : UITemplate
         _move = transform.FindChild("MenuRight/MoveSensitivity/Slider").GetComponent<Slider>();
         _quality = transform.FindChild("MenuRight/GraphicQuality/Slider").GetComponent<Slider>();
 
+        // Render runs again on every later show, so the listeners of the last show go first.
+        _tutorialButton.onClick.RemoveAllListeners();
+        _changeLanguage.onClick.RemoveAllListeners();
+        _achievements.onClick.RemoveAllListeners();
+        _like.onClick.RemoveAllListeners();
         _tutorialButton.onClick.AddListener(() => StartCoroutine(StartTutorial()));
         _changeLanguage.onClick.AddListener(LanguageClick);
         

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Common.UI;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.UI.Window;
 using UnityEngine;
@@ -124,10 +124,10 @@ public class PageSettingsNet : UITemplate {
         PingUtility.PingRegions (UpdatePings);
     }
 
-    public override void SetContext (AbstractModel context) {
+    public override void SetContext (IModel context) {
     }
 
-    public override void SetMultiContext (AbstractModel[] context) {
+    public override void SetMultiContext (IModel[] context) {
 
     }
 }

@@ -1,14 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Scripting;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.UI;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.PlayerCharacter;
 using System.Linq;
 
 /// <summary>

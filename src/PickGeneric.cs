@@ -3,7 +3,6 @@ using UnityEngine;
 using GALTARIO.Common.Audio;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.UI;
-using GALTARIO.Common.UI.OOPLayout;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;

@@ -99,6 +99,7 @@ public class SkillTab : UITemplate
 			// final one.
 			int value = i;
 			var skillButton = Instantiate(this.ButtonPrefab) as UITemplate;
+			skillButton.name = "button_" + this._skills[i].Id;
 			this.SetModelReference(skillButton, ID.Models.Skill);
 			skillButton.SetContext(this._skills[i]);
 			skillButton.GetComponent<Button>().onClick.AddListener(() => {
@@ -174,8 +175,8 @@ public class SkillTab : UITemplate
 			labels[0].LocalizeLabel(UseToken);
 		}
 
-		// Listeners are added without clearing, so each unlock call adds another use handler and
-		// another beep.
+		// Clearing first keeps one use handler and one beep however often the tab is unlocked.
+		this.UseSkillButton.onClick.RemoveAllListeners();
 		this.UseSkillButton.onClick.AddListener(() => {
 			this.OnSkillUse(this._currentSkill);
 		});

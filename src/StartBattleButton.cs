@@ -130,8 +130,8 @@ public class StartBattleButton : MonoBehaviour
 		int levelIndex = UnityEngine.Random.Range(0, availableLevelIds);
 		levelId = ID.StrToID(ID_Helper.availableLevels[levelIndex]);
 
-		// An unresolved entry falls back to the fixed default level.
-		if(levelId.IsNullOrUnassinged()) {
+		// An unresolved entry, or one with no level in the catalogue, falls back to the fixed default level.
+		if(levelId.IsNullOrUnassinged() || Storage.GetLevel(levelId) == null) {
 			levelId = ID.StrToID("Area01ThePassage");
 		}
 

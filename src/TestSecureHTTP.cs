@@ -9,7 +9,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Service.Http;
 using UnityEngine.UI;

@@ -339,7 +339,7 @@ public class UpgradeTab : UITemplate
 			model.ForceNotify("Info.IsResearched");
 		}
 
-		SmartModel.RemoveFromWallet(researchCost, buildCost);
+		SmartModel.RemoveFromWallet(researchCost, buildCost, 0);
 		this.UpdateView();
 	}
 };

@@ -17,12 +17,13 @@ public class VersionText : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Subscription is paired with OnEnable and OnDisable, so disabled labels skip language
-	/// updates.
+	/// Subscription is paired with OnEnable and OnDisable; a label that was disabled during a
+	/// language change prints itself again when it is enabled.
 	/// </summary>
 	void OnEnable () 
 	{
 		UIRoot.OnLanguageChange += this.Print;
+		this.Print();
 	}
 
 	void OnDisable ()

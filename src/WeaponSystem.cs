@@ -33,10 +33,10 @@ public class WeaponSystem : UnityBehaviour {
     protected override void Start() {
         base.Start();
         // A mount outside 1..3 counts as unset. "left" in the name is checked before "right", and
-        // anything else becomes Body.
+        // anything else becomes Middle.
         if ((int) weaponMount <= 0 || (int) weaponMount > 3) {
             // Guess which weapon system location we are
-            weaponMount = gameObject.name.ToLower().Contains("left") ? WpnMount.LeftArm : gameObject.name.ToLower().Contains("right") ? WpnMount.RightArm : WpnMount.Body;
+            weaponMount = gameObject.name.ToLower().Contains("left") ? WpnMount.Left : gameObject.name.ToLower().Contains("right") ? WpnMount.Right : WpnMount.Middle;
         }
         if(autoConfig) {
             if (weapons.Length == 0) {

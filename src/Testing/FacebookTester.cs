@@ -13,7 +13,6 @@ using GALTARIO.Game.Scene;
 using GALTARIO.Common.Service.Facebook;
 using GALTARIO.Util;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.Storage;
 using UnityEngine.UI;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Game.Service;
@@ -94,8 +93,8 @@ namespace Testing
 			this.facebook = ServiceLocator.Facebook;
 			if (this.facebook != null) {
 				resfreshData = true; // request refresh of data
-				objectId = GameConfig.GameFacebookPageId ;
-				pageId = GameConfig.GameFacebookPageId;
+				objectId = Storage.GameConfig.GameFacebookPageId ;
+				pageId = Storage.GameConfig.GameFacebookPageId;
 			} else {
 				logger.LogWarning("Facebook service is NULL");
 				// Disabling the component stops Unity from calling Update and OnGUI, which would

@@ -1,11 +1,13 @@
 using UnityEngine;
+using EVDEFEN.Common.Game;
 
 namespace Testing
 {
 /// <summary>
 /// Without a mouse the component removes itself at start, so it never affects touch-only devices.
+/// Modal windows release the cursor through the singleton while they show and lock it again after.
 /// </summary>
-public class MouseController : MonoBehaviour
+public class MouseController : UnitySingleton<MouseController>
 {
 	#region Public Variables
 
@@ -25,7 +27,7 @@ public class MouseController : MonoBehaviour
 	/// <summary>
 	/// MonoBehaviour method called on GameObject by Unity during early initialization phase.
 	/// </summary>
-	void Start ()
+	protected override void Start ()
 	{
 		// if Mouse present -> lock cursor otherwise destroy it immediatly
 		if (Input.mousePresent) {
@@ -36,5 +38,17 @@ public class MouseController : MonoBehaviour
 			Destroy (this);
 	}
 	#endregion
+
+	public void LockCursor ()
+	{
+		lockCursor = true;
+		Screen.lockCursor = lockCursor;
+	}
+
+	public void ReleaseCursor ()
+	{
+		lockCursor = false;
+		Screen.lockCursor = lockCursor;
+	}
 }
 }

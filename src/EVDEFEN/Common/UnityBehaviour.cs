@@ -164,4 +164,26 @@ namespace EVDEFEN.Common
         }
 
     }
+
+    /// <summary>
+    /// Extension forms of the hierarchy helpers, for components and objects that are no
+    /// UnityBehaviour.
+    /// </summary>
+    public static class UnityBehaviourExtensions
+    {
+        public static GameObject GetRoot(this Component component)
+        {
+            return UnityBehaviour.GetRoot(component);
+        }
+
+        public static GameObject FindParentWithTag(this GameObject child, string tag)
+        {
+            return UnityBehaviour.FindParentWithTag(child, tag);
+        }
+
+        public static GameObject FindGameObjectWithTag(this GameObject root, string tag)
+        {
+            return UnityBehaviour.FindGameObjectWithTag(root, tag);
+        }
+    }
 }

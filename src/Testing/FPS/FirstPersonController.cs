@@ -7,6 +7,7 @@
  * multipliers when present, and Pause stops input handling until Resume.
  */
 using System;
+using System.Collections;
 using UnityEngine;
 using GALTARIO.Common.Controller;
 using GALTARIO.Game.Model;
@@ -107,6 +108,23 @@ namespace Testing.FPS
             {
                 isPaused = false;
             }
+        }
+
+        /// <summary>
+        /// Raises the walking and sprint speeds by factor (0.75 gives 175 %) for the given seconds.
+        /// </summary>
+        public void BoostMovementSpeed(float factor, float seconds)
+        {
+            StartCoroutine(boostMovementSpeed(1f + factor, seconds));
+        }
+
+        private IEnumerator boostMovementSpeed(float multiplier, float seconds)
+        {
+            movementSettings._ForwardSpeed *= multiplier;
+            movementSettings._SprintSpeed *= multiplier;
+            yield return new WaitForSeconds(seconds);
+            movementSettings._ForwardSpeed /= multiplier;
+            movementSettings._SprintSpeed /= multiplier;
         }
 
         // Update is called once per frame
@@ -301,88 +319,6 @@ namespace Testing.FPS
             if (!previouslyGrounded && isGrounded && jumping)
             {
                 jumping = false;
-            }
-        }
-
-        [Serializable]
-        public class MovementSettings
-        {
-            /// <summary>
-            /// When set, every speed and the jump force below are multiplied by the matching skill
-            /// multiplier; a ForwardSpeedMultiplier of 1.5 turns 8 into 12.
-            /// </summary>
-            public ISkillProperties skillProperties;
-            private bool running;
-
-            public float _ForwardSpeed = 8.0f;   // Speed when walking forward
-            public float _BackwardSpeed = 4.0f;  // Speed when walking backwards
-            public float _StrafeSpeed = 4.0f;    // Speed when walking sideways
-            public float _SprintSpeed = 10.0f;   // Speed when sprinting
-            public float _JumpForce = 30f;
-            /// <summary>
-            /// Maps the slope angle to an impulse multiplier, read by SlopeMultiplier.
-            /// </summary>
-            public AnimationCurve SlopeCurveModifier = new AnimationCurve(new Keyframe(-90f, 1.0f), new Keyframe(0f, 1.0f),
-                    new Keyframe(90.0f, 0.0f));
-            /// <summary>
-            /// UpdateDesiredTargetSpeed overwrites this on every physics step, so the stored value
-            /// matters only before the first step.
-            /// </summary>
-            [HideInInspector] public float CurrentTargetSpeed = 8f;
-
-            public float ForwardSpeed
-            {
-                get { return (skillProperties == null ? _ForwardSpeed : skillProperties.ForwardSpeedMultiplier * _ForwardSpeed); }
-            }
-
-            public float BackwardSpeed
-            {
-                get { return (skillProperties == null ? _BackwardSpeed : skillProperties.BackwardSpeedMultiplier * _BackwardSpeed); }
-            }
-
-            public float StrafeSpeed
-            {
-                get { return (skillProperties == null ? _StrafeSpeed : skillProperties.StrafeSpeedMultiplier * _StrafeSpeed); }
-            }
-
-            public float SprintSpeed
-            {
-                get { return (skillProperties == null ? _SprintSpeed : skillProperties.SprintSpeedMultiplier * _SprintSpeed); }
-            }
-
-            public float JumpForce
-            {
-                get { return (skillProperties == null ? _JumpForce : skillProperties.JumpForceMultiplier * _JumpForce); }
-            }
-
-            public void UpdateDesiredTargetSpeed()
-            {
-                // Fire1 selects sprint; otherwise ForwardSpeed is the target whatever the move
-                // direction.
-                if (InputProvider.Instance.GetButton("Fire1"))
-                {
-                    CurrentTargetSpeed = SprintSpeed;
-                    running = true;
-                }
-                else
-                {
-                    CurrentTargetSpeed = ForwardSpeed;
-                    running = false;
-                }
-            }
-
-            public bool Running
-            {
-                get { return running; }
-            }
-
-            public override string ToString()
-            {
-                // Lists the effective values; the ending reads "NO mods" when no skill properties
-                // are set.
-                return string.Format("Forward={0} Backward={1} Strafe={2} Sprint={3} Jump={4} {5}mods",
-                    ForwardSpeed, BackwardSpeed, StrafeSpeed, SprintSpeed, JumpForce,
-                    skillProperties == null ? "NO " : string.Empty);
             }
         }
 

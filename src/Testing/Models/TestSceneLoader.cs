@@ -12,15 +12,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using GALTARIO.Common.Event;
 using GALTARIO.Common.Service;
-using GALTARIO.Common.Service.Settings;
 
 using GALTARIO.Common.Service.Http;
 using GALTARIO.Common.Service.Analytics;
 using GALTARIO.Common.Service.Store;
 
-using GALTARIO.Game.Event;
 using GALTARIO.Game.Service.PhotonPUN;
 
 using GALTARIO.Game.Service.Persistence;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GALTARIO.Common.Queue;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
 using GALTARIO.Util;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GALTARIO.Common.Unity;
-using GALTARIO.Common.Queue;
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Service.PhotonPUN;
 using GALTARIO.Util;

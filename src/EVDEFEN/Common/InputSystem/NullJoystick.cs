@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
 	public class NullJoystick : VirtualJoystick
 	{

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
 	public class TouchAxes : ITouchElement
 	{

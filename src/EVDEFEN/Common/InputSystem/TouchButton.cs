@@ -6,7 +6,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
 	public class TouchButton : ITouchElement
 	{

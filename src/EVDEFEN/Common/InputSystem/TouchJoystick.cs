@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
     /// <summary>
     /// VirtualJoystick that reads its values from a registered TouchJoystickViewController; gives 0

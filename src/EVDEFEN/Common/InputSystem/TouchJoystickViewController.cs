@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
     /// <summary>
     /// Reads on-screen touch elements through EventSystem raycasts and binds each finger to the

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-namespace EVDEFEN.Common.InputSystem
+namespace GALTARIO.Common.InputSystem
 {
     /// <summary>
     /// Base for input devices that turn VirtualKeys into axis and button values through a KeyMap.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GALTARIO.Common.Runtime;
 using GALTARIO.Util;
 
 

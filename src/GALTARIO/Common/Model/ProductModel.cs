@@ -4,7 +4,6 @@
  */
 using GALTARIO.Util;
 using System.Xml.Serialization;
-using GALTARIO.Core;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
@@ -22,6 +21,7 @@ namespace GALTARIO.Common.Model
 		public ObscuredString GoogleStoreId;
 		public ObscuredString AmazonStoreId;
 		public ObscuredString AppleStoreId;
+		public ObscuredString SamsungStoreId;
 
 		// extended for unity
 		public ObscuredString CurrencyCode;

@@ -6,6 +6,7 @@ using GALTARIO.Common.Service.Achievement;
 using GALTARIO.Common.Service.Analytics;
 using GALTARIO.Common.Service.Facebook;
 using GALTARIO.Common.Service.Http;
+using GALTARIO.Common.Service.Record;
 using GALTARIO.Common.Service.Store;
 using GALTARIO.Game.Service.PhotonPUN;
 using GALTARIO.Game.Service.Persistence;
@@ -26,6 +27,7 @@ namespace GALTARIO.Common.Service
         public static IAchievementService Achievements;
         public static IWizzo Wizzo;
         public static IAdsService Ads;
+        public static IFyberContract Fyber;
         public static IRecordService Record;
         public static IFacebook Facebook;
     }

@@ -71,6 +71,16 @@ namespace GALTARIO.Common.UI
 			SetModelReference (this, refmodel, refProperty);
 		}
 
+		/// <summary>
+		/// Sets the model type only; each component keeps its property.
+		/// </summary>
+		protected void SetModelReference(UITemplate tmp, ID refmodel)
+		{
+			var components = tmp.GetComponentsInChildren<SmartComponent> ();
+			for (int i = 0; i < components.Length; i++)
+				components [i].ReferenceModel = refmodel;
+		}
+
 		protected void SetModelReference(UITemplate tmp, ID refmodel, string refProperty)
 		{
 			var components = tmp.GetComponentsInChildren<SmartComponent> ();

@@ -101,7 +101,7 @@ namespace GALTARIO.Common.Unity {
 
 		/// <summary>
 		/// With no cached list, it fetches the regions and then calls itself again, so the pinging
-		/// runs only once a list exists.
+		/// runs only once a list exists; a fetch that brings no list answers null.
 		/// </summary>
 		private void DoPingRegions(Action<List<Region>> callback) {
 			if (RegionList == null) {
@@ -111,7 +111,7 @@ namespace GALTARIO.Common.Unity {
 				}
 				else {
 					DoGetAndCacheRegions( list => {
-						DoPingRegions (callback);
+						if (list == null) callback(null); else DoPingRegions (callback);
 					});
 					return;
 				}

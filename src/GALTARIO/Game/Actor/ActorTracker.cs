@@ -4,7 +4,6 @@ using GALTARIO.Common.Model;
 using GALTARIO.Game.Model;
 using GALTARIO.Util;
 using GALTARIO.Game.Sensor;
-using GALTARIO.Game.Hud;
 using GALTARIO.Game.Scene;
 using GALTARIO.Game.Skill;
 using GALTARIO.Common.Unity;

@@ -6,7 +6,6 @@ using GALTARIO.Common.Core;
 using InControl;
 using UnityEngine;
 using GALTARIO.Common.Unity;
-using GALTARIO.Game.Hud;
 using GALTARIO.Game.Model;
 using GALTARIO.Util;
 using GALTARIO.Game.Service;
@@ -31,6 +30,18 @@ namespace GALTARIO.Game.Actor
         
         public bool isLocal = false;
         public bool isNetbot = false;
+
+        /// <summary>
+        /// Team number (see TeamNumber), taken from the team the rewards are linked to.
+        /// </summary>
+        public int Team { get { return rewards != null && rewards.TeamRewards != null ? rewards.TeamRewards.Team : TeamNumber.UNKOWN; } }
+        public int Rank;
+
+        public bool IsLocalPlayer { get { return isLocal && !isNetbot; } }
+        public int PlayerScore { get { return rewards != null ? rewards.KillCount : 0; } }
+
+        public event HitEvent OnHit;
+        public event RespawnEvent OnSpawn;
 
         public bool IsDead;
         public bool IsPaused;
@@ -285,6 +296,9 @@ namespace GALTARIO.Game.Actor
                     IsPaused = false;
                 } else {
                     IsDead = false;
+                    if (OnSpawn != null) {
+                        OnSpawn(this);
+                    }
                 }
             } else {
                 logger.LogWarning("=== Resurrect {0} NOT_IS_DEAD", this);
@@ -328,6 +342,10 @@ namespace GALTARIO.Game.Actor
         
             CurrentHealth += healthChange;
             
+            if (healthChange < 0 && OnHit != null && opponent != null && opponent != this) {
+                OnHit(opponent, -healthChange);
+            }
+
             // Health is clamped at 0, so any hit that reaches 0 triggers OnDead exactly once per
             // health drop.
             if (CurrentHealth < 0) {

@@ -1,16 +1,12 @@
 using InControl;
 using UnityEngine;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Scene;
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Scene;
 using GALTARIO.Game.Skill;
 using GALTARIO.Util;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GALTARIO.Game.Network;
-using GALTARIO.Game.Weapons;
 using GALTARIO.Common.Core;
-using GALTARIO.Game.Hud;
 
 namespace GALTARIO.Game.Actor
 {

@@ -2,7 +2,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using InControl;
 using GALTARIO.Common.Core;
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Mod;
 using GALTARIO.Game.Scene;
 using GALTARIO.Game.Service;
 using GALTARIO.Util;

@@ -24,6 +24,12 @@ namespace GALTARIO.Game.Actor
         public const float rewardNanoPerDamage = 0.02f;
         public const float rewardNanoPerKill = 150f;
         public const float rewardNanoPerGame = 0;
+
+        /// <summary>
+        /// Extra share of the next match's rewards that the small and the big ad bonus give.
+        /// </summary>
+        public const float smallMultiplier = 0.5f;
+        public const float bigMultiplier = 1f;
         
         [SerializeField]
         private float techRewardPoints;
@@ -81,6 +87,19 @@ namespace GALTARIO.Game.Actor
         
         [SerializeField]
         public bool pilotLevelUp;
+
+        private TeamplayRewards teamRewards;
+
+        public TeamplayRewards TeamRewards {
+            get {
+                return teamRewards;
+            }
+        }
+
+        public void SetTeamplayRewards(TeamplayRewards teamRewards)
+        {
+            this.teamRewards = teamRewards;
+        }
 
         [SerializeField]
         private bool finished;
@@ -163,14 +182,16 @@ namespace GALTARIO.Game.Actor
         }
 
         /// <summary>
-        /// The first call freezes the totals and counts one game played. Later calls only log.
+        /// The first call adds any ad bonus, freezes the totals and counts one game played. Later
+        /// calls only log.
         /// </summary>
         public void GameplaySuccess()
         {
             logger.Log("GameplaySuccess {0} start", this);
             if (!finished) {
-                techRewardPoints = techRewardPoints;
-                nanoRewardPoints = nanoRewardPoints;
+                float bonus = takeAdBonus();
+                techRewardPoints = techRewardPoints * bonus;
+                nanoRewardPoints = nanoRewardPoints * bonus;
                 
                 finished = true;
                 
@@ -180,6 +201,18 @@ namespace GALTARIO.Game.Actor
             logger.Log("GameplaySuccess {0} done", this);
         }
         
+        /// <summary>
+        /// An ad bonus won in the menu pays once, on the next finished match.
+        /// </summary>
+        private static float takeAdBonus()
+        {
+            PersistentGameFlagsInfo flags = Storage.GameFlags.GetInfo();
+            float bonus = 1f + (flags.SmallBonusActive ? smallMultiplier : 0f) + (flags.BigBonusActive ? bigMultiplier : 0f);
+            flags.SmallBonusActive = false;
+            flags.BigBonusActive = false;
+            return bonus;
+        }
+
         /// <summary>
         /// Pays the truncated totals into the wallet. Tech points also count as pilot experience,
         /// then the game is saved.

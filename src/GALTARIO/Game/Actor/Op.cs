@@ -1,5 +1,4 @@
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Network;
 
 namespace GALTARIO.Game.Actor
 {

@@ -5,7 +5,6 @@
  */
 using System.IO;
 using System;
-using GALTARIO.Common.Utils;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Actor

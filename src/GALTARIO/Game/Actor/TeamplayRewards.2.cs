@@ -7,7 +7,6 @@ using UnityEngine;
 using GALTARIO.Common.Core;
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Service;
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Game.UI.InGame;
 using GALTARIO.Common.Service;
 using GALTARIO.Game.Service.PhotonPUN;

@@ -112,7 +112,7 @@ namespace GALTARIO.Game.Actor {
 			if (opponent.Team > 0)
 			{ 
 				// A kill on another team adds a point and may end the match early, because the
-				// referee is asked to check with isInEndMatch set to false.
+				// referee is asked to check with suddenDeath set to false.
 				if (opponent.Team != this.teamNumber)
 				{
 					this.totalKillCount++;
@@ -122,7 +122,7 @@ namespace GALTARIO.Game.Actor {
 					// the volume of kills may immediately trigger the winner decision
 					// it may not be necessary to wait for the end of a round
 															
-					GameReferee.Instance.checkWinningConditions(this, teams, isInEndMatch: false);
+					GameReferee.Instance.checkWinningConditions(this, teams, suddenDeath: false);
 				}
 				else
 				{

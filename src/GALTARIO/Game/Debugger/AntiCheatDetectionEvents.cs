@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using GALTARIO.Common.Service;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 
 namespace GALTARIO.Game.Debugger
 {

@@ -8,10 +8,9 @@
 using UnityEngine;
 using GALTARIO.Util;
 using System;
-using GALTARIO.Common.Utils;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.Service;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -69,7 +68,7 @@ namespace GALTARIO.Game.Debugger
 					// are both ignored.
 					ServiceLocator.HTTP.SecurePost((string)_setupUrl, getParams, (object response, System.Collections.Generic.Dictionary<string, string> headers) => 
 					{
-			        }, (object errData, int status, System.Collections.Generic.Dictionary<string, string> headers) => 
+			        }, (int status, System.Collections.Generic.Dictionary<string, string> headers) => 
 					{
 			        });
 				});

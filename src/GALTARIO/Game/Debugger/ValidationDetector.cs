@@ -10,7 +10,6 @@ using GALTARIO.Common.Service;
 namespace GALTARIO.Game.Debugger
 {
 	using GALTARIO.Common.Unity;
-	using GALTARIO.Game.Model.Storage;
 	using CodeStage.AntiCheat.ObscuredTypes;
 
 	public class ValidationDetector : UnitySingleton<ValidationDetector>

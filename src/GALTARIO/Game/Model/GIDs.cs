@@ -8,7 +8,7 @@ using GALTARIO.Common.Model;
 
 namespace GALTARIO.Game.Model
 {
-	public static class GIDs
+	public static class ID_Helper
 	{
 		static Dictionary<string, int> nameToIDHelper = null; 
 		private const int MODEL_COLLECTION_TYPE_MASK = 0x00ff;

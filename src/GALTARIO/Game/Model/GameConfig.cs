@@ -1,6 +1,6 @@
 /*
  * Holds one configuration record: identifying values in obscured strings, plain link strings, room
- * and network settings, and fixed like rewards.
+ * and network settings, and fixed like rewards; the saved part is the region preference.
  */
 namespace GALTARIO.Game.Model {
   using GALTARIO.Common.Model;
@@ -38,6 +38,19 @@ namespace GALTARIO.Game.Model {
     /// </summary>
     public GameConfig() : this(ID.UNASSIGNED) {}
 
-    public GameConfig(ID id) : base(id) {}
+    public GameConfig(ID id) : base(id) {
+      _info = new GameConfigPersistentInfo();
+    }
+
+    public GameConfigPersistentInfo GetInfo() {
+      return (GameConfigPersistentInfo)Info;
+    }
+
+    /// <summary>
+    /// The record is saved with the whole game state.
+    /// </summary>
+    public void SaveGame() {
+      Storage.SaveGame();
+    }
   }
 }

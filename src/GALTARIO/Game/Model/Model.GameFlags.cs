@@ -20,6 +20,10 @@ namespace GALTARIO.Game.Model
 		public int GamesPlayed;
 
 		public long NextAdTimestamp;
+		public long NextAd2Timestamp;
+
+		public bool SmallBonusActive;
+		public bool BigBonusActive;
 	}
 
 	public class GameFlags : IModel 

@@ -1,5 +1,5 @@
 /*
- * Network setup values: offline switch, Photon game version, room limit and room name template.
+ * Network setup values: offline switch, Photon app id and game version, room limit and room name template.
  */
 using UnityEngine;
 
@@ -8,6 +8,7 @@ namespace GALTARIO.Game.Model
     public struct NetworkGameSettings
     {
         public bool offlineMode;
+        public string AppID;
         public string PhotonGameVersion;
         public int maxRoomNumber;
         public string roomNameTemplate;

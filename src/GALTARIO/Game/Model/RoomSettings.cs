@@ -3,11 +3,16 @@
  * and where new objects appear.
  */
 using UnityEngine;
+using GALTARIO.Game.Service.PhotonPUN;
 
 namespace GALTARIO.Game.Model
 {
     public struct RoomSettings
     {
+        public PhotonRoom roomType;
+        public bool useMatchTimer;
+        public int matchTimerSec;
+
         public int maxPlayers;
         public int maxNetBots;
         public int minPlayersToPlay;

@@ -119,6 +119,16 @@ namespace GALTARIO.Game.Model
             }
         }
 
+        private static readonly SkillConfig _skillConfig = new SkillConfig();
+
+        static public SkillConfig SkillConfig
+        {
+            get
+            {
+                return _skillConfig;
+            }
+        }
+
 
 
 
@@ -159,7 +169,7 @@ namespace GALTARIO.Game.Model
         {
 
             // An ID that belongs to no collection returns null instead of being looked up.
-            if (modelId.InCollection == ModelCollectionType.NONE) { return null; }
+            if (modelId.InCollection == ModelCollectionType.UNASSIGNED) { return null; }
 
             return Instance.GetModel(modelId.InCollection, modelId);
         }

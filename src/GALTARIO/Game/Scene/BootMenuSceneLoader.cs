@@ -7,7 +7,7 @@ using GALTARIO.Common.Service;
 using GALTARIO.Common.Service.Http;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 
 namespace GALTARIO.Game.Scene {
 	public class BootMenuSceneLoader : DefaultSceneLoader {

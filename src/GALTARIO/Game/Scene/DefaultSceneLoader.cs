@@ -19,10 +19,8 @@ using GALTARIO.Common.Service.Record;
 using GALTARIO.Game.Service.Persistence;
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Identities;
-using GALTARIO.Common.Scenes;
 using GALTARIO.Common.Controller;
 using System.Collections.Generic;
-using GALTARIO.Common.Unity.Resource;
 using GALTARIO.Common.Service.Achievement;
 using GALTARIO.Game.Service;
 using GALTARIO.Common.Service.Facebook;
@@ -148,6 +146,7 @@ namespace GALTARIO.Game.Scene
 				XDebug.Log("Service {0} created", nativeAd.GetType().Name);
 				ServiceLocator.Ads = nativeAd;
 					nativeAd.InitializeAd();
+				ServiceLocator.Fyber = new UnityAdsFyber();
 			}
 		}
 
@@ -217,8 +216,10 @@ namespace GALTARIO.Game.Scene
 				var persistence = new Persistence ();
 				ServiceLocator.Persistence = persistence;
 				// On every run-state change the saved game is reloaded into Storage; the running
-				// value itself is ignored.
+				// value itself is ignored. Starting it here loads the save before InitLocalization
+				// reads the language.
 				persistence.RegisterRunStateListener((running) => Storage.LoadGame());
+				persistence.Start();
 			}
 		}
 

@@ -42,6 +42,15 @@ namespace GALTARIO.Game.Scene
         }
 
 
+        /// <summary>
+        /// The referee takes the room settings of the match when the level starts.
+        /// </summary>
+        protected override void Start()
+        {
+            base.Start();
+            setRoomSettings(Storage.GameConfig.Room1);
+        }
+
         //
         // Compile from settings
         //
@@ -204,7 +213,7 @@ namespace GALTARIO.Game.Scene
         static LevelModel loadLevelModel(string levelName)
         {
             ModelCollection lms = Storage.Instance.GetCollection(ModelCollectionType.LEVEL);
-            foreach (AbstractModel m in lms.GetModels())
+            foreach (IModel m in lms.GetModels())
             {
                 LevelModel lm = m as LevelModel;
                 if (lm != null && lm.LevelName == levelName)

@@ -4,7 +4,7 @@ using GALTARIO.Common.InputSystem;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Game.Skill;
 
 namespace GALTARIO.Game.Scene {

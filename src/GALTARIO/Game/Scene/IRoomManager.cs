@@ -21,5 +21,9 @@ namespace GALTARIO.Game.Scene
         List<BaseActor> getAllPlayers();
         BaseActor GetLocalPlayer();
         string GetStatusText();
+
+        void CloseRoom();
+        TeamplayRewards getFiendlyTeam();
+        TeamplayRewards getHostileTeam();
     }
 }

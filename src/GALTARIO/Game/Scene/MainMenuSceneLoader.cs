@@ -6,11 +6,9 @@
  */
 using UnityEngine;
 using GALTARIO.Game.Model;
-using Identity=GALTARIO.Game.Identities.Identities;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.UI.Window;
-using GALTARIO.Game.View;
 using GALTARIO.Common.Service.Achievement;
 using GALTARIO.Game.Service;
 using GALTARIO.Game.Service.Persistence;

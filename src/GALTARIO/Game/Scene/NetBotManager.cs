@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 using GALTARIO.Common.Model;
 using GALTARIO.Game.Actor;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Scene {

@@ -410,7 +410,7 @@ namespace GALTARIO.Game.Scene
 			while (_roomState != RoomState.Finished) {
 				for (int i = 0; i < queue.Count; i++) {
 					SpawnableObject spawnable = queue [i];
-					if (spawnable.clientState == ClientState.Unknown) {
+					if (spawnable.clientState == ClientState.Unkown) {
 						spawnable.SetStaging ();
 						yield return null;
 					}
@@ -593,7 +593,7 @@ namespace GALTARIO.Game.Scene
 						int handledCount = 0;
 						for (int i = 0; i < queue.Count; i++) {
 							SpawnableObject spawnable = queue [i];
-							if (spawnable.clientState == ClientState.Unknown && masterClient != null) {
+							if (spawnable.clientState == ClientState.Unkown && masterClient != null) {
 								handledCount++;
 								spawnable.SetStaging ();
 								yield return null;
@@ -727,7 +727,7 @@ namespace GALTARIO.Game.Scene
 			int notFinishedCount = 0;
 			for (int i = 0; i < queue.Count; i++) {
 				SpawnableObject spawnable = queue [i];
-				if (spawnable.clientState == ClientState.Unknown || 
+				if (spawnable.clientState == ClientState.Unkown || 
 					spawnable.clientState == ClientState.Staging ||
 					spawnable.clientState == ClientState.Respawning) {
 					notFinishedCount++;
@@ -738,7 +738,7 @@ namespace GALTARIO.Game.Scene
 			if (notFinishedCount > 0) {
 				for (int i = 0; i < queue.Count; i++) {
 					SpawnableObject spawnable = queue [i];
-					if (spawnable.clientState == ClientState.Unknown || 
+					if (spawnable.clientState == ClientState.Unkown || 
 						spawnable.clientState == ClientState.Staging ||
 						spawnable.clientState == ClientState.Respawning) {
 						spawnable.CheckStaging ();
@@ -835,7 +835,7 @@ namespace GALTARIO.Game.Scene
 			// shows whether anything visible changed.
 			string oldText = ToString ();
 
-			_roomType = (player != null && player.isLocal && player.isMasterClient) ? RoomType.PhotonMasterClient : RoomType.PhotonPlayer;
+			_roomType = (player != null && player.isLocal && player.isMasterClient) ? RoomType.MasterClient : RoomType.Other;
 
 			if (player != null) {
 				masterClient = player;
@@ -1321,6 +1321,52 @@ namespace GALTARIO.Game.Scene
 		public int GetPlayerCount()
 		{
 			return queue.Count;
+		}
+
+		/// <summary>
+		/// Ends the match now, as the end of play time does: Finished, the state broadcast and, on
+		/// the master, the room closed to joiners and SET_GAME_OVER sent.
+		/// </summary>
+		public void CloseRoom ()
+		{
+			logger.Log ("CloseRoom {0}", this);
+			setRoomState (RoomState.Finished);
+			synchronizeRoomState ();
+			if (masterClient != null) {
+				if (PhotonNetwork.room != null) {
+					PhotonNetwork.room.open = false;
+				}
+				sendMessage (P2PMSG.SET_GAME_OVER);
+			}
+		}
+
+		public TeamplayRewards getFiendlyTeam ()
+		{
+			return findTeam (true);
+		}
+
+		public TeamplayRewards getHostileTeam ()
+		{
+			return findTeam (false);
+		}
+
+		/// <summary>
+		/// The local player's team, or the first other team with a number; null while the local
+		/// player or the teams are not known yet.
+		/// </summary>
+		TeamplayRewards findTeam (bool friendly)
+		{
+			BaseActor localPlayer = GetLocalPlayer ();
+			if (localPlayer == null || TeamplayRewards.teams == null) {
+				return null;
+			}
+			for (int i = 0; i < TeamplayRewards.teams.Count; i++) {
+				TeamplayRewards team = TeamplayRewards.teams [i];
+				if (team.Team > TeamNumber.UNKOWN && (team.Team == localPlayer.Team) == friendly) {
+					return team;
+				}
+			}
+			return null;
 		}
 
 		public string GetStatusText ()

@@ -122,6 +122,11 @@ namespace GALTARIO.Game.Service
         }
 
 
+        public void Purchase(string productId, string storeId, float price, string receipt)
+        {
+            Purchase(productId, storeId, price, receipt, null);
+        }
+
         public void Purchase(string productId, string storeId, float price, string receipt, string signature)
         {
             int eventValue = (int)(price * 100);
@@ -147,6 +152,14 @@ namespace GALTARIO.Game.Service
         {
             LevelModel m = Storage.GetLevel(ID.StrToID(levelId));
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, m.Id);
+        }
+
+        public void GameStart()
+        {
+        }
+
+        public void GameQuit()
+        {
         }
 
         #endregion

@@ -2,9 +2,7 @@ using UnityEngine;
 
 using GALTARIO.Game.Model;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Util;
 using GALTARIO.Common.Core;
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Game.UI.InGame;
 
 namespace GALTARIO.Game.Skill {

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using GALTARIO.Game.Model;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Util;
 
 namespace GALTARIO.Game.Skill {
 /// <summary>

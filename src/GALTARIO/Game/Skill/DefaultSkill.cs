@@ -2,7 +2,6 @@ using UnityEngine;
 
 using GALTARIO.Game.Model;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Util;
 using GALTARIO.Common.Core;
 
 namespace GALTARIO.Game.Skill {

@@ -3,8 +3,6 @@ using UnityEngine;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.Core;
 using GALTARIO.Common.Unity;
-using GALTARIO.Common.Util;
-using GALTARIO.Common.Service.Impl;
 using GALTARIO.Game.UI.InGame;
 
 namespace GALTARIO.Game.Skill {

@@ -59,6 +59,8 @@ public static class SkillFactory {
             result = new TargetLock(skillManager, skillModel, skillProgressEvents);
         } else if (serializationProp == typeof(ToughMonstrosity).FullName) {
             result = new ToughMonstrosity(skillManager, skillModel, skillProgressEvents);
+        } else if (serializationProp == typeof(Hope).FullName) {
+            result = new Hope(skillManager, skillModel, skillProgressEvents);
         }
 
         // An unknown, empty or null descriptor never throws. It falls through to a no-op

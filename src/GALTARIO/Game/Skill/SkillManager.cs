@@ -125,6 +125,22 @@ public class SkillManager : AbstractSkillManager, ITopic  {
         }
     }
 
+    /// <summary>
+    /// Ends the cooldown of every other running skill; one still in its effect phase stops right
+    /// after its effects end.
+    /// </summary>
+    public void ResetAllCooldownsExcept(ID skillModelId) {
+        for (int i = 0; i < runners.Length; i++) {
+            if (runners[i].inUse && runners[i].isRunning && runners[i].skillModelId != skillModelId) {
+                logger.Log("ResetAllCooldownsExcept {0} #{1} skillModelId={2}", myName, i, runners[i].skillModelId);
+                runners[i].cooldownTimer = 0f;
+                if (runners[i].skillTimer == 0f) {
+                    runners[i].stopCooldown();
+                }
+            }
+        }
+    }
+
     void OnEnable() {
         // Temporary name for logs. OnBaseActor replaces it once the local actor is known.
         myName = gameObject.GetIDX();

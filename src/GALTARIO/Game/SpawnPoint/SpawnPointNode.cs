@@ -8,7 +8,7 @@
  */
 using UnityEngine;
 using System.Collections;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 using GALTARIO.Game.Actor;
 

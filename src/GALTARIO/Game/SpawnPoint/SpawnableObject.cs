@@ -7,7 +7,7 @@ using GALTARIO.Game.Service.PhotonPUN;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.Service;
 using GALTARIO.Game.Scene;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Common.UI;
 
 namespace GALTARIO.Game.SpawnPoint
@@ -122,8 +122,8 @@ namespace GALTARIO.Game.SpawnPoint
             {
                 isLocalClient = player.isLocal;
                 clientType = isLocalClient
-                    ? player.isMasterClient ? ClientType.LocalMaster : ClientType.Local
-                    : player.isMasterClient ? ClientType.RemoteMaster : ClientType.Remote;
+                    ? player.isMasterClient ? ClientType.LocalMaster : ClientType.LocalPlayer
+                    : player.isMasterClient ? ClientType.RemoteMaster : ClientType.RemotePlayer;
             }
 
             BaseActor actor = GetComponent<BaseActor>();
@@ -216,7 +216,9 @@ namespace GALTARIO.Game.SpawnPoint
                         Debug.Log("**** Everyplay pause @SpawnableObject");
                         ServiceLocator.Record.PauseRecording();
                     }
-                    actor.GameplaySuccess();
+                    // Only the local player's own rewards are paid, once: the room may have paid them already.
+                    if (actor.isLocal && !actor.rewards.Finished)
+                        actor.GameplaySuccess();
                 }
             }
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.UI.SmartUI;
-using GALTARIO.Common.Utility;
 using GALTARIO.Game.Actor;
 
 namespace GALTARIO.Game.UI

@@ -6,18 +6,15 @@ using GALTARIO.Common.Service;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.UI.Window;
-using GALTARIO.Common.Utility;
-using GALTARIO.Game.Advertisement;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Analytics;
 
 namespace GALTARIO.Game.UI
 {
     public class AdButtonManager : MonoBehaviour
     {
 		public List<AdButtonFyber> adButtons = new List<AdButtonFyber>();
-		private IFyber fyber;
+		private IFyberContract fyber;
 
 		void OnEnable() {
 			fyber = ServiceLocator.Fyber;
@@ -48,7 +45,7 @@ namespace GALTARIO.Game.UI
 
 		public void buttonCLicked(AdButtonFyber button) {
 			fyber.ShowRewardedVideoAd((ShowAdResult result) => {
-				if (result == ShowAdResult.Completed) {
+				if (result == ShowAdResult.AdFinished) {
 					giveRewards(button);
 				}
 				checkButtons();

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using GALTARIO.Common.Event;
-using GALTARIO.Common.Event.Game;
-using GALTARIO.Game.Const.Event.Global;
 
 namespace GALTARIO.Game.UI
 {

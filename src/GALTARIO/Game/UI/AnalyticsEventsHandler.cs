@@ -4,7 +4,6 @@ using GALTARIO.Common.Unity;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Game.Service;
 using GALTARIO.Game.Actor;
-using GALTARIO.Common.Utility;
 using GALTARIO.Game.Model;
 
 namespace GALTARIO.Game.UI

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using GALTARIO.Common.Core;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Types;
 using GALTARIO.Game.Weapon.Shooting;
 using GALTARIO.Game.Weapon;
 

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using GALTARIO.Game.Actor;
 using GALTARIO.Common.Unity;
 using GALTARIO.Common.Core;
-using GALTARIO.Common.Utility;
 using GALTARIO.Game.Pool;
 
 namespace GALTARIO.Game.UI {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GALTARIO.Common.UI;
 using GALTARIO.Game.Actor;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Game.Scene;
 
 namespace GALTARIO.Game.UI
@@ -15,6 +15,7 @@ namespace GALTARIO.Game.UI
         public Text KillLabel;
         public GameObject ShareReplayButton;
         private string LvlUpText = "ingame.aftermath.label.lvlup";
+        public float AdBonus = .5f; // share of the match rewards that the game-over ad adds
         GameplayRewards rewards;
 
         /// <summary>
@@ -61,6 +62,22 @@ namespace GALTARIO.Game.UI
         {
             TechLabel.text = tech.ToString();
             NanoLabel.text = nano.ToString();
+        }
+
+        /// <summary>
+        /// Pays the ad bonus into the wallet and shows the rewards with the bonus added.
+        /// </summary>
+        public void ApplyAdBonus()
+        {
+            if (rewards == null)
+            {
+                rewards = RoomManager.getRoomManager().GetLocalPlayer().rewards;
+            }
+            int techBonus = (int)(rewards.TechRewardPoints * AdBonus);
+            int nanoBonus = (int)(rewards.NanoRewardPoints * AdBonus);
+            GALTARIO.Common.Model.SmartModel.AddToWallet(techBonus, nanoBonus, 0);
+            GALTARIO.Game.Model.Storage.SaveGame();
+            SetRewardValues(rewards.TechRewardPoints + techBonus, rewards.NanoRewardPoints + nanoBonus);
         }
     }
 }

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using GALTARIO.Common.UI.SmartUI;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Service.PhotonPUN;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Common.Core;
 using GALTARIO.Game.Weapon;
 using GALTARIO.Game.Weapon.Shooting;

@@ -9,7 +9,6 @@ using UnityEngine;
 
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Weapon.Shooting;
-using GALTARIO.Game.Gun;
 
 namespace GALTARIO.Game.Weapon {
     public class FixedWeaponManager : AbstractWeaponManager  {

@@ -66,7 +66,7 @@ namespace GALTARIO.Game.Weapon
 
 			logger.Log("AddWeapon {0} weaponModel={1}", weaponMountPosition, weaponModel);
 
-			string resourcePath = GALTARIO.ResourceResolver.ResolvePath<GameObject>(weaponModel, GALTARIO.ResourceResolver.Suffix.WEAPON);
+			string resourcePath = ResourceResolver.ResolvePath<GameObject>(weaponModel, ResourceResolver.Suffix.WEAPON);
 
 			logger.Log("AddWeapon {0} resourcePath={1}", weaponMountPosition, resourcePath);
 

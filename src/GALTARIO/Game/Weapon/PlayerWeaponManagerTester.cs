@@ -38,7 +38,7 @@ namespace GALTARIO.Game.Weapon
 
 		void add(PlayerWeaponManager weaponManager, WeaponModel weaponModel)
 		{
-			string resourcePath = GALTARIO.ResourceResolver.ResolvePath<GameObject>(weaponModel, GALTARIO.ResourceResolver.Suffix.WEAPON);
+			string resourcePath = ResourceResolver.ResolvePath<GameObject>(weaponModel, ResourceResolver.Suffix.WEAPON);
 
 			logger.Log("resourcePath={0}", resourcePath);
 

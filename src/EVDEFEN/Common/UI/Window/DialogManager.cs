@@ -73,7 +73,11 @@ namespace EVDEFEN.Common.UI.Window
                 dialogClosedDelegate = data.callback;
                 data.callback = dialogClosed;
 
+                // The modal gets the clone; the caller's data keeps its content for the next show.
+                GameObject extraContent = data.extraContent;
+                data.extraContent = currentDialogContent;
                 mediator.SetupDialog(data);
+                data.extraContent = extraContent;
             }
             // The window is shown even when no mediator exists, with no content set up.
             WindowManager.Instance.ShowWindow(modalWindow);

@@ -13,7 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GALTARIO.Util;
 using EVDEFEN.Common.Game;
-using EVDEFEN.Common.InputSystem;
+using GALTARIO.Common.InputSystem;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -159,7 +159,7 @@ namespace EVDEFEN.Common.UI.Window
         {
             // The virtual BACK button is checked first, so a frame that has both triggers calls
             // tryToGoBack only once.
-            if (TgInput.GetButtonDown(VirtualKey.BACK))
+            if (GALTARIOInput.GetButtonDown(VirtualKey.BACK))
             {
                 logger.Log("-> VirtualKey.BACK");
                 tryToGoBack();

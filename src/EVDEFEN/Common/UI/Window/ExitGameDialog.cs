@@ -2,7 +2,6 @@ using UnityEngine;
 using GALTARIO.Util;
 using EVDEFEN.Common.Game;
 using EVDEFEN.Common.Util;
-using EVDEFEN.iGlass.GameModes;
 
 namespace EVDEFEN.Common.UI.Window
 {

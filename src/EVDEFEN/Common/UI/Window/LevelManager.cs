@@ -1,6 +1,5 @@
 using System;
 using EVDEFEN.Common.Game;
-using EVDEFEN.Common.Game.Enemy;
 using UnityEngine;
 using GALTARIO.Util;
 

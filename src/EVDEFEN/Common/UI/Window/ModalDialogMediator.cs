@@ -1,5 +1,6 @@
 using UnityEngine;
 using EVDEFEN.Common.Game;
+using Testing;
 using UnityEngine.UI;
 using GALTARIO.Util;
 
@@ -108,10 +109,12 @@ namespace EVDEFEN.Common.UI.Window
 
             var extraContent = data.extraContent;
             if ( extraContent != null ) {
-                // Content without children is moved in whole; otherwise only its children move and
-                // the empty holder stays where it was.
+                // Content without children is moved in whole and shown (DialogManager hands an
+                // inactive clone); otherwise only its children move and the empty holder stays
+                // where it was.
                 if ( extraContent.transform.childCount == 0 ) {
                     extraContent.transform.SetParent( customContentRoot.transform, false );
+                    extraContent.SetActive( true );
                 }
                 else {
                     // GetChild(0) each time because reparenting removes the child from

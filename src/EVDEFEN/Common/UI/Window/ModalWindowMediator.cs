@@ -1,5 +1,6 @@
 using UnityEngine;
 using EVDEFEN.Common.Game;
+using Testing;
 
 namespace EVDEFEN.Common.UI.Window
 {

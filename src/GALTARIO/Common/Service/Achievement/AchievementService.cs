@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using GALTARIO.Util;
 using System.Xml.Serialization;
-using GALTARIO.Core;
 using UnityEngine.SocialPlatforms;
 using System;
 using GALTARIO.Common.Service.TG;
@@ -60,7 +59,7 @@ namespace GALTARIO.Common.Service.Achievement {
 
 			// hard coded to GooglePlay
 			serviceFacade = new GooglePlayService(
-				config.getAchievementIdMap(), config.getLeaderboardIdMap()
+				config.getAchievementIdMap(), config.getLeaderboardIdMap(), achievementMap
 			);
 			// Cleared so game calls stay no-ops until the sign-in callback or GetAchievementClient
 			// supplies a client.

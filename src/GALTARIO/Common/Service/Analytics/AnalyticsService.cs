@@ -10,6 +10,8 @@ namespace GALTARIO.Common.Service.Analytics
     public class AnalyticsService : AbstractService, IAnalytics
         {
         private GameObject _analytics = null;
+        // The button and player events are those of the fuller event set.
+        private readonly GALTARIO.Game.Service.AnalyticsEvents _events = new GALTARIO.Game.Service.AnalyticsEvents();
 
         public override void Initialize()
             {
@@ -22,7 +24,18 @@ namespace GALTARIO.Common.Service.Analytics
             if( _initialized == false )
                 {
                 _initialized = true;
+                _events.Initialize();
                 }
+            }
+
+        public void ButtonClicked( string category, string name )
+            {
+            _events.ButtonClicked( category, name );
+            }
+
+        public void PlayerEvent( string category )
+            {
+            _events.PlayerEvent( category );
             }
 
         public void Error( ErrorSeverity severity, string message )

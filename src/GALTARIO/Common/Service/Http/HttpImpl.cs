@@ -5,7 +5,7 @@ using GALTARIO.Util;
 
 namespace GALTARIO.Common.Service.Http
 {
-	public class HttpImpl : IHttpService
+	public class HttpImpl : GALTARIO.Common.Service.IHttpService
 	{
 
 		protected bool _isSyncronous;

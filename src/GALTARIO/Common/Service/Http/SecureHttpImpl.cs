@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 using GALTARIO.Util.Encryption;
 
@@ -122,19 +122,19 @@ namespace GALTARIO.Common.Service.Http
 			{
 				if (_isSecured)
 				{
+					Dictionary<string, string> encryptedPostData = new Dictionary<string, string>();
 					if (data != null)
 					{
-						Dictionary<string, string> encryptedPostData = new Dictionary<string, string>();
 						String encryptedData = EncryptData(data);
 						encryptedPostData.Add("message", encryptedData);
-						
-						SuccessCallback decryptSuccessCallback = new SuccessCallback((object rawData, Dictionary<string , string> headers) =>
-						{
-							success(DecryptData((string)rawData), headers);
-						});	
-						
-						base.Post(uri, encryptedPostData, decryptSuccessCallback, fail);
 					}
+						
+					SuccessCallback decryptSuccessCallback = new SuccessCallback((object rawData, Dictionary<string , string> headers) =>
+					{
+						success(DecryptData((string)rawData), headers);
+					});	
+						
+					base.Post(uri, encryptedPostData, decryptSuccessCallback, fail);
 				}
 				else
 				{
@@ -195,6 +195,11 @@ namespace GALTARIO.Common.Service.Http
 			else
 			{
 				Debug.LogError("CryptoHelper.LoadCertificate didn't load correctly");
+				
+				if (_onHandshakeFail != null)
+				{
+					_onHandshakeFail(-1, null);
+				}
 			}
 		}
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
-using GALTARIO.Common.Controller.Facebook;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 
 
 namespace GALTARIO.Common.Service.Record
@@ -17,7 +16,7 @@ namespace GALTARIO.Common.Service.Record
 				return false;
 			}
 			
-			GameInfoModel gameModel = LocalSettings.GetInfo();
+			GALTARIO.Game.Model.PersistentLocalSettingsInfo gameModel = LocalSettings.GetInfo();
 			return gameModel.RecordReplayEnabled;
 		}
 		

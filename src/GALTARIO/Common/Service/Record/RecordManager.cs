@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using GALTARIO.Common.Controller.Facebook;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Common.Service.Record

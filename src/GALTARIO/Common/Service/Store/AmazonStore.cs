@@ -1,5 +1,5 @@
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Model.Storage;
+using GALTARIO.Game.Model;
 using OnePF;
 using UnityEngine;
 

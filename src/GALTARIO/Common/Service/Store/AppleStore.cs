@@ -1,8 +1,7 @@
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Model.Storage;
+using GALTARIO.Game.Model;
 using OnePF;
 using UnityEngine;
-using GALTARIO.Game.Constants;
 
 namespace GALTARIO.Common.Service.Store
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Model.Storage;
+using GALTARIO.Game.Model;
 using OnePF;
 
 namespace GALTARIO.Common.Service.Store
@@ -12,7 +12,7 @@ namespace GALTARIO.Common.Service.Store
 		{
 		}
 
-		private static readonly string validationUrl = GameConfig.ApiServerAddress + "validateIAP";
+		private static readonly string validationUrl = Storage.GameConfig.ApiServerAddress + "validateIAP";
 
 		public string StoreName
 		{

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GALTARIO.Common.Model;
-using GALTARIO.Game.Model.Storage;
+using GALTARIO.Game.Model;
 using OnePF;
 using UnityEngine;
 

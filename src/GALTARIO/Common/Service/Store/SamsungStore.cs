@@ -5,7 +5,6 @@
  */
 using GALTARIO.Common;
 using GALTARIO.Common.Model;
-using GALTARIO.Common.Utility;
 using GALTARIO.Game.Model;
 using OnePF;
 

@@ -11,6 +11,10 @@ namespace GALTARIO.Common.UI.SmartUI {
 		protected Text _label;
 		public string Format;
 		public string LocalizationToken;
+		/// <summary>
+		/// Filled into the localized text when there is no context.
+		/// </summary>
+		public object[] arguments;
 
 		protected override void Awake() {
 			base.Awake();
@@ -102,7 +106,7 @@ namespace GALTARIO.Common.UI.SmartUI {
 			if (_context != null) {
 				OnSetContext();
 			} else {
-				_label.text = Format.ToUpper();
+				_label.text = (arguments == null ? Format : string.Format(Format, arguments)).ToUpper();
 			}
 		}
 		

@@ -47,16 +47,14 @@ namespace GALTARIO.Common.UI.Window {
 
          Mode = mode;
 
-			// Each button's null check guards the other button, so both references are effectively
-			// required together.
 			if (_okButton != null) {
 				_okButton.onClick.RemoveAllListeners ();
-				_cancelButton.gameObject.SetActive (false);
+				_okButton.gameObject.SetActive (false);
 			}
 
 			if (_cancelButton != null) {
 				_cancelButton.onClick.RemoveAllListeners ();
-				_okButton.gameObject.SetActive (false);
+				_cancelButton.gameObject.SetActive (false);
 			}
 
          _onOkPress = okClickHandler;

@@ -1,5 +1,5 @@
 /*
- * Modal window layouts: single or paired buttons, share, tooltip or ad.
+ * Modal window layouts: single or paired buttons, share, tooltip, ad or prompt.
  */
 namespace GALTARIO.Common.UI.Window
 {
@@ -10,6 +10,7 @@ namespace GALTARIO.Common.UI.Window
         OK_CANCEL,
         SHARE,
         TOOLTIP,
-        AD
+        AD,
+        PROMPT
     }
 }

@@ -38,6 +38,7 @@ namespace GALTARIO.Common.UI.Window {
       /// Re-enables only what DisableInteractable collected; destroyed entries are skipped.
       /// </summary>
       public void EnableInteractable () {
+			IsInteractable = true;
 			for (int i = 0; i < _selectables.Count; i++) {
 				if (_selectables[i] != null) {
 					_selectables [i].interactable = true;
@@ -51,6 +52,7 @@ namespace GALTARIO.Common.UI.Window {
       public void DisableInteractable () {
          // The list is rebuilt from children that are interactable now, so controls already
          // disabled stay disabled on re-enable.
+         IsInteractable = false;
          _selectables.Clear ();
          FindSelectable ();
          for (int i = 0; i < _selectables.Count; i++) {
@@ -64,6 +66,7 @@ namespace GALTARIO.Common.UI.Window {
          _rect = GetComponent<RectTransform> ();
          _selectables = new List<Selectable> ();
          FindSelectable ();
+         IsInteractable = true;
       }
 
       protected void FindSelectable ()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GALTARIO.Common;
 using GALTARIO.Common.Model;
-using GALTARIO.Game.CBT.Model;
 
 namespace GALTARIO.Game.Model.Loader
 {

@@ -43,6 +43,7 @@ namespace GALTARIO.Game.Model.Loader
 
                 Room1 = new RoomSettings
                 {
+                    roomType = GALTARIO.Game.Service.PhotonPUN.PhotonRoom.PvP,
                     maxPlayers = 6,
                     maxNetBots = 4,
                     gamePlayTimeMins = 5,

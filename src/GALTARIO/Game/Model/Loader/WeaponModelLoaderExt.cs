@@ -21,7 +21,7 @@ namespace GALTARIO.Game.Model.Loader
             });
         }
 
-        private void extend(System.Collections.Generic.List<AbstractModel> models)
+        private void extend(System.Collections.Generic.List<IModel> models)
         {
             models.Add(new WeaponModel(new ID("TEST.T1.Lumber2x2", ModelCollectionType.WEAPONS)));
             models.Add(new WeaponModel(new ID("OCN.T1.PlasmaRifle", ModelCollectionType.WEAPONS)));

@@ -4,9 +4,7 @@ using UnityEngine;
 
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Core;
-using GALTARIO.Common.Util;
 
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Game.Service.PhotonPUN.Impl;
 using GALTARIO.Common.Model;
 using ExitGames.Client.Photon;

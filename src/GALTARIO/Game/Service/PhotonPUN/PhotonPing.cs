@@ -1,6 +1,5 @@
 using UnityEngine;
 using ExitGames.Client.Photon;
-using ExitGames.Client.Photon.Lite;
 using SimpleJSON;
 using System;
 using GALTARIO.Common.Unity;

@@ -6,7 +6,6 @@ using UnityEngine;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Service.PhotonPUN {

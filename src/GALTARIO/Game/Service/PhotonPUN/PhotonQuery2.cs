@@ -8,7 +8,6 @@ using UnityEngine;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Service.PhotonPUN {
@@ -48,7 +47,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			if (null != _callbackAction) {throw new NotSupportedException("callback in use");}
 			PlayerPrefs.DeleteKey("PUNCloudBestRegion");                // clear region code - forces me to hardcode region code in Photon server setting
 
-			var settings = GameConfig.NetworkGame;
+			var settings = Storage.GameConfig.NetworkGame;
 			var appId = settings.AppID;
 			var gameVersion = settings.PhotonGameVersion;
 

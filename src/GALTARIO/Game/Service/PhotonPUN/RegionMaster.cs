@@ -7,7 +7,6 @@ using UnityEngine;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Service.PhotonPUN {
@@ -53,7 +52,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			if (null != _onConnectedToMaster) {throw new NotSupportedException("callback in use");}
 			PlayerPrefs.DeleteKey("PUNCloudBestRegion");                // clear region code - forces me to hardcode region code in Photon server setting
 
-			var settings = GameConfig.NetworkGame;
+			var settings = Storage.GameConfig.NetworkGame;
 			var appId = settings.AppID;
 			var gameVersion = settings.PhotonGameVersion;
 
@@ -81,7 +80,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			if (PhotonNetwork.connectionStateDetailed != PeerState.PeerCreated) {throw new InvalidOperationException("invalid state: " + PhotonNetwork.connectionStateDetailed);}
 			if (null != _onConnectedToMaster) {throw new NotSupportedException("callback in use");}
 	
-			var settings = GameConfig.NetworkGame;
+			var settings = Storage.GameConfig.NetworkGame;
 			var appId = settings.AppID;
 			var gameVersion = settings.PhotonGameVersion;
 
@@ -128,7 +127,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			if (null != _onConnectedToMaster) {throw new NotSupportedException("callback in use");}
 			PlayerPrefs.DeleteKey("PUNCloudBestRegion");                // clear region code - forces me to hardcode region code in Photon server setting
 
-			var settings = GameConfig.NetworkGame;
+			var settings = Storage.GameConfig.NetworkGame;
 			var appId = settings.AppID;
 			var gameVersion = settings.PhotonGameVersion;
 

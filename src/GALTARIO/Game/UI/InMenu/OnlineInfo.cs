@@ -7,7 +7,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Common.Unity;
 using UnityEngine.UI;
 

@@ -26,6 +26,7 @@ namespace GALTARIO.Game.UI.Template
             // Each button is optional, and an unassigned one is skipped.
             if (PilotButton != null)
             {
+                PilotButton.onClick.RemoveAllListeners();
                 // The collection is read inside the handler, so the list shows storage as it is at
                 // click time, not as it was when Render ran.
                 PilotButton.onClick.AddListener(() =>
@@ -37,6 +38,7 @@ namespace GALTARIO.Game.UI.Template
 
             if (SuitsButton != null)
             {
+                SuitsButton.onClick.RemoveAllListeners();
                 SuitsButton.onClick.AddListener(() =>
                 {
                     UnitySingleton<WindowManager>.Instance.ShowWindowWithContext(Common.Model.ID.Windows.ListSuits,
@@ -46,6 +48,7 @@ namespace GALTARIO.Game.UI.Template
 
             if (WeaponsButton != null)
             {
+                WeaponsButton.onClick.RemoveAllListeners();
                 WeaponsButton.onClick.AddListener(() =>
                 {
                     UnitySingleton<WindowManager>.Instance.ShowWindowWithContext(Common.Model.ID.Windows.ListWeapons,

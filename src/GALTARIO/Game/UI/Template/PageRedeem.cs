@@ -8,7 +8,6 @@ using GALTARIO.Common.Service;
 using GALTARIO.Common.UI;
 using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
-using GALTARIO.Game.Gear;
 using GALTARIO.Game.Model;
 
 
@@ -62,6 +61,9 @@ namespace GALTARIO.Game.UI.Template
             _waitIcon.gameObject.SetActive(false);
             _message.gameObject.SetActive(false);
 
+            // Render runs again on each later show: the old listeners go first, so one click posts once.
+            _submitButton.onClick.RemoveListener(Redeem);
+            _input.onValueChange.RemoveListener(OnCodeChange);
             _submitButton.onClick.AddListener(Redeem);
             _input.onValueChange.AddListener(OnCodeChange); 
         }

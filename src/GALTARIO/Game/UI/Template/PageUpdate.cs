@@ -5,7 +5,6 @@ using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
 using UnityEngine.UI;
 using GALTARIO.Game.Model;
-using GALTARIO.Game.Model.PlayerCharacter;
 using GALTARIO.Common.Model;
 
 namespace GALTARIO.Game.UI.Template

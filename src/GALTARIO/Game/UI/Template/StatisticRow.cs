@@ -30,7 +30,7 @@ namespace GALTARIO.Game.UI.Template
 		{
 			this._stat = this.transform.FindChild("StatValue").GetComponent<SmartLabel>();
 			this._bonusStat = this.transform.FindChild("StatBonus").GetComponent<Text>();
-			this.UpdateView();
+			base.Render();
 		}
 
 		/// <summary>

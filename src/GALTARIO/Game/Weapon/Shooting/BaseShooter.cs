@@ -5,7 +5,6 @@ using UnityEngine;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Skill;
-using GALTARIO.Game.Timer;
 using GALTARIO.Util;
 
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -183,6 +182,22 @@ namespace GALTARIO.Game.Weapon.Shooting
 		public virtual void ResetStateChanged()
 		{
 
+		}
+
+		/// <summary>
+		/// Rounds ready to fire.
+		/// </summary>
+		public virtual int getShootingPotential()
+		{
+			return shooterState.currentAmmoCount;
+		}
+
+		/// <summary>
+		/// Rounds the running reload brings.
+		/// </summary>
+		public virtual int getReloadAmount()
+		{
+			return 0;
 		}
 
 		public virtual void ResetState(object c)

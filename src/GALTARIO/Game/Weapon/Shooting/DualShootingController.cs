@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GALTARIO.Global;
 using GALTARIO.Game.Weapon.Shooting;
 using GALTARIO.Util;
 using GALTARIO.Game.Actor;

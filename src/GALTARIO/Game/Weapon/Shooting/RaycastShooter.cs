@@ -320,6 +320,17 @@ namespace GALTARIO.Game.Weapon.Shooting {
         }
 
         /// <summary>
+        /// A one-round clip counts its spare clips, as the in-world ammo counter shows them.
+        /// </summary>
+        public override int getShootingPotential() {
+            return weapon.clipCapacity == 1 ? shooterState.currentClipCount : shooterState.currentAmmoCount;
+        }
+
+        public override int getReloadAmount() {
+            return weapon.clipCapacity == 1 ? shooterState.currentClipCount : weapon.clipCapacity;
+        }
+
+        /// <summary>
         /// Refills the loaded magazine without touching the spare count.
         /// </summary>
         public override void Resurrect() {

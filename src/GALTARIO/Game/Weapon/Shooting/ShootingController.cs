@@ -2,6 +2,7 @@
 
 using UnityEngine;
 using GALTARIO.Common.Unity;
+using GALTARIO.Game.Actor;
 
 #endregion
 
@@ -23,6 +24,14 @@ namespace GALTARIO.Game.Weapon.Shooting
         public virtual float GetTargetDistance()
         {
             return 0;
+        }
+
+        /// <summary>
+        /// The actor the fire decision is aimed at; input-driven controllers know of none.
+        /// </summary>
+        public virtual BaseActor CurrentTarget()
+        {
+            return null;
         }
 
         /// <summary>

@@ -21,6 +21,11 @@ namespace GALTARIO.Game.Weapon.Shooting
             return sensor.TargetDistance;
         }
 
+        public override GALTARIO.Game.Actor.BaseActor CurrentTarget()
+        {
+            return sensor != null && sensor.IsRrayHit ? sensor.CurrentActor : null;
+        }
+
         /// <summary>
         /// Fire is "pressed" exactly when CanShoot is true, so no player input is involved.
         /// </summary>

@@ -6,6 +6,7 @@ using GALTARIO.Util;
 
 namespace GALTARIO.Game.Weapon.Shooting
 {
+	using Animation = UnityEngine.Animation;
 	[Serializable]
 	public class WeaponEffects
 	{

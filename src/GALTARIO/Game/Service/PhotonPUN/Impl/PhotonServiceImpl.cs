@@ -6,7 +6,7 @@ using UnityEngine;
 
 using ExitGames.Client.Photon;
 
-using GALTARIO.Game.Model.Storage;
+using static GALTARIO.Game.Model.Storage;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Service.PhotonPUN.Impl {
@@ -52,8 +52,8 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 		           PhotonNetwork.room == null ? string.Empty : PhotonNetwork.room.name,
 		           PhotonNetwork.offlineMode);
 		
-		// NA means no state has been set yet; any state set before Start is kept.
-		if (networkGameState == NetworkGameState.NA) {
+		// UNINITIALIZED means no state has been set yet; any state set before Start is kept.
+		if (networkGameState == NetworkGameState.UNINITIALIZED) {
 			SET_STATE(NetworkGameState.IDLE);
 		}
 	}
@@ -163,7 +163,15 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 				// triggers OnJoinedLobby, which starts the room search.
 				PhotonNetwork.automaticallySyncScene = true;
 				PhotonNetwork.autoJoinLobby = true;
-				PhotonNetwork.ConnectUsingSettings(GameConfig.NetworkGame.PhotonGameVersion);
+				// The region the player chose, or the best one pinged so far; with neither, the settings decide.
+				Region best = GameConfig.GetInfo().ChooseBestRegion ? GALTARIO.Common.Unity.PingUtility.GetBestRegion() : null;
+				CloudRegionCode region = best != null ? best.Code : GameConfig.GetInfo().PreferredRegion;
+				if (region == CloudRegionCode.none) {
+					PhotonNetwork.ConnectUsingSettings(GameConfig.NetworkGame.PhotonGameVersion);
+				} else {
+					PhotonNetwork.networkingPeer.SetApp(GameConfig.NetworkGame.AppID, GameConfig.NetworkGame.PhotonGameVersion);
+					PhotonNetwork.networkingPeer.ConnectToRegionMaster(region);
+				}
 			}
 		}
 	}
@@ -383,8 +391,8 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 	}
 	
 	private void _onPhotonEnterRoomFailed(object[] codeAndMsg) {
-		// Failures outside a join attempt, or with no error code, are ignored. Any other code
-		// leaves the state at JOINING_GAME with no retry.
+		// Failures outside a join attempt, or with no error code, are ignored. A room that is gone,
+		// closed or full by the time it is joined restarts the search like the two codes below.
 		if (networkGameState == NetworkGameState.JOINING_GAME && codeAndMsg.Length > 0) {
 			int errCode;
 			if (!int.TryParse(codeAndMsg[0].ToString(), out errCode)) {
@@ -399,6 +407,9 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 					break;
 					
 				case ErrorCode.GameIdAlreadyExists:
+				case ErrorCode.GameDoesNotExist:
+				case ErrorCode.GameClosed:
+				case ErrorCode.GameFull:
 					findAndJoinFreeRoom();
 					break;
 			}

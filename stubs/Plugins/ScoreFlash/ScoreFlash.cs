@@ -1,0 +1,81 @@
+// Stand-in for the ScoreFlash plug-in: the ScoreFlash component (keeps and logs the messages pushed to it), ScoreMessage, ScoreFlashFollow3D.
+using System.Collections.Generic;
+using NarayanaGames.ScoreFlashComponent;
+using UnityEngine;
+
+namespace NarayanaGames.ScoreFlashComponent
+{
+    public class ScoreMessage
+    {
+        public object Message;
+        public Color Color = Color.white;
+        public int MessageQueueID;
+        public Vector3 Position;
+        public bool IsWorld;
+        public ScoreFlashFollow3D Follow;
+        public float CreatedAt;
+
+        public string Text { get { return Message == null ? "" : Message.ToString(); } }
+        public override string ToString() { return Text; }
+    }
+
+    public class ScoreFlashFollow3D : MonoBehaviour
+    {
+    }
+}
+
+public class ScoreFlash : MonoBehaviour, IScoreFlash
+{
+    private static ScoreFlash instance;
+    public static IScoreFlash Instance { get { return instance; } }
+
+    public const int Kept = 20;
+    public readonly List<ScoreMessage> Messages = new List<ScoreMessage>();
+
+    void Awake()
+    {
+        if (instance == null) instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this) instance = null;
+    }
+
+    public void Cleanup()
+    {
+        Messages.Clear();
+    }
+
+    private ScoreMessage Push(object message, Color color, int queue, Vector3 position, bool world, ScoreFlashFollow3D follow)
+    {
+        var m = new ScoreMessage { Message = message, Color = color, MessageQueueID = queue, Position = position, IsWorld = world, Follow = follow, CreatedAt = Time.time };
+        Messages.Add(m);
+        if (Messages.Count > Kept) Messages.RemoveAt(0);
+        Debug.Log("ScoreFlash: " + m.Text);
+        return m;
+    }
+
+    public ScoreMessage PushLocal(object message) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
+    public ScoreMessage PushLocal(object message, Color color) { return Push(message, color, 0, Vector3.zero, false, null); }
+    public ScoreMessage PushLocal(object message, GUIStyle style) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
+    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
+    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, Vector3.zero, false, null); }
+    public ScoreMessage PushLocal(object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, Vector3.zero, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message) { return Push(message, Color.white, 0, screenPosition, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color) { return Push(message, color, 0, screenPosition, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style) { return Push(message, Color.white, 0, screenPosition, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, screenPosition, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, screenPosition, false, null); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, screenPosition, false, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message) { return Push(message, Color.white, 0, worldPosition, true, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color) { return Push(message, color, 0, worldPosition, true, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style) { return Push(message, Color.white, 0, worldPosition, true, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, worldPosition, true, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, worldPosition, true, null); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, worldPosition, true, null); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, Color color) { return Push(message, color, 0, follow3D.transform.position, true, follow3D); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
+}

@@ -1,0 +1,197 @@
+// J23 (the older single-player kit in the DemoLevel01 scene), J24 (the demo garage) and J25 (TestSecureHTTP).
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Game")]
+	public class EvdefenTests
+	{
+		const string Dialog = "Hud/Windows/ModalDialog/";
+		readonly ApiServerFixture api;
+
+		public EvdefenTests(ApiServerFixture api) { this.api = api; }
+
+		GameObject StartLevel()
+		{
+			Harness.Fresh(api.Url);
+			Host.Start("DemoLevel01");
+			Host.Step();
+			return Host.Find("Player");
+		}
+
+		[Fact]
+		public void AnEnemyMechClosesIn_HoldsItsRange_AimsItsTurretAndWantsToFire()
+		{
+			GameObject player = StartLevel();
+			GameObject enemy = Host.Find("EnemyMech");
+			var ai = enemy.GetComponent<MechNavmeshAi>();
+			var fire = enemy.GetComponent<MechFireController>();
+			Assert.False(enemy.GetComponent<MechPlayerDetector>().isTargetVisible);
+
+			Host.Wait(6);
+			float held = Vector3.Distance(enemy.transform.position, player.transform.position);
+			Assert.InRange(held, ai.minimumDistance + 1, ai.maximumDistance);
+			Assert.False(ai.moving);
+			Assert.True(enemy.GetComponent<MechPlayerDetector>().isTargetVisible);
+			Assert.True(enemy.GetComponent<MechLookAtControl>().IsTargetOnRange);
+			Assert.False(fire.IsFirePressed()); // the first sighting waits a second
+			Host.Wait(1.1f);
+			Assert.True(fire.IsFirePressed());
+			Assert.False(fire.IsFireReleased());
+
+			// Too close: it backs off to its minimum distance; far away: it comes back into range.
+			player.transform.position = enemy.transform.position + new Vector3(2, 0, 0);
+			Host.Wait(4);
+			Assert.True(ai.fleeing);
+			Assert.InRange(Vector3.Distance(enemy.transform.position, player.transform.position), ai.minimumDistance, ai.maximumDistance + 1);
+			player.transform.position = new Vector3(0, 0, -20);
+			Host.Wait(8);
+			Assert.InRange(Vector3.Distance(enemy.transform.position, player.transform.position), ai.minimumDistance + 1, ai.maximumDistance);
+		}
+
+		[Fact]
+		public void HealthTakesDamage_HealsOverTime_DiesAndResurrects()
+		{
+			GameObject player = StartLevel();
+			GameObject enemy = Host.Find("EnemyMech");
+			var health = player.GetComponent<Health>();
+			health.ChangeHealth(-30);
+			Assert.Equal(70, health.CurrentHealth);
+			health.HealOverTime(0.2f, 2f); // 10 a second for 2 s
+			Host.Wait(1);
+			Assert.InRange(health.CurrentHealth, 79, 81);
+			Host.Wait(3);
+			Assert.Equal(90, health.CurrentHealth);
+
+			health.ChangeHealth(-95);
+			Host.Step();
+			Assert.False(player.activeSelf);
+			Assert.False(enemy.activeSelf); // enemies wait while the player is dead
+			Assert.True(Host.Click("Hud/Respawn"));
+			Host.Step();
+			Assert.True(player.activeSelf);
+			Assert.Equal(100, health.CurrentHealth);
+			Assert.True(enemy.activeSelf);
+
+			enemy.GetComponent<Health>().ChangeHealth(-100);
+			Host.Step();
+			Assert.Null(Host.Find("EnemyMech"));
+		}
+
+		[Fact]
+		public void SpawnPointsSpawnEnemiesAsThePlayerNears_UpToTheirLimits()
+		{
+			GameObject player = StartLevel();
+			Host.Wait(2);
+			Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"));
+
+			player.transform.position = new Vector3(20, 0, 0);
+			Host.Wait(1);
+			Transform spawned = Host.Find("SpawnedObjects").transform;
+			Assert.Equal(2, spawned.childCount); // one from each point: three alive is the cap
+			Host.Wait(4);
+			Assert.Equal(2, spawned.childCount);
+
+			// A kill frees a place: only the north point (two in all) has one left to give.
+			for (int kill = 0; kill < 2; kill++)
+			{
+				spawned.GetChild(0).GetComponent<Health>().ChangeHealth(-100);
+				Host.Wait(4);
+			}
+			Assert.Equal(1, spawned.childCount);
+			Assert.True(spawned.GetChild(0).GetComponent<MechNavmeshAi>().turret.IsChildOf(spawned.GetChild(0)));
+		}
+
+		[Fact]
+		public void TheTriggerDialogPausesTheGame_OkCallsBackOnce()
+		{
+			GameObject player = StartLevel();
+			int gold = GameResources.Gold;
+			player.transform.position = new Vector3(0, 0, -10);
+			Host.Wait(0.5f);
+			var ui = Host.Describe();
+			Assert.Contains(Dialog + "Question: Text \"Supply cache found. Take it?\"", ui);
+			Assert.Contains(Dialog + "Content/DialogContent(Clone): Text \"100 gold\"", ui);
+			Assert.Null(Resources.Load<GameObject>("Evdefen/DialogContent").transform.parent); // a copy is shown
+			Assert.Equal(0f, Time.timeScale);
+
+			Assert.True(Host.Click(Dialog + "Ok"));
+			Host.Wait(0.5f);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(gold + 100, GameResources.Gold);
+			Assert.Contains("Hud/Resources/Gold: Text \"" + (gold + 100).ToString("### ### ##0") + "\"", Host.Describe());
+			Assert.DoesNotContain(Host.Describe(), l => l.StartsWith(Dialog));
+
+			// A one-time trigger: walking out and in again opens nothing.
+			player.transform.position = Vector3.zero;
+			Host.Wait(0.5f);
+			player.transform.position = new Vector3(0, 0, -10);
+			Host.Wait(0.5f);
+			Assert.DoesNotContain(Host.Describe(), l => l.StartsWith(Dialog));
+			Assert.Equal(gold + 100, GameResources.Gold);
+		}
+
+		[Fact]
+		public void TheGarageResearchesAndBuysAWeapon_ThenStartsTheLevelWithTheChosenKit()
+		{
+			Harness.Fresh(api.Url);
+			DemoUIManager.SelectedMech = null; DemoUIManager.SelectedPilot = null; DemoUIManager.SelectedSuit = null;
+			DemoUIManager.SelectedWeaponLeft = DemoUIManager.SelectedWeaponRight = DemoUIManager.SelectedWeaponPilot = null;
+			DemoUIManager.WeaponNumberContext = 0;
+			int gold = GameResources.Gold, tech = GameResources.Tech;
+			Object.Instantiate(Resources.Load<GameObject>("Demo/Garage")).name = "Garage";
+			Host.Step();
+			const string h = "Garage/Windows/Hangar/", w = "Garage/Windows/Weapons/";
+			foreach (string b in new[] { "SuitHeavy/Use", "SuitHeavy/Skill", "Skills/Regeneration/Assign", "Next" })
+				Click(h + b);
+			Click(w + "Slots/Slot1");
+			Assert.Contains(w + "Name: Text \"Laser\"", Host.Describe());
+			Click(w + "Purchase"); // not researched yet: nothing is bought
+			Assert.Equal(gold, GameResources.Gold);
+			Click(w + "Research");
+			Click(w + "Purchase");
+			Click(w + "UseRight");
+			Assert.Equal(tech - 400, GameResources.Tech);
+			Assert.Equal(gold - 250, GameResources.Gold);
+			var ui = Host.Describe();
+			Assert.Contains(w + "Purchase/Label: Text \"Purchased\"", ui);
+			Assert.Contains("Garage/Resources/Gold: Text \"" + (gold - 250).ToString("### ### ##0") + "\"", ui);
+
+			Click(w + "Next");
+			Click("Garage/Windows/Setup/Next");
+			Assert.Contains("Garage/Windows/Overview/Info: Text \"Vehicle:\\nSentinel\\nWeapon Left:\\nVulcan\\nWeapon Right:\\nLaser"
+				+ "\\nPilot:\\nAria\\nSuit:\\nHeavy suit\"", Host.Describe());
+			Click("Garage/Windows/Overview/Start");
+			Assert.Equal("DemoLevel01", Application.loadedLevelName);
+
+			// The suit's Regeneration skill is on the level's HUD and heals the player.
+			Host.Step();
+			var health = Host.Find("Player").GetComponent<Health>();
+			health.ChangeHealth(-50);
+			Assert.DoesNotContain("Hud/Skills/Mech: Button", Host.Describe());
+			Click("Hud/Skills/Suit");
+			Host.Wait(5);
+			Assert.Equal(90, health.CurrentHealth);
+		}
+
+		[Fact]
+		public void TestSecureHttpRunsItsRequestsAgainstTheServer()
+		{
+			Harness.Fresh(api.Url);
+			GameObject tool = Object.Instantiate(Resources.Load<GameObject>("Tools/TestSecureHTTP"));
+			Host.Wait(1);
+			string panel = tool.transform.Find("Panel").GetComponent<Text>().text;
+			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 0" })
+				Assert.Contains(line, panel);
+		}
+
+		static void Click(string path)
+		{
+			Host.Click(path);
+			Host.Step();
+		}
+	}
+}
