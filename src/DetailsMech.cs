@@ -84,6 +84,12 @@ public class DetailsMech : UITemplate {
 		UIRoot.OnLanguageChange -= ForceUpdateView;
 		UIRoot.OnLanguageChange += ForceUpdateView;
 	}
+
+	// The language event is static, so a destroyed screen has to leave it.
+	void OnDestroy ()
+	{
+		UIRoot.OnLanguageChange -= ForceUpdateView;
+	}
  
  	//These are useless here...
 	public override void SetMultiContext (GALTARIO.Common.Model.IModel[] context)

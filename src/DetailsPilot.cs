@@ -54,6 +54,11 @@ public class DetailsPilot : UITemplate {
         UIRoot.OnLanguageChange += ForceUpdateView;
     }
 
+    // The language event is static, so a destroyed screen has to leave it.
+    private void OnDestroy() {
+        UIRoot.OnLanguageChange -= ForceUpdateView;
+    }
+
     public override void SetMultiContext(IModel[] context) {
     }
 

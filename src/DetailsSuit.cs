@@ -58,6 +58,11 @@ public class DetailsSuit : UITemplate {
         UIRoot.OnLanguageChange += ForceUpdateView;
     }
 
+    // The language event is static, so a destroyed screen has to leave it.
+    private void OnDestroy() {
+        UIRoot.OnLanguageChange -= ForceUpdateView;
+    }
+
     /// <summary>
     /// Unlike UpdateView, this rebuilds even for the same suit so every localized label is
     /// regenerated.

@@ -73,6 +73,11 @@ public class DetailsWeapon : UITemplate {
         UIRoot.OnLanguageChange += ForceUpdateView;
     }
 
+    // The language event is static, so a destroyed screen has to leave it.
+    private void OnDestroy() {
+        UIRoot.OnLanguageChange -= ForceUpdateView;
+    }
+
     /// <summary>
     /// Hides the scene model whenever the panel is disabled so it does not stay visible behind
     /// other windows.

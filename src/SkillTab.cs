@@ -52,6 +52,12 @@ public class SkillTab : UITemplate
 		UIRoot.OnLanguageChange += this.ForceUpdateView;
 	}
 
+	// The language event is static, so a destroyed tab has to leave it.
+	private void OnDestroy()
+	{
+		UIRoot.OnLanguageChange -= this.ForceUpdateView;
+	}
+
 	private void ForceUpdateView()
 	{
 		// Rebuilding from the stored skills recreates every button, so selection returns to the

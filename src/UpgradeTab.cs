@@ -87,6 +87,12 @@ public class UpgradeTab : UITemplate
 		UIRoot.OnLanguageChange += this.Localize;
 	}
 
+	// The language event is static, so a destroyed tab has to leave it.
+	private void OnDestroy()
+	{
+		UIRoot.OnLanguageChange -= this.Localize;
+	}
+
 	public override void UpdateView()
 	{
 		this.OnUpgradeClick(this._currentSelection);

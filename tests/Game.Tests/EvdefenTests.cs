@@ -9,7 +9,7 @@ namespace Game.Tests
 	[Collection("Game")]
 	public class EvdefenTests
 	{
-		const string Dialog = "Hud/Windows/ModalDialog/";
+		const string Dialog = "Canvas/Windows/ModalDialog/";
 		readonly ApiServerFixture api;
 
 		public EvdefenTests(ApiServerFixture api) { this.api = api; }
@@ -70,7 +70,7 @@ namespace Game.Tests
 			Host.Step();
 			Assert.False(player.activeSelf);
 			Assert.False(enemy.activeSelf); // enemies wait while the player is dead
-			Assert.True(Host.Click("Hud/Respawn"));
+			Assert.True(Host.Click("Canvas/Respawn"));
 			Host.Step();
 			Assert.True(player.activeSelf);
 			Assert.Equal(100, health.CurrentHealth);
@@ -122,7 +122,7 @@ namespace Game.Tests
 			Host.Wait(0.5f);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(gold + 100, GameResources.Gold);
-			Assert.Contains("Hud/Resources/Gold: Text \"" + (gold + 100).ToString("### ### ##0") + "\"", Host.Describe());
+			Assert.Contains("Canvas/Resources/Gold: Text \"" + (gold + 100).ToString("### ### ##0") + "\"", Host.Describe());
 			Assert.DoesNotContain(Host.Describe(), l => l.StartsWith(Dialog));
 
 			// A one-time trigger: walking out and in again opens nothing.
@@ -171,8 +171,8 @@ namespace Game.Tests
 			Host.Step();
 			var health = Host.Find("Player").GetComponent<Health>();
 			health.ChangeHealth(-50);
-			Assert.DoesNotContain("Hud/Skills/Mech: Button", Host.Describe());
-			Click("Hud/Skills/Suit");
+			Assert.DoesNotContain("Canvas/Skills/Mech: Button", Host.Describe());
+			Click("Canvas/Skills/Suit");
 			Host.Wait(5);
 			Assert.Equal(90, health.CurrentHealth);
 		}
@@ -184,7 +184,7 @@ namespace Game.Tests
 			GameObject tool = Object.Instantiate(Resources.Load<GameObject>("Tools/TestSecureHTTP"));
 			Host.Wait(1);
 			string panel = tool.transform.Find("Panel").GetComponent<Text>().text;
-			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 0" })
+			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 0", "*** Test SECURE GET : success!", "*** Test SECURE POST : success!" })
 				Assert.Contains(line, panel);
 		}
 

@@ -97,7 +97,8 @@ public static class PhotonNetwork
         Later(() =>
         {
             if (state != via) return;
-            if (region != null && region != LocalRegion) { Drop(); Send("OnFailedToConnectToPhoton", DisconnectCause.InvalidRegion); return; }
+            // As PUN: a connect that fails is followed by the disconnect callback.
+            if (region != null && region != LocalRegion) { Drop(); Send("OnFailedToConnectToPhoton", DisconnectCause.InvalidRegion); Send("OnDisconnectedFromPhoton"); return; }
             networkingPeer.AvailableRegions = new List<Region> { new Region { Code = LocalRegion, HostAndPort = MasterAddress } };
             networkingPeer.CloudRegion = LocalRegion;
             networkingPeer.ServerAddress = MasterAddress;

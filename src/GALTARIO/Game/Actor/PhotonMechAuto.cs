@@ -597,8 +597,7 @@ namespace GALTARIO.Game.Actor
 				if (curTrackDelta > minTrackDelta)
 				{
 					prevPlayerPos = myTargetTransform.position;
-					// The result is discarded, so the agent keeps its current flee destination.
-					calculateFLeePosition ();
+					setDestination (calculateFLeePosition ());
 					return;
 				}
 			}
@@ -608,7 +607,7 @@ namespace GALTARIO.Game.Actor
 			if (distToFleeingPos < Mathf.Max (navMeshAgent.radius, minTrackDelta))
 			{
 				prevPlayerPos = myTargetTransform.position;
-				calculateFLeePosition ();
+				setDestination (calculateFLeePosition ());
 				return;
 			}
 		}

@@ -53,7 +53,6 @@ namespace GALTARIO.Game.Navigation
 				}
 				else if (moveState != MoveState.Stopped)
 				{
-					moveState = MoveState.Stopped;
 				}
 			}
 		}

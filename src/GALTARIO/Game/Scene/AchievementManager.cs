@@ -100,6 +100,14 @@ namespace GALTARIO.Game.Scene
 			{
 				baseService.UnregisterRunStateListener(OnServiceStateChanged);
 			}
+			// The client outlives the scene: a destroyed manager must no longer answer its events.
+			if (achievementClient != null)
+			{
+				achievementClient.OnProgressSuccess -= OnProgressSuccess;
+				achievementClient.OnProgressError -= OnProgressError;
+				achievementClient.OnUnlock -= OnUnlock;
+				achievementClient.OnReveal -= OnReveal;
+			}
 
 			base.OnDestroy();
 		}
@@ -139,8 +147,8 @@ namespace GALTARIO.Game.Scene
 				return null;
 			}
 
-			// Client event handlers are added on each fetch and never removed here, so each
-			// running transition adds another subscription.
+			// Client event handlers are added on each fetch, so each running transition adds
+			// another subscription; OnDestroy removes them from the current client.
 			AchievementClient client = impl.GetAchievementClient();
 			if (client != null)
 			{

@@ -21,8 +21,8 @@ namespace GALTARIO.Game.Scene {
 		}
 
 		/// <summary>
-		/// Picks a random bot id; an empty list or an unassigned id reports null straight away
-		/// without waiting.
+		/// Picks a random bot id; an empty list reports null straight away, an unassigned id after
+		/// the wait a bot would take.
 		/// </summary>
 		public void CreateNetBotFor(int tier, Action<PhotonMechAuto> autoMechCreated) {
 
@@ -33,7 +33,7 @@ namespace GALTARIO.Game.Scene {
 				logger.Log("createNetBot {0} netBotId[{1}]={2}", this, randomId, netBotId);
 				if (netBotId.IsUnassinged) {
 					if (autoMechCreated != null) {
-						autoMechCreated(null);
+						StartCoroutine(reportNoNetBot(autoMechCreated));
 					}
 				}
 				else {
@@ -71,6 +71,11 @@ namespace GALTARIO.Game.Scene {
 			else {
 				logger.Log("createNetBot {0} NOT_IN_ROOM prefab={1} time={2}", this, data.prefabName, Time.time);
 			}
+		}
+
+		private IEnumerator reportNoNetBot(Action<PhotonMechAuto> autoMechCreated) {
+			yield return new WaitForSeconds(GameConfig.Room1.respawnNetbotWaitTimeSecondsN);
+			autoMechCreated(null);
 		}
 
 		private System.Collections.IEnumerator returnAutoMech(GameObject netBot, Action<PhotonMechAuto> autoMechCreated) {

@@ -710,7 +710,7 @@ namespace GALTARIO.Game.SpawnPoint
                     actor.startPlaying();
                 }
 
-                if (actor.isLocal == false && ServiceLocator.Record != null && LocalSettings.GetInfo().RecordReplayEnabled == true)
+                if (actor.isLocal && !actor.isNetbot && ServiceLocator.Record != null && LocalSettings.GetInfo().RecordReplayEnabled == true)
                 {
                     logger.Log("**** Everyplay Start @{0} actor={1}", this, actor);
                     ServiceLocator.Record.StartRecording();

@@ -79,6 +79,7 @@ namespace EVDEFEN.Common.UI.Radar
 	            {
 	                _indicatorUI.gameObject.SetActive(false);
 	            }
+	            _arrowUI.gameObject.SetActive(false);
 	            return;
 	        }
 
@@ -109,6 +110,7 @@ namespace EVDEFEN.Common.UI.Radar
 	        if (target == null)
 	        {
 				_indicatorUI.gameObject.SetActive(false);
+	            _arrowUI.gameObject.SetActive(false);
 	            return;
 	        }
 

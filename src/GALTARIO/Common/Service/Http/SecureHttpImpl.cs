@@ -17,6 +17,7 @@ namespace GALTARIO.Common.Service.Http
 
 		private bool _initialized;
 		private bool _isSecured;
+		private bool _handshaking;
 
 		public SecureHttpImpl() : base()
 		{
@@ -173,6 +174,13 @@ namespace GALTARIO.Common.Service.Http
 		
 		private void BeginHandshake()
 		{
+			// Requests made while a handshake is under way wait for it instead of starting another.
+			if (_handshaking)
+			{
+				return;
+			}
+			_handshaking = true;
+
 			String getCertificateUri = GameConfig.ApiServerAddress + "get_certificate";
 			
 			Dictionary<string , string> postData = new Dictionary<string , string> ();
@@ -180,7 +188,7 @@ namespace GALTARIO.Common.Service.Http
 			postData.Add ("package", GameConfig.BundleIdentifier);
 			postData.Add ("version", GameConfig.GameVersion);
 			
-			base.Post(getCertificateUri, postData, GotCertificate, _onHandshakeFail);
+			base.Post(getCertificateUri, postData, GotCertificate, FailHandshake);
 		}
 		
 		private void GotCertificate(object rawData, Dictionary<string , string> headers)
@@ -196,10 +204,7 @@ namespace GALTARIO.Common.Service.Http
 			{
 				Debug.LogError("CryptoHelper.LoadCertificate didn't load correctly");
 				
-				if (_onHandshakeFail != null)
-				{
-					_onHandshakeFail(-1, null);
-				}
+				FailHandshake(-1, null);
 			}
 		}
 		
@@ -224,7 +229,7 @@ namespace GALTARIO.Common.Service.Http
 			postData.Add ("package", GameConfig.BundleIdentifier);
 			postData.Add ("version", GameConfig.GameVersion);
 			
-			base.Post(setAesKeyUri, postData, Finalize, _onHandshakeFail);
+			base.Post(setAesKeyUri, postData, Finalize, FailHandshake);
 		}
 		
 		private void Finalize(object rawData, Dictionary<string , string> headers)
@@ -234,6 +239,7 @@ namespace GALTARIO.Common.Service.Http
 			string decryptedRspInfo = CryptoHelper.DecryptAES(encryptedRspInfo);
 			string receivedHash = CryptoHelper.UnShiftString(decryptedRspInfo, _randomRotation);
 			
+			_handshaking = false;
 			if (receivedHash.Equals(_randomString))
 			{
 				_isSecured = true;
@@ -247,10 +253,21 @@ namespace GALTARIO.Common.Service.Http
 			{
 				_isSecured = false;
 				
-				if (_onHandshakeFail != null)
-				{
-					_onHandshakeFail(-1, null);
-				}
+				FailHandshake(-1, null);
+			}
+		}
+
+		// Every request waiting on the handshake hears the failure once; the next request starts anew.
+		private void FailHandshake(int status, Dictionary<string, string> headers)
+		{
+			ErrorCallback fail = _onHandshakeFail;
+			_onHandshakeCompleted = null;
+			_onHandshakeFail = null;
+			_handshaking = false;
+			
+			if (fail != null)
+			{
+				fail(status, headers);
 			}
 		}
 	}

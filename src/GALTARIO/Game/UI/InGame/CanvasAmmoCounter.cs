@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GALTARIO.Game.Weapon.Shooting;
 using GALTARIO.Game.Weapon;
+using GALTARIO.Common.InputSystem;
 
 namespace GALTARIO.Game.UI.InGame {
     public class CanvasAmmoCounter : MonoBehaviour {
@@ -27,6 +28,10 @@ namespace GALTARIO.Game.UI.InGame {
         void Update() {
 			if (_shooter == null) {
 				return;
+			}
+			// The reload key does what a click on the counter does.
+			if (GALTARIOInput.GetButtonDown(VirtualKey.AMMO)) {
+				_shooter.Reload();
 			}
 
             AmmoCount.text = _shooter.getShootingPotential().ToString();

@@ -16,6 +16,7 @@ namespace GALTARIO.Game.UI.InGame
         public SkillButtonType Type;
         public Image Progress;  // optional: fill of the effect or cooldown time left
         public Text TimeLabel;  // optional: whole seconds left
+        public Text NameLabel;  // optional: the skill's name
 
         private Button _button;
         private SkillManager _skillManager;
@@ -69,6 +70,7 @@ namespace GALTARIO.Game.UI.InGame
             }
 
             logger.Log("OnSkillManager {0} {1} skill={2}", gameObject.name, Type, _skill.Id);
+            if (NameLabel != null) NameLabel.text = Localization.Get(_skill.SkillName);
             // The manager refuses a skill it holds already, so a second activation keeps the running timers.
             _skillManager.AddSkill(_skill, _events);
             _button.interactable = true;

@@ -179,9 +179,9 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 	public void LeaveGame() {
 		logger.Log("LeaveGame status={0} offlineMode={1}", GetStatusText(), PhotonNetwork.offlineMode);
 		// State becomes LEAVING_GAME even when not connected; the IDLE reset only comes from a
-		// disconnect or master callback.
+		// disconnect or master callback. A connection still being made is dropped as well.
 		SET_STATE(NetworkGameState.LEAVING_GAME);
-		if (PhotonNetwork.connected) {
+		if (PhotonNetwork.connectionState != ConnectionState.Disconnected) {
 			PhotonNetwork.Disconnect();
 		}
 	}

@@ -1,0 +1,235 @@
+// J8, J9, J18-J22 (gold store, redeem code, achievements, rewarded ads, Facebook, analytics and recording, anti-cheat
+// reports), from the main menu the player reaches, against the billing, ads, sign-in and API server stand-ins.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using GALTARIO.Common.Model;
+using GALTARIO.Common.Service;
+using GALTARIO.Common.Service.Ads;
+using GALTARIO.Common.Service.Store;
+using GALTARIO.Game.Actor;
+using GALTARIO.Game.Debugger;
+using GALTARIO.Game.Model;
+using GALTARIO.Game.Scene;
+using GALTARIO.Game.Service;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Game")]
+	public class ServicesTests
+	{
+		const string Ok = "UI/ModalWindow(Clone)/Body/OkButton", Title = "UI/ModalWindow(Clone)/Body/TitleBar/Title";
+		const string Content = "UI/ModalWindow(Clone)/Body/ContentText", Share = "UI/ShareModalWindow(Clone)/Body/";
+		readonly ApiServerFixture api;
+
+		public ServicesTests(ApiServerFixture api) { this.api = api; }
+
+		static void Click(params string[] paths)
+		{
+			foreach (string p in paths) { Assert.True(Host.Click(p), p); Host.Step(); }
+		}
+
+		// The main menu reached from the boot scene by a player past the tutorial (the boot scene starts the services).
+		void Menu(bool fresh = true)
+		{
+			if (fresh)
+			{
+				Harness.Fresh(api.Url);
+				Host.Start("Boot");
+				PersistentGameFlagsInfo flags = Storage.GameFlags.GetInfo();
+				flags.LanguageSelected = flags.TutorialDone = true;
+				Storage.SaveGame();
+			}
+			Harness.Restart(api.Url);
+			Host.Start("Boot");
+			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu", 10));
+			Host.Step();
+		}
+
+		static bool Enabled(string path) => Host.Find(path).GetComponent<Selectable>().IsInteractable();
+		static ObscuredPersistentWalletInfo Wallet => Storage.Wallet.GetInfo();
+		static int Count(string text) => Regex.Matches(Harness.Log, Regex.Escape(text)).Count;
+
+		[Fact]
+		public void AGoldPurchaseEndsUnpaidInTheErrorModalAndAddsNoGold_OnlyAPaidOneAddsIt()
+		{
+			Match.Menu(api.Url);
+			Click("UI/MenuHome/GoldButton", "UI/MenuGold/Gold600");
+			Assert.Equal("Store error", Match.Text(Title));
+			Assert.Equal("The purchase did not go through (error 1).", Match.Text(Content));
+			Click(Ok);
+			Assert.Equal(100, (int)Wallet.GOLD);
+
+			FieldInfo paid = typeof(OnePF.OpenIAB).GetField("paid", BindingFlags.NonPublic | BindingFlags.Static);
+			paid.SetValue(null, true);
+			try { Click("UI/MenuGold/Gold600"); Host.Step(); }
+			finally { paid.SetValue(null, false); }
+			Assert.Equal("Thank you", Match.Text(Title));
+			Assert.Equal(700, (int)Wallet.GOLD);
+			Assert.Contains("Business:", string.Join("\n", GameAnalyticsSDK.GameAnalytics.Events));
+
+			// The test store asks the server to validate the receipt, which it refuses.
+			var fake = new FakeStore();
+			int status = 0;
+			fake.RegisterPurchaseError((code, message) => status = code);
+			fake.Start();
+			fake.PurchaseProduct(Storage.GetProduct(ID.Products.Gold100));
+			Assert.True(Match.Until(() => status != 0, 5));
+			Assert.Equal(403, status);
+		}
+
+		[Fact]
+		public void AValidCodeUnlocksItsItemsAndSaves_AMalformedOneIsRefusedBeforeAnyRequest_AnUnknownOneByTheServer()
+		{
+			const string input = "UI/MenuRedeem/InputField", redeem = "UI/MenuRedeem/RedeemButton", message = "UI/MenuRedeem/Message";
+			Match.Menu(api.Url);
+			Click("UI/MenuHome/RedeemButton");
+			Assert.True(Host.Type(input, "gift-vec"));
+			Click(redeem);
+			Assert.Equal("The code is not valid", Match.Text(message));
+			Assert.Equal(0, Count("/redeem_code"));
+
+			Host.Type(input, "gift-nocode");
+			Click(redeem);
+			Assert.True(Match.Until(() => Host.Find(message) != null && Match.Text(message) == "The code was refused", 5));
+
+			// Shown again, the page still posts once a click.
+			Click("UI/MenuRedeem/Back", "UI/MenuHome/RedeemButton");
+			Host.Type(input, "gift-seaclw");
+			Click(redeem);
+			Assert.True(Match.Until(() => Host.Find(Ok) != null, 5));
+			Assert.Equal("You unlocked: \nSeaClaw\nDualMinigun 20mm", Match.Text(Content));
+			Assert.Equal(2, Count("POST /redeem_code"));
+
+			Match.Menu(api.Url, fresh: false);
+			var mech = Storage.GetMech(ID.StrToID("AMI.T1.SeaClaw")).GetInfo();
+			var weapon = Storage.GetWeapon(ID.StrToID("AMI.T1.DualMinigun20mm")).GetInfo();
+			Assert.True(mech.IsOwned && mech.IsResearched && weapon.IsOwned && weapon.IsResearched);
+		}
+
+		[Fact]
+		public void AFinishedAdPaysItsBonusOnceAndStartsItsCooldown_TheNextMatchGetsTheBonusOnce()
+		{
+			const string small = "UI/MenuHome/Ads/Ad3h";
+			Menu();
+			Click(small);
+			Host.Step();
+			Assert.Equal("+50% rewards in your next match", Match.Text(Content));
+			Assert.False(Enabled(small));
+			Assert.Matches(@"^2:59:\d\d$", Match.Text(small + "/Label"));
+			Assert.True(Enabled("UI/MenuHome/Ads/Ad8h"));
+
+			Menu(fresh: false);
+			Host.Wait(1.5f);
+			Assert.Matches(@"^2:59:\d\d$", Match.Text(small + "/Label"));
+			PersistentGameFlagsInfo flags = Storage.GameFlags.GetInfo();
+			Assert.True(flags.SmallBonusActive && !flags.BigBonusActive);
+			Assert.InRange(new TimeSpan(flags.NextAdTimestamp - DateTime.UtcNow.Ticks).TotalHours, 2.9, 3);
+
+			var first = new GameplayRewards();
+			first.OpponendKilled();
+			first.GameplaySuccess();
+			var next = new GameplayRewards();
+			next.OpponendKilled();
+			next.GameplaySuccess();
+			Assert.Equal(new[] { 75, 225, 50, 150 }, new[] { first.TechRewardPoints, first.NanoRewardPoints, next.TechRewardPoints, next.NanoRewardPoints });
+
+			// A skipped ad pays nothing, and the finished one after it pays once.
+			var helper = new GameObject("AdHelper").AddComponent<AdHelper>();
+			var options = (ShowOptions)typeof(AdsManager).GetField("unityAdOpt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ServiceLocator.Ads);
+			Action<ShowResult> answer = options.resultCallback;
+			options.resultCallback = result => answer(ShowResult.Skipped);
+			helper.MainMenuAds();
+			options.resultCallback = answer;
+			Host.Step();
+			int tech = Wallet.TechPoints;
+			helper.MainMenuAds();
+			Host.Step();
+			Assert.Equal(tech + 150, (int)Wallet.TechPoints);
+		}
+
+		[Fact]
+		public void TheFirstMatchUnlocksItsAchievement_ItsClaimPopupShowsOnceAndSharesToTheFeed()
+		{
+			Match.Menu(api.Url);
+			Match.Battle();
+			Assert.True(Match.Until(() => Host.Find(Share + "OkButton") != null, 330));
+			Assert.Equal("Achievement unlocked - First battle", Match.Text(Share + "TitleBar/Title"));
+			Assert.True(ServiceLocator.Achievements.GetAchievement(GCAID.PLAY_GAME_1).completed);
+			Assert.False(Enabled("UI/InGameEnd/ContinueButton"));
+
+			Click(Share + "OkButton");
+			Host.Step();
+			Assert.Equal("Shared on Facebook.", Match.Text(Content));
+			Click(Ok);
+			Assert.Null(Host.Find(Share + "OkButton"));
+			Assert.Empty(Storage.GameFlags.UnclaimedAchievements);
+			string feed = null;
+			FB.API("/me/feed", Facebook.HttpMethod.GET, result => feed = result.Text);
+			Host.Step();
+			Assert.Contains("First battle", feed);
+
+			Click("UI/InGameEnd/ContinueButton");
+			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu"));
+			Host.Wait(1);
+			Assert.Null(Host.Find(Share + "OkButton"));
+		}
+
+		[Fact]
+		public void LikeAndHasLikedSignInFirst_TheAnswerReachesTheCaller()
+		{
+			string page = Guid.NewGuid().ToString("N");
+			var results = new List<string>();
+			Match.Menu(api.Url);
+			FB.Logout();
+			FacebookHelper.HasLiked(page, (result, liked) => results.Add(result + " " + liked));
+			Host.Wait(0.2f);
+			FacebookHelper.Like(page, result => results.Add(result.ToString()));
+			Host.Wait(0.2f);
+			FacebookHelper.HasLiked(page, (result, liked) => results.Add(result + " " + liked));
+			Host.Wait(0.2f);
+			ServiceLocator.Facebook = null;
+			FacebookHelper.Like(page, result => results.Add(result.ToString()));
+			Assert.Equal(new[] { "OK False", "OK", "OK True", "CANCEL" }, results);
+		}
+
+		[Fact]
+		public void WithReplaysOnTheMatchIsRecordedPausedAtTheEndAndShared_AdClicksReachAnalytics()
+		{
+			Everyplay.StopRecording();
+			Match.Menu(api.Url);
+			Click("UI/MenuHome/SettingsButton", "UI/MenuSettings/MenuRight/Record", "UI/MenuSettings/Back");
+			Match.Battle();
+			Assert.True(Match.Until(() => Everyplay.IsRecording(), 5) && !Everyplay.IsPaused());
+			Assert.True(Match.Until(() => Host.Find(Share + "CancelButton") != null, 330));
+			Assert.True(Everyplay.IsPaused());
+			Click(Share + "CancelButton", "UI/InGameEnd/ShareReplay");
+			Assert.False(Everyplay.IsRecording());
+
+			Click("UI/InGameEnd/Ads/AdButton");
+			Host.Step();
+			Assert.Null(Host.Find("UI/InGameEnd/Ads/AdButton"));
+			Assert.Equal("Design:Button:VideoAd:AdAM", GameAnalyticsSDK.GameAnalytics.Events[^1]);
+		}
+
+		[Fact]
+		public void AFailedGenuineCheckIsPostedToTheServer_RepeatedValidationDetectionsWaitTheirCooldown()
+		{
+			Match.Menu(api.Url);
+			Host.Wait(7);
+			Assert.Equal(1, Count("\"data\":\"5\""));
+
+			ValidationDetector.Instance.OnCheatingDetected();
+			ValidationDetector.Instance.OnCheatingDetected();
+			Host.Wait(7);
+			Assert.Equal(1, Count("\"data\":\"4\""));
+			Assert.Equal(2, Count("POST /analytics 200"));
+		}
+	}
+}
