@@ -5,8 +5,8 @@ using GALTARIO.Common.UI.Window;
 using GALTARIO.Common.Unity;
 using GALTARIO.Game.UI.InGame;
 /// <summary>
-/// While this menu is enabled, every skill button in the scene is made non-interactable; they are
-/// turned back on when it is disabled.
+/// While this menu is enabled, every skill button in the scene is made non-interactable; those ready
+/// for use are turned back on when it is disabled.
 /// </summary>
 public class InGameMenuTemplate : UITemplate
 {
@@ -50,7 +50,7 @@ public class InGameMenuTemplate : UITemplate
         SkillButton[] SkillButtons = FindObjectsOfType<SkillButton>();
         for (int i = 0; i < SkillButtons.Length; i++)
         {
-            SkillButtons[i].GetComponentInChildren<Button>().interactable = enable;
+            SkillButtons[i].GetComponentInChildren<Button>().interactable = enable && SkillButtons[i].Ready;
         }
     }
 }

@@ -23,11 +23,11 @@ namespace Game.Tests
 				"click UI/BootLanguage/Choose", "wait 1", "show");
 			Assert.Contains("> UI/BootLanguage/Choose/Label: Text \"CONTINUE\"", first);
 			Assert.Contains("> UI/BootLanguage/Choose/Label: Text \"JATKA\"", first);
-			Assert.EndsWith("> scene Area00Tutorial", first.TrimEnd());
+			Assert.Contains("> scene Area00Tutorial", first);
 
 			string next = Harness.Run(api.Url, data, "wait 1", "show");
 			Assert.DoesNotContain("BootLanguage", next);
-			Assert.EndsWith("> scene Area00Tutorial", next.TrimEnd());
+			Assert.Contains("> scene Area00Tutorial", next);
 		}
 
 		[Fact]

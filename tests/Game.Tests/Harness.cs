@@ -5,8 +5,9 @@
 //   data folder (Harness.NewDataFolder()), feeds it the input commands, then "quit", and returns what it printed
 //   (log level Warn: warnings, errors, "OpenURL:" and the program's "> " lines).
 // - Harness.Fresh(server) for in-process tests: Host.Reset, plus what that doesn't reset: a new data folder, the
-//   Storage and IPhotonService singletons, Storage.IsFirstTimeEver and every ServiceLocator slot; then configured
-//   as run/ does (Program.Configure). The game's output goes to Harness.Log. Restart(server) keeps the data folder.
+//   Storage and IPhotonService singletons, Storage.IsFirstTimeEver, every ServiceLocator slot, the SmartModel
+//   wrappers and the count of main-menu visits; then configured as run/ does
+//   (Program.Configure). The game's output goes to Harness.Log. Restart(server) keeps the data folder.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -121,6 +122,8 @@ namespace Game.Tests
 			typeof(GALTARIO.Game.Service.PhotonPUN.IPhotonService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			foreach (FieldInfo f in typeof(ServiceLocator).GetFields())
 				f.SetValue(null, null);
+			typeof(GALTARIO.Common.Model.SmartModel).GetField("_smartMap", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			GALTARIO.Game.Scene.MainMenuSceneLoader.VisualizationCounter = 0;
 			Program.Configure(server, data, "Warn");
 			return data;
 		}

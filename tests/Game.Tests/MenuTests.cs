@@ -27,9 +27,6 @@ namespace Game.Tests
 		void Menu(bool fresh = true)
 		{
 			if (fresh) Harness.Fresh(api.Url); else Harness.Restart(api.Url);
-			// What Harness.Restart leaves: the count of menu visits (an ad shows on the third) and the smart wrappers of the last Storage's models.
-			MainMenuSceneLoader.VisualizationCounter = 0;
-			typeof(SmartModel).GetField("_smartMap", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Host.Start("MainMenu");
 			Host.Step();
 		}

@@ -19,7 +19,8 @@ namespace Game.Tests
 
 		public NetbotTests(ApiServerFixture api) { this.api = api; }
 
-		static PhotonMech Battle(string url, int maxPlayers, int maxNetBots)
+		// The main menu, in a room of maxPlayers seats.
+		static void Menu(string url, int maxPlayers, int maxNetBots)
 		{
 			Harness.Fresh(url);
 			RoomSettings room = Storage.GameConfig.Room1;
@@ -28,7 +29,6 @@ namespace Game.Tests
 			Storage.GameConfig.Room1 = room;
 			Host.Start("MainMenu");
 			Host.Step();
-			return Match.Battle();
 		}
 
 		static MoveState State(PhotonMechAuto bot) => bot.navigator.getMoveState();
@@ -36,7 +36,8 @@ namespace Game.Tests
 		[Fact]
 		public void ABotStopsAndFiresInRange_BacksAwayFromAPlayerTooClose_FollowsAFarOne()
 		{
-			PhotonMech me = Battle(api.Url, 6, 1);
+			Menu(api.Url, 6, 1);
+			PhotonMech me = Match.Battle();
 			PhotonMechAuto bot = null;
 			Assert.True(Match.Until(() => (bot = Object.FindObjectOfType<PhotonMechAuto>()) != null && bot.spawnable.clientState == ClientState.Staged));
 
@@ -72,12 +73,7 @@ namespace Game.Tests
 		{
 			// An unassigned bot id answers after the wait, as a bot would come, and is not asked for again meanwhile.
 			FieldInfo ids = typeof(NetBotManager).GetField("NetBotIds", BindingFlags.NonPublic | BindingFlags.Instance);
-			Harness.Fresh(api.Url);
-			RoomSettings settings = Storage.GameConfig.Room1;
-			settings.maxPlayers = 3;
-			Storage.GameConfig.Room1 = settings;
-			Host.Start("MainMenu");
-			Host.Step();
+			Menu(api.Url, 3, 4);
 			Assert.True(Host.Click("UI/MenuHome/BattleButton"));
 			Assert.True(Match.Until(() => Object.FindObjectOfType<NetBotManager>() != null));
 			NetBotManager manager = Object.FindObjectOfType<NetBotManager>();
@@ -119,7 +115,7 @@ namespace Game.Tests
 			Host.Wait(12);
 			Assert.Equal(2, Object.FindObjectsOfType<PhotonMechAuto>().Length);
 			object[] data = PhotonMech.GetInstantiationData(Storage.PlayerSelection).instantiationData;
-			PhotonNetwork.Instantiate("KI.T1.Kv1n_net", settings.instantiationPosition, Quaternion.identity, 0, data);
+			PhotonNetwork.Instantiate("KI.T1.Kv1n_net", Storage.GameConfig.Room1.instantiationPosition, Quaternion.identity, 0, data);
 			me.ShootAt(second, 10000, second.transform.position);
 			Assert.True(Match.Until(() => second == null));
 			Assert.Equal(1, room.curNetBots);

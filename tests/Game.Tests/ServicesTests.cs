@@ -60,7 +60,9 @@ namespace Game.Tests
 		public void AGoldPurchaseEndsUnpaidInTheErrorModalAndAddsNoGold_OnlyAPaidOneAddsIt()
 		{
 			Match.Menu(api.Url);
-			Click("UI/MenuHome/GoldButton", "UI/MenuGold/Gold600");
+			Click("UI/MenuHome/GoldButton");
+			Assert.Equal("€4.99", Match.Text("UI/MenuGold/Gold600/Price"));
+			Click("UI/MenuGold/Gold600");
 			Assert.Equal("Store error", Match.Text(Title));
 			Assert.Equal("The purchase did not go through (error 1).", Match.Text(Content));
 			Click(Ok);
@@ -162,6 +164,7 @@ namespace Game.Tests
 			Assert.True(Match.Until(() => Host.Find(Share + "OkButton") != null, 330));
 			Assert.Equal("Achievement unlocked - First battle", Match.Text(Share + "TitleBar/Title"));
 			Assert.True(ServiceLocator.Achievements.GetAchievement(GCAID.PLAY_GAME_1).completed);
+			Assert.DoesNotContain("Coroutine couldn't be started", Harness.Log);
 			Assert.False(Enabled("UI/InGameEnd/ContinueButton"));
 
 			Click(Share + "OkButton");

@@ -17,6 +17,7 @@ namespace GALTARIO.Game.Navigation
 			// Kinematic flag follows the rigidbody; the GetComponent results are used without null
 			// checks.
 			isKinematic = myRigidbody.isKinematic;
+			moveState = MoveState.Stopped;
 			animatorController = GetComponent<EnemyAnimatorController>();
 		}
 
@@ -53,6 +54,7 @@ namespace GALTARIO.Game.Navigation
 				}
 				else if (moveState != MoveState.Stopped)
 				{
+					moveState = MoveState.Stopped;
 				}
 			}
 		}

@@ -47,6 +47,10 @@ namespace GALTARIO.Game.Scene
 
 			if(PhotonNetwork.offlineMode) {
 				StartPhoton();
+				// Offline means the tutorial brought the player here: it counts as done.
+				Storage.GameFlags.GetInfo().TutorialDone = true;
+				AchievementManager.Unlock(GCAID.TUTORIAL_DONE);
+				Storage.SaveGame();
 			}
 
 			WeaponRotator = GameObject.FindGameObjectWithTag("RotatingWeapon").transform;

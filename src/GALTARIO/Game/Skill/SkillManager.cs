@@ -149,10 +149,8 @@ public class SkillManager : AbstractSkillManager, ITopic  {
             for (int i = 0; i < runners.Length; i++) {
                 runners[i] = new SkillRunner(this);
             }
-        } else {
-            runners = new SkillRunner[0];
+            resetSkills();
         }
-        resetSkills();
         if (RealtimeSkills.Instance != null) {
             RealtimeSkills.ShowSkillButtons();
             StartCoroutine(timerLoop());
@@ -229,6 +227,7 @@ public class SkillManager : AbstractSkillManager, ITopic  {
     /// </summary>
     private void addShooter(PlayerWeaponManager manager) {
         logger.Log("addShooter {0} manager={1} shooter={2}", myName, manager, manager.GetShooter());
+        if (manager.GetComponentInParent<BaseActor>() != actor) return;
         List<PlayerWeaponManager> newList = new List<PlayerWeaponManager>(weaponManagers);
         if (!newList.Contains(manager)) {
             newList.Add(manager);

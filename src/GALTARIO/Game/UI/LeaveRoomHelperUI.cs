@@ -24,10 +24,9 @@ namespace GALTARIO.Game.UI
             {
                 Game.Service.PhotonPUN.NetworkGameState state = photonService.GetNetworkGameState();
                 // When offline mode reports IDLE, it is treated as being in a room so a leave
-                // still happens, and offline mode is switched off.
+                // still happens; the leave's disconnect switches offline mode off.
                 if (state == Game.Service.PhotonPUN.NetworkGameState.IDLE && PhotonNetwork.offlineMode) {
                     state = Game.Service.PhotonPUN.NetworkGameState.IN_ROOM;
-				    PhotonNetwork.offlineMode = false;
 				}
 				if (state == Game.Service.PhotonPUN.NetworkGameState.IN_ROOM || state == Game.Service.PhotonPUN.NetworkGameState.JOINING_GAME)
 				{

@@ -22,6 +22,12 @@ namespace GALTARIO.Game.UI.InGame
         private SkillManager _skillManager;
         private SkillModel _skill;
         private SkillProgressEvents _events;
+        private bool _running;
+
+        /// <summary>
+        /// Has a skill to apply that is neither running nor cooling down.
+        /// </summary>
+        public bool Ready { get { return _skillManager != null && _skill != null && !_running; } }
 
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
@@ -33,11 +39,11 @@ namespace GALTARIO.Game.UI.InGame
 
             // The button stays off from the start of the effect until its cooldown ends.
             _events = new SkillProgressEvents();
-            _events.effectsStarted = () => { _button.interactable = false; show(_skill.Duration, _skill.Duration); };
+            _events.effectsStarted = () => { _running = true; _button.interactable = false; show(_skill.Duration, _skill.Duration); };
             _events.effectsRunning = (remaining) => show(remaining, _skill.Duration);
             _events.effectsStopped = () => show(_skill.Cooldown, _skill.Cooldown);
             _events.cooldownRunning = (remaining) => show(remaining, _skill.Cooldown);
-            _events.cooldownStopped = () => { _button.interactable = _skillManager != null; show(0f, 0f); };
+            _events.cooldownStopped = () => { _running = false; _button.interactable = _skillManager != null; show(0f, 0f); };
 
             // Subscribed for the whole life of the button, because RealtimeSkills hides and shows it.
             TypeConnector<SkillManager>.Instance.SubscribeToTopic(OnSkillManager);
