@@ -35,7 +35,7 @@ public static class Program
 		Configure(server, data, log);
 		Host.Start(BootScene);
 		Host.Step();
-		Say("ready: click <path> | press|down|up <KeyCode> | type <path> <text> | wait <seconds> | show | quit");
+		Say("ready: click <path> | press|down|up <KeyCode> | type <path> <text> | wait <seconds> | pause | resume | show | quit");
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -72,6 +72,8 @@ public static class Program
 				Say("scene " + Application.loadedLevelName);
 				foreach (string s in Host.Describe()) Say(s);
 				break;
+			case "pause": Host.Pause(true); Host.Step(); break;
+			case "resume": Host.Pause(false); Host.Step(); break;
 			case "quit": return false;
 			default: Say("unknown command " + w[0]); break;
 		}

@@ -10,7 +10,6 @@ public class EnemyDetector : MonoBehaviour
 	public float detectionDistance = 10000f;
 	public Transform sensor;
 	public bool isEnemyDetected;
-	public GameObject detectedEnemy;
 
 	void Start()
 	{
@@ -25,18 +24,14 @@ public class EnemyDetector : MonoBehaviour
 	{
 		RaycastHit hit;
 		// The tag may sit on the hit collider or on one of its parents (the enemy's root).
-		GameObject enemy = null;
+		bool found = false;
 		if (Physics.Raycast(new Ray(sensor.position, sensor.forward), out hit, detectionDistance))
 		{
-			for (Transform t = hit.collider.transform; t != null && enemy == null; t = t.parent)
+			for (Transform t = hit.collider.transform; t != null && !found; t = t.parent)
 			{
-				if (t.tag == enemyTag)
-				{
-					enemy = t.gameObject;
-				}
+				found = t.tag == enemyTag;
 			}
 		}
-		detectedEnemy = enemy;
-		isEnemyDetected = enemy != null;
+		isEnemyDetected = found;
 	}
 }

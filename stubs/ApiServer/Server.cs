@@ -19,7 +19,7 @@ namespace ApiServer
 
         public string LatestBinaryVersion = GameBinaryVersion;
         // Holds redeem_codes.json and campaigns.json.
-        public string DataFolder = AppContext.BaseDirectory;
+        static readonly string DataFolder = AppContext.BaseDirectory;
         public int Port { get; private set; }
 
         HttpListener listener;

@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WithTheServerDownTheErrorModalShows_OkRetriesUntilTheServerIsUp()
+		public void WithTheServerDownTheErrorModalShows_OkRetriesUntilTheServerIsUp_EveryServiceIsStarted()
 		{
 			api.Stop();
 			try
@@ -69,23 +69,16 @@ namespace Game.Tests
 				Host.Wait(1);
 				Assert.DoesNotContain(Ok + ": Button", Host.Describe());
 				Assert.Contains("UI/BootLanguage/Choose: Button", Host.Describe());
+				// The boot scene made and started every service.
+				foreach (object s in new object[] { ServiceLocator.Persistence, ServiceLocator.HTTP, ServiceLocator.Store, ServiceLocator.Analytics,
+					ServiceLocator.Achievements, ServiceLocator.Wizzo, ServiceLocator.Facebook })
+					Assert.True(((IService)s).IsRunning, s.GetType().Name);
+				Assert.True(ServiceLocator.Ads.IsInitialized());
+				Assert.True(ServiceLocator.Fyber.IsReady());
+				Assert.NotNull(ServiceLocator.Record);
+				Assert.NotNull(ServiceLocator.Photon);
 			}
 			finally { api.Start(); }
-		}
-
-		[Fact]
-		public void BuildingTheBootSceneFillsAndStartsEveryService()
-		{
-			Harness.Fresh(api.Url);
-			Host.Start("Boot");
-			Host.Step();
-			foreach (object s in new object[] { ServiceLocator.Persistence, ServiceLocator.HTTP, ServiceLocator.Store, ServiceLocator.Analytics,
-				ServiceLocator.Achievements, ServiceLocator.Wizzo, ServiceLocator.Facebook })
-				Assert.True(((IService)s).IsRunning, s.GetType().Name);
-			Assert.True(ServiceLocator.Ads.IsInitialized());
-			Assert.True(ServiceLocator.Fyber.IsReady());
-			Assert.NotNull(ServiceLocator.Record);
-			Assert.NotNull(ServiceLocator.Photon);
 		}
 
 		[Fact]

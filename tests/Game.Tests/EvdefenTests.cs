@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Match;
 
 namespace Game.Tests
 {
@@ -186,12 +187,6 @@ namespace Game.Tests
 			string panel = tool.transform.Find("Panel").GetComponent<Text>().text;
 			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 0", "*** Test SECURE GET : success!", "*** Test SECURE POST : success!" })
 				Assert.Contains(line, panel);
-		}
-
-		static void Click(string path)
-		{
-			Host.Click(path);
-			Host.Step();
 		}
 	}
 }

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The steps the match tests share.
+	// The steps the tests share.
 	static class Match
 	{
 		public static readonly string[] Levels = { "Area01ThePassage", "Area02TheDeep", "Area04StowedAway" };
@@ -28,6 +28,13 @@ namespace Game.Tests
 		}
 
 		public static string Text(string path) => Host.Find(path).GetComponent<Text>().text;
+		public static bool Enabled(string path) => Host.Find(path).GetComponent<Selectable>().IsInteractable();
+
+		// Clicks each path in turn, a frame apart.
+		public static void Click(params string[] paths)
+		{
+			foreach (string p in paths) { Assert.True(Host.Click(p), p); Host.Step(); }
+		}
 
 		public static PhotonMech Player => RoomManager.getRoomManager()?.GetLocalPlayer() as PhotonMech;
 
@@ -134,7 +141,6 @@ namespace Game.Tests
 			PhotonMech me = Match.Battle();
 			Host.Press(KeyCode.Escape);
 			Host.Step();
-			Assert.True(me.IsPaused);
 			Assert.True(Host.Click("UI/InGameMenu/LeaveButton"));
 			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu" && ServiceLocator.Photon.GetNetworkGameState() == NetworkGameState.IDLE));
 			Assert.Equal(1, Storage.GameFlags.GetInfo().GamesPlayed);

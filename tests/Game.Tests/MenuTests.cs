@@ -1,7 +1,6 @@
 // J3-J7 and J10 (main menu: windows, loadout, research and purchases, upgrades, conversion, settings), from the
 // main menu scene the player reaches, on clicks and keys.
 using System.Linq;
-using System.Reflection;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.UI.Window;
@@ -10,8 +9,8 @@ using GALTARIO.Game.Scene;
 using GALTARIO.Game.Service;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Match;
 
 namespace Game.Tests
 {
@@ -31,14 +30,7 @@ namespace Game.Tests
 			Host.Step();
 		}
 
-		static void Click(params string[] paths)
-		{
-			foreach (string p in paths) { Assert.True(Host.Click(p), p); Host.Step(); }
-		}
-
 		static void Press(KeyCode key) { Host.Press(key); Host.Step(); Host.Step(); }
-		static string Text(string path) => Host.Find(path).GetComponent<Text>().text;
-		static bool Enabled(string path) => Host.Find(path).GetComponent<Selectable>().IsInteractable();
 		static string Current => WindowManager.Instance.CurrentWindow.name;
 		static ObscuredPersistentWalletInfo Wallet => Storage.Wallet.GetInfo();
 		static ID Id(string name) => ID.StrToID(name);
@@ -196,7 +188,7 @@ namespace Game.Tests
 			const string right = "UI/MenuSettings/MenuRight/";
 			Menu();
 			Click("UI/MenuHome/SettingsButton", "UI/MenuSettings/Back", "UI/MenuHome/SettingsButton", "UI/MenuSettings/MenuLeft/LikeButton");
-			Assert.Single(Harness.Log.ToString().Split('\n'), l => l.StartsWith("OpenURL:"));
+			Assert.Single(Harness.Log.Split('\n'), l => l.StartsWith("OpenURL:"));
 			Click(right + "LookSensitivity/Slider/High", right + "MoveSensitivity/Slider/Low", right + "GraphicQuality/Slider/Low",
 				right + "FX", right + "Music");
 			Assert.Equal("100", Text(right + "LookSensitivity/Value"));

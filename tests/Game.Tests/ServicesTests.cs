@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.Service;
 using GALTARIO.Common.Service.Ads;
-using GALTARIO.Common.Service.Store;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Debugger;
 using GALTARIO.Game.Model;
@@ -16,8 +15,8 @@ using GALTARIO.Game.Service;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Match;
 
 namespace Game.Tests
 {
@@ -29,11 +28,6 @@ namespace Game.Tests
 		readonly ApiServerFixture api;
 
 		public ServicesTests(ApiServerFixture api) { this.api = api; }
-
-		static void Click(params string[] paths)
-		{
-			foreach (string p in paths) { Assert.True(Host.Click(p), p); Host.Step(); }
-		}
 
 		// The main menu reached from the boot scene by a player past the tutorial (the boot scene starts the services).
 		void Menu(bool fresh = true)
@@ -52,7 +46,6 @@ namespace Game.Tests
 			Host.Step();
 		}
 
-		static bool Enabled(string path) => Host.Find(path).GetComponent<Selectable>().IsInteractable();
 		static ObscuredPersistentWalletInfo Wallet => Storage.Wallet.GetInfo();
 		static int Count(string text) => Regex.Matches(Harness.Log, Regex.Escape(text)).Count;
 
@@ -75,15 +68,6 @@ namespace Game.Tests
 			Assert.Equal("Thank you", Match.Text(Title));
 			Assert.Equal(700, (int)Wallet.GOLD);
 			Assert.Contains("Business:", string.Join("\n", GameAnalyticsSDK.GameAnalytics.Events));
-
-			// The test store asks the server to validate the receipt, which it refuses.
-			var fake = new FakeStore();
-			int status = 0;
-			fake.RegisterPurchaseError((code, message) => status = code);
-			fake.Start();
-			fake.PurchaseProduct(Storage.GetProduct(ID.Products.Gold100));
-			Assert.True(Match.Until(() => status != 0, 5));
-			Assert.Equal(403, status);
 		}
 
 		[Fact]

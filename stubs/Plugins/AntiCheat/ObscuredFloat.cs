@@ -25,13 +25,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.Decrypt(); }
-        public static ObscuredFloat operator ++(ObscuredFloat value) { return new ObscuredFloat(value.Decrypt() + 1f); }
-        public static ObscuredFloat operator --(ObscuredFloat value) { return new ObscuredFloat(value.Decrypt() - 1f); }
 
         public bool Equals(ObscuredFloat other) { return Decrypt().Equals(other.Decrypt()); }
         public override bool Equals(object obj) { return obj is ObscuredFloat && Equals((ObscuredFloat)obj); }
         public override int GetHashCode() { return Decrypt().GetHashCode(); }
         public override string ToString() { return Decrypt().ToString(); }
-        public string ToString(string format) { return Decrypt().ToString(format); }
     }
 }

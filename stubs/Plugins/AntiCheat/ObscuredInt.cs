@@ -25,14 +25,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Decrypt(); }
-        public static ObscuredInt operator ++(ObscuredInt value) { return new ObscuredInt(value.Decrypt() + 1); }
-        public static ObscuredInt operator --(ObscuredInt value) { return new ObscuredInt(value.Decrypt() - 1); }
 
         public bool Equals(ObscuredInt other) { return Decrypt() == other.Decrypt(); }
         public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }
         public override int GetHashCode() { return Decrypt().GetHashCode(); }
         public override string ToString() { return Decrypt().ToString(); }
-        public string ToString(string format) { return Decrypt().ToString(format); }
     }
 
     internal static class ObscuredKey

@@ -11,7 +11,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         [SerializeField] private int currentCryptoKey;
         [SerializeField] private byte[] hiddenValue;
 
-        private ObscuredString(string value)
+        private ObscuredString(string value) { Hide(value); }
+
+        private void Hide(string value)
         {
             currentCryptoKey = ObscuredKey.NewInt();
             hiddenValue = Xor(Encoding.UTF8.GetBytes(value), currentCryptoKey);
@@ -26,12 +28,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         private string Decrypt() { return Encoding.UTF8.GetString(Xor((byte[])hiddenValue.Clone(), currentCryptoKey)); }
 
-        public void RandomizeCryptoKey()
-        {
-            string value = Decrypt();
-            currentCryptoKey = ObscuredKey.NewInt();
-            hiddenValue = Xor(Encoding.UTF8.GetBytes(value), currentCryptoKey);
-        }
+        public void RandomizeCryptoKey() { Hide(Decrypt()); }
 
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value == null ? null : value.Decrypt(); }

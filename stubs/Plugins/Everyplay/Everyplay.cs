@@ -6,7 +6,6 @@ using UnityEngine.StandIn;
 
 public static class Everyplay
 {
-    private static Action<bool> readyForRecording;
     private static bool recording;
     private static bool paused;
 
@@ -15,8 +14,8 @@ public static class Everyplay
     // A listener hears on the next frame that recording is ready, as the SDK reports once it has started.
     public static event Action<bool> ReadyForRecording
     {
-        add { readyForRecording += value; Host.Post(() => value(true)); }
-        remove { readyForRecording -= value; }
+        add { Host.Post(() => value(true)); }
+        remove { }
     }
     public static event Action RecordingStarted;
     public static event Action RecordingStopped;
@@ -24,7 +23,7 @@ public static class Everyplay
     public static bool IsSupported() { return true; }
     public static bool IsRecordingSupported() { return true; }
     public static bool IsRecording() { return recording; }
-    public static bool IsPaused() { return recording && paused; }
+    public static bool IsPaused() { return paused; }
 
     public static void StartRecording()
     {

@@ -76,7 +76,7 @@ public static class FB
 
     private static FBResult Graph(string query, HttpMethod method, Dictionary<string, string> formData)
     {
-        if (!IsLoggedIn) return new FBResult(null, "An active access token must be used to query information about the current user.");
+        if (!IsLoggedIn) return new FBResult(null, "FB.API called with no user logged in");
         string[] parts = query.Split('?')[0].Trim('/').Split('/');
         for (int i = 0; i < parts.Length; i++) if (parts[i] == "me") parts[i] = UserId;
         // /{object-id}/likes

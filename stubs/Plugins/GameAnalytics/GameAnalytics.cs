@@ -25,7 +25,7 @@ namespace GameAnalyticsSDK
             Debug.Log("GameAnalytics: started");
         }
 
-        internal static void Record(string e)
+        private static void Record(string e)
         {
             Events.Add(e);
             Debug.Log("GameAnalytics: " + e);

@@ -1,15 +1,7 @@
-// Stand-in for InControl: the namespace the actor files import; its devices are the engine stand-in's joysticks.
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for InControl: the namespace the actor files import; they use nothing from it.
 namespace InControl
 {
     public static class InputManager
     {
-        // one name per joystick the host has attached (none unless it sets one)
-        public static List<string> Devices
-        {
-            get { return new List<string>(Input.GetJoystickNames()); }
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
-using UnityEngine.StandIn;
 
 // the callback type of src/UIRoot.cs's OnLanguageChange event
 public delegate void ChangeLanguageCallback();
@@ -15,22 +14,17 @@ public static class Localization
 
     public static LoadFunction loadFunction;
 
-    private static string[] mLanguages;
     private static Dictionary<string, string> mValues = new Dictionary<string, string>();
     private static string mLanguage;
+    // a table load was tried (by the first read or by setting the language)
     private static bool mTried;
-
-    public static string[] knownLanguages
-    {
-        get { EnsureLoaded(); return mLanguages; }
-    }
 
     public static string language
     {
         get { EnsureLoaded(); return mLanguage; }
         set
         {
-            if (value == mLanguage && mLanguages != null) return;
+            if (value != null && value == mLanguage) return;
             if (Select(value)) Broadcast();
         }
     }
@@ -55,12 +49,13 @@ public static class Localization
 
     private static void EnsureLoaded()
     {
-        if (mLanguages == null && !mTried) { mTried = true; Select(null); }
+        if (!mTried) Select(null);
     }
 
     // Loads the table and takes the column of the given language (the first language when it has none).
     private static bool Select(string lang)
     {
+        mTried = true;
         byte[] bytes = null;
         if (loadFunction != null) bytes = loadFunction(lang ?? "Localization");
         else
@@ -86,7 +81,6 @@ public static class Localization
             Debug.LogWarning("Localization: language " + lang + " is not in the table, using " + header[1]);
             column = 1;
         }
-        mLanguages = header.GetRange(1, header.Count - 1).ToArray();
         mLanguage = header[column];
         mValues = new Dictionary<string, string>();
         for (int i = 1; i < rows.Count; i++)
@@ -130,11 +124,9 @@ public static class Localization
         return rows;
     }
 
-    // As NGUI: "OnLocalize" to every live object, and through the project's UIRoot to its listeners.
+    // As NGUI: "OnLocalize" through UIRoot, here the project's own (src/UIRoot.cs), which relays it to its listeners.
     private static void Broadcast()
     {
-        foreach (GameObject root in new List<GameObject>(Host.Roots))
-            if (root != null && root.activeInHierarchy) root.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
         foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
         {
             MethodInfo broadcast = assembly.GetType("UIRoot")?.GetMethod("Broadcast", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);

@@ -36,45 +36,9 @@ namespace OnePF
 
     public class Purchase
     {
-        public string ItemType;
         public string OrderId;
         public string Sku;
-        public long PurchaseTime;
-        public int PurchaseState;
-        public string DeveloperPayload;
-        public string Token;
-        public string OriginalJson;
-        public string Signature;
-        public string AppstoreName;
         public string Receipt;
-    }
-
-    public class SkuDetails
-    {
-        public string ItemType;
-        public string Sku;
-        public string Title;
-        public string Description;
-        public string Price;
-    }
-
-    public class Inventory
-    {
-        private readonly Dictionary<string, Purchase> purchases;
-        private readonly Dictionary<string, SkuDetails> details = new Dictionary<string, SkuDetails>();
-
-        internal Inventory(Dictionary<string, Purchase> owned, IEnumerable<string> skus)
-        {
-            purchases = new Dictionary<string, Purchase>(owned);
-            foreach (string sku in skus) details[sku] = new SkuDetails { Sku = sku, ItemType = "inapp" };
-        }
-
-        public bool HasPurchase(string sku) { return purchases.ContainsKey(sku); }
-        public Purchase GetPurchase(string sku) { Purchase p; return purchases.TryGetValue(sku, out p) ? p : null; }
-        public List<Purchase> GetAllPurchases() { return new List<Purchase>(purchases.Values); }
-        public bool HasDetails(string sku) { return details.ContainsKey(sku); }
-        public SkuDetails GetSkuDetails(string sku) { SkuDetails d; return details.TryGetValue(sku, out d) ? d : null; }
-        public List<SkuDetails> GetAllAvailableSkus() { return new List<SkuDetails>(details.Values); }
     }
 
     // The plug-in's callbacks; they arrive on the frame after the call, as the native side answers later.
@@ -82,25 +46,12 @@ namespace OnePF
     {
         public static event Action billingSupportedEvent;
         public static event Action<string> billingNotSupportedEvent;
-        public static event Action<Inventory> queryInventorySucceededEvent;
-        public static event Action<string> queryInventoryFailedEvent;
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<int, string> purchaseFailedEvent;
-        public static event Action<Purchase> consumePurchaseSucceededEvent;
-        public static event Action<string> consumePurchaseFailedEvent;
-        public static event Action restoreSucceededEvent;
-        public static event Action<string> restoreFailedEvent;
 
         internal static void BillingSupported() { Host.Post(() => billingSupportedEvent?.Invoke()); }
-        internal static void BillingNotSupported(string error) { Host.Post(() => billingNotSupportedEvent?.Invoke(error)); }
-        internal static void QueryInventorySucceeded(Inventory inventory) { Host.Post(() => queryInventorySucceededEvent?.Invoke(inventory)); }
-        internal static void QueryInventoryFailed(string error) { Host.Post(() => queryInventoryFailedEvent?.Invoke(error)); }
         internal static void PurchaseSucceeded(Purchase purchase) { Host.Post(() => purchaseSucceededEvent?.Invoke(purchase)); }
         internal static void PurchaseFailed(int code, string error) { Host.Post(() => purchaseFailedEvent?.Invoke(code, error)); }
-        internal static void ConsumeSucceeded(Purchase purchase) { Host.Post(() => consumePurchaseSucceededEvent?.Invoke(purchase)); }
-        internal static void ConsumeFailed(string error) { Host.Post(() => consumePurchaseFailedEvent?.Invoke(error)); }
-        internal static void RestoreSucceeded() { Host.Post(() => restoreSucceededEvent?.Invoke()); }
-        internal static void RestoreFailed(string error) { Host.Post(() => restoreFailedEvent?.Invoke(error)); }
     }
 
     public static class OpenIAB
@@ -114,7 +65,6 @@ namespace OnePF
         private static bool initialized;
         private static string storeName;
         private static readonly Dictionary<string, Dictionary<string, string>> skuMap = new Dictionary<string, Dictionary<string, string>>();
-        private static readonly Dictionary<string, Purchase> owned = new Dictionary<string, Purchase>();
 
         public static void mapSku(string sku, string storeName, string storeSku)
         {
@@ -152,39 +102,13 @@ namespace OnePF
                 return;
             }
             string orderId = Guid.NewGuid().ToString();
-            long time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            var json = new Dictionary<string, object> { { "orderId", orderId }, { "productId", StoreSku(sku) }, { "purchaseTime", time }, { "purchaseState", 0 }, { "developerPayload", developerPayload } };
-            var purchase = new Purchase
-            {
-                ItemType = "inapp", OrderId = orderId, Sku = sku, PurchaseTime = time, DeveloperPayload = developerPayload,
-                Token = Guid.NewGuid().ToString("N"), OriginalJson = Json.Serialize(json), Signature = "", AppstoreName = storeName
-            };
-            purchase.Receipt = purchase.OriginalJson;
-            owned[sku] = purchase;
-            OpenIABEventManager.PurchaseSucceeded(purchase);
+            var json = new Dictionary<string, object> { { "orderId", orderId }, { "productId", StoreSku(sku) }, { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }, { "purchaseState", 0 }, { "developerPayload", developerPayload } };
+            OpenIABEventManager.PurchaseSucceeded(new Purchase { OrderId = orderId, Sku = sku, Receipt = Json.Serialize(json) });
         }
 
         public static void consumeProduct(Purchase purchase)
         {
-            if (purchase != null && owned.Remove(purchase.Sku)) OpenIABEventManager.ConsumeSucceeded(purchase);
-            else OpenIABEventManager.ConsumeFailed("Item not owned");
-        }
-
-        public static void queryInventory()
-        {
-            queryInventory(new string[0]);
-        }
-
-        public static void queryInventory(string[] skus)
-        {
-            if (!initialized) OpenIABEventManager.QueryInventoryFailed("OpenIAB is not initialized");
-            else OpenIABEventManager.QueryInventorySucceeded(new Inventory(owned, skus));
-        }
-
-        public static void restoreTransactions()
-        {
-            if (!initialized) OpenIABEventManager.RestoreFailed("OpenIAB is not initialized");
-            else OpenIABEventManager.RestoreSucceeded();
+            Debug.Log("OpenIAB: consumeProduct " + purchase.Sku);
         }
 
         private static string StoreSku(string sku)

@@ -41,7 +41,7 @@ namespace ExitGames.Client.Photon
         }
 
         public string ToStringFull() =>
-            "{" + string.Join(", ", ((Dictionary<object, object>)this).Select(e => $"({e.Key.GetType().Name}){e.Key}=({e.Value?.GetType().Name}){e.Value}")) + "}";
+            "{" + string.Join(", ", ((Dictionary<object, object>)this).Select(e => $"{e.Key}={e.Value}")) + "}";
     }
 
     public class OperationResponse { }

@@ -38,7 +38,7 @@ public static class PhotonNetwork
         set
         {
             if (value == offline) return;
-            if (value && !Idle) { Debug.LogError("Can't start offline mode while connected (" + state + ")."); return; }
+            if (value && !Idle) { Debug.LogError("offlineMode stays off: the client is connected (" + state + ")."); return; }
             EnsureHandler();
             offline = value;
             current = null;
@@ -131,20 +131,19 @@ public static class PhotonNetwork
         {
             offline = false;
             state = PeerState.Disconnecting;
-            if (current != null) Left();
-            Drop();
-            Send("OnDisconnectedFromPhoton");
+            Disconnected();
             return;
         }
         if (Idle || state == PeerState.Disconnecting) return;
         state = PeerState.Disconnecting;
-        Later(() =>
-        {
-            if (state != PeerState.Disconnecting) return;
-            if (current != null) Left();
-            Drop();
-            Send("OnDisconnectedFromPhoton");
-        });
+        Later(() => { if (state == PeerState.Disconnecting) Disconnected(); });
+    }
+
+    static void Disconnected()
+    {
+        if (current != null) Left();
+        Drop();
+        Send("OnDisconnectedFromPhoton");
     }
 
     static void Drop()
@@ -164,7 +163,7 @@ public static class PhotonNetwork
         return RoomOp("CreateRoom", () =>
         {
             string name = string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName;
-            if (rooms.Any(r => r.name == name)) Fail("OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "A game with the specified id already exists.");
+            if (rooms.Any(r => r.name == name)) Fail("OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "a room named " + name + " is open already");
             else { var r = new Room(name, roomOptions); rooms.Add(r); Enter(r, true); }
         });
     }
@@ -175,9 +174,9 @@ public static class PhotonNetwork
         return RoomOp("JoinRoom", () =>
         {
             Room r = rooms.Find(x => x.name == roomName);
-            if (r == null) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game does not exist");
-            else if (!r.open) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game closed");
-            else if (r.full) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game full");
+            if (r == null) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "no room named " + roomName);
+            else if (!r.open) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "the room is closed");
+            else if (r.full) Fail("OnPhotonJoinRoomFailed", ErrorCode.GameFull, "the room has no free place");
             else Enter(r, false);
         });
     }
@@ -188,7 +187,7 @@ public static class PhotonNetwork
         return RoomOp("JoinRandomRoom", () =>
         {
             Room r = rooms.Find(x => x.open && x.visible && !x.full);
-            if (r == null) Fail("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
+            if (r == null) Fail("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "no open room to join");
             else Enter(r, false);
         });
     }
@@ -271,21 +270,21 @@ public static class PhotonNetwork
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
     {
-        if (!inRoom) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room (" + connectionStateDetailed + ")."); return null; }
+        if (!inRoom) { Debug.LogError("Instantiate(" + prefabName + ") refused: not in a room (" + connectionStateDetailed + ")."); return null; }
         return Spawn(prefabName, position, rotation, data, player.ID);
     }
 
     public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data)
     {
-        if (!inRoom || !isMasterClient) { Debug.LogError("Failed to InstantiateSceneObject prefab: " + prefabName + ". Client is not the master client in a room."); return null; }
+        if (!inRoom || !isMasterClient) { Debug.LogError("InstantiateSceneObject(" + prefabName + ") refused: only the master client in a room may."); return null; }
         return Spawn(prefabName, position, rotation, data, 0);
     }
 
     static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, object[] data, int ownerId)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabName);
-        if (prefab == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the prefab is in a Resources folder."); return null; }
-        if (prefab.GetComponent<PhotonView>() == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". The prefab must have a PhotonView component."); return null; }
+        if (prefab == null) { Debug.LogError("Instantiate(" + prefabName + ") refused: Resources holds no such prefab."); return null; }
+        if (prefab.GetComponent<PhotonView>() == null) { Debug.LogError("Instantiate(" + prefabName + ") refused: the prefab has no PhotonView."); return null; }
         var go = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
         PhotonView[] goViews = go.GetComponentsInChildren<PhotonView>(true);
         foreach (PhotonView v in goViews) v.Setup(AllocateViewID(ownerId), data);
@@ -339,7 +338,7 @@ public static class PhotonNetwork
             found = true;
             Invoke(m, mb, withInfo ? args.Append(info).ToArray() : args);
         }
-        if (!found) Debug.LogError("PhotonView with ID " + view.viewID + " has no method \"" + methodName + "\" marked with the [RPC] attribute that takes " + args.Length + " argument(s) of these types.");
+        if (!found) Debug.LogError("RPC " + methodName + " on view " + view.viewID + ": no [RPC] method of that name takes these " + args.Length + " argument(s).");
     }
 
     // A method by name on the type or a base, whose parameters take args (plus a last PhotonMessageInfo when it declares one).
@@ -434,14 +433,13 @@ public static class PhotonNetwork
 
 public class NetworkingPeer : ExitGames.Client.Photon.PhotonPeer
 {
-    internal string AppId;
     public CloudRegionCode CloudRegion { get; internal set; } = CloudRegionCode.none;
     public List<Region> AvailableRegions { get; internal set; }
     public string NameServerAddress => PhotonNetwork.ServerHost;
 
+    // The in-process server serves every app id.
     public void SetApp(string appId, string gameVersion)
     {
-        AppId = appId;
         PhotonNetwork.gameVersion = gameVersion;
     }
 

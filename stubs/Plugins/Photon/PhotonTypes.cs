@@ -30,7 +30,7 @@ public class PhotonPlayer
     public string name { get; internal set; } = "";
     public bool isMasterClient => PhotonNetwork.room != null && PhotonNetwork.room.masterClientId == ID;
 
-    public override string ToString() => $"#{ID:00} '{name}'{(isMasterClient ? " (master)" : "")}";
+    public override string ToString() => $"player {ID} '{name}'{(isMasterClient ? " (master)" : "")}";
     public string ToStringFull() => $"{this} isLocal={isLocal}";
 }
 
@@ -48,8 +48,8 @@ public class RoomInfo
     public virtual int playerCount => count;
     public Hashtable customProperties => props;
 
-    public override string ToString() => $"Room: '{name}' {(visible ? "visible" : "hidden")},{(open ? "open" : "closed")} {playerCount}/{maxPlayers} players.";
-    public string ToStringFull() => $"{this} customProps: {props.ToStringFull()}";
+    public override string ToString() => $"room '{name}' with {playerCount} of {maxPlayers} players, {(open ? "open" : "closed")}, {(visible ? "listed" : "unlisted")}";
+    public string ToStringFull() => $"{this}, properties {props.ToStringFull()}";
 }
 
 public class Room : RoomInfo
@@ -104,7 +104,7 @@ public class Region
     public string HostAndPort;
     public int Ping;
 
-    public override string ToString() => $"'{Code}' \t{Ping}ms \t{HostAndPort}";
+    public override string ToString() => $"{Code} at {HostAndPort}, ping {Ping} ms";
 }
 
 public class PhotonMessageInfo
@@ -115,7 +115,7 @@ public class PhotonMessageInfo
 
     internal PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view) { this.sender = sender; this.timestamp = timestamp; photonView = view; }
 
-    public override string ToString() => $"[PhotonMessageInfo: Sender='{sender}' Senttime={timestamp}]";
+    public override string ToString() => $"message from {sender} at {timestamp}";
 }
 
 // What a view writes is kept in order and can be read back; no peer receives it.

@@ -61,13 +61,8 @@ public class PhotonView : MonoBehaviour
 
 public class PhotonTransformView : MonoBehaviour
 {
-    Vector3 synchronizedSpeed;
-    float synchronizedTurnSpeed;
-
-    // Kept for the remote copies' extrapolation; with no peers nobody reads them.
+    // The values feed the remote copies' extrapolation; with no peers there are none to feed.
     public void SetSynchronizedValues(Vector3 speed, float turnSpeed)
     {
-        synchronizedSpeed = speed;
-        synchronizedTurnSpeed = turnSpeed;
     }
 }

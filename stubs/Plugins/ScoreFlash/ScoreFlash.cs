@@ -8,12 +8,6 @@ namespace NarayanaGames.ScoreFlashComponent
     public class ScoreMessage
     {
         public object Message;
-        public Color Color = Color.white;
-        public int MessageQueueID;
-        public Vector3 Position;
-        public bool IsWorld;
-        public ScoreFlashFollow3D Follow;
-        public float CreatedAt;
 
         public string Text { get { return Message == null ? "" : Message.ToString(); } }
         public override string ToString() { return Text; }
@@ -47,35 +41,36 @@ public class ScoreFlash : MonoBehaviour, IScoreFlash
         Messages.Clear();
     }
 
-    private ScoreMessage Push(object message, Color color, int queue, Vector3 position, bool world, ScoreFlashFollow3D follow)
+    // Where, in which colour and style a message shows is for the screen, which the stand-in has not.
+    private ScoreMessage Push(object message)
     {
-        var m = new ScoreMessage { Message = message, Color = color, MessageQueueID = queue, Position = position, IsWorld = world, Follow = follow, CreatedAt = Time.time };
+        var m = new ScoreMessage { Message = message };
         Messages.Add(m);
         if (Messages.Count > Kept) Messages.RemoveAt(0);
         Debug.Log("ScoreFlash: " + m.Text);
         return m;
     }
 
-    public ScoreMessage PushLocal(object message) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
-    public ScoreMessage PushLocal(object message, Color color) { return Push(message, color, 0, Vector3.zero, false, null); }
-    public ScoreMessage PushLocal(object message, GUIStyle style) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
-    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, Vector3.zero, false, null); }
-    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, Vector3.zero, false, null); }
-    public ScoreMessage PushLocal(object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, Vector3.zero, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message) { return Push(message, Color.white, 0, screenPosition, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color) { return Push(message, color, 0, screenPosition, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style) { return Push(message, Color.white, 0, screenPosition, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, screenPosition, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, screenPosition, false, null); }
-    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, screenPosition, false, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message) { return Push(message, Color.white, 0, worldPosition, true, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color) { return Push(message, color, 0, worldPosition, true, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style) { return Push(message, Color.white, 0, worldPosition, true, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, worldPosition, true, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message, Color.white, messageQueueID, worldPosition, true, null); }
-    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color, int messageQueueID) { return Push(message, color, messageQueueID, worldPosition, true, null); }
-    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
-    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, Color color) { return Push(message, color, 0, follow3D.transform.position, true, follow3D); }
-    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
-    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message, Color.white, 0, follow3D.transform.position, true, follow3D); }
+    public ScoreMessage PushLocal(object message) { return Push(message); }
+    public ScoreMessage PushLocal(object message, Color color) { return Push(message); }
+    public ScoreMessage PushLocal(object message, GUIStyle style) { return Push(message); }
+    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message); }
+    public ScoreMessage PushLocal(object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushLocal(object message, Color color, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushScreen(Vector2 screenPosition, object message, Color color, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, GUIStyle style, GUIStyle styleHighDensity, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushWorld(Vector3 worldPosition, Vector2 screenOffset, object message, Color color, int messageQueueID) { return Push(message); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message) { return Push(message); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, Color color) { return Push(message); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style) { return Push(message); }
+    public ScoreMessage PushWorld(ScoreFlashFollow3D follow3D, object message, GUIStyle style, GUIStyle styleHighDensity) { return Push(message); }
 }

@@ -44,8 +44,6 @@ namespace HTTP
         public bool synchronous;
         public RequestState state { get; private set; }
         public Response response { get; private set; }
-        public Exception exception { get; private set; }
-        public bool isDone => state == RequestState.Done || state == RequestState.Error;
         readonly WWWForm form;
 
         public Request(string method, string uri) { this.method = method.ToUpperInvariant(); this.uri = uri; }
@@ -86,9 +84,8 @@ namespace HTTP
                 }
                 state = RequestState.Done;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                exception = e;
                 response = new Response();
                 state = RequestState.Error;
             }

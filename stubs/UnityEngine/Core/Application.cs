@@ -11,8 +11,6 @@ namespace UnityEngine
         WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, TizenPlayer = 23, PS4 = 25, XboxOne = 27, tvOS = 31
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
     public sealed partial class Application
     {
         public static string loadedLevelName => SceneTable.loaded >= 0 ? SceneTable.Name(SceneTable.loaded) : "";
@@ -23,7 +21,6 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(int index) => Engine.LoadScene(index);
 
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath => StandIn.Host.DataPath;
         public static string dataPath => StandIn.Host.ResourcesPath == null ? AppContext.BaseDirectory : Path.GetDirectoryName(Path.GetFullPath(StandIn.Host.ResourcesPath).TrimEnd('/'));
@@ -32,7 +29,6 @@ namespace UnityEngine
         public static bool genuineCheckAvailable => true;
         // This build is not a store-installed one: the genuine check answers no.
         public static bool genuine => false;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void OpenURL(string url)
         {
@@ -40,7 +36,6 @@ namespace UnityEngine
             Console.WriteLine("OpenURL: " + url);
         }
         public static void Quit() => StandIn.Host.QuitRequested = true;
-        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 0);
         public static void CaptureScreenshot(string filename, int superSize) => Debug.Log("CaptureScreenshot: " + filename + " (nothing is rendered)");
     }
 }

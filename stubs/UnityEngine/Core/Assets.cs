@@ -7,10 +7,7 @@ namespace UnityEngine
     public partial class Texture2D : Texture { public Texture2D() { } }
     public partial class Sprite : Object { public Sprite() { } }
     public partial class Material : Object { public Material() { } }
-    public partial class Shader : Object { public Shader() { } }
-    public partial class Font : Object { public Font() { } }
     public partial class AudioClip : Object { public AudioClip() { } }
-    public partial class Mesh : Object { public Mesh() { } }
     public partial class AnimationClip : Object { public AnimationClip() { } }
     public partial class RuntimeAnimatorController : Object { public RuntimeAnimatorController() { } }
     public partial class PhysicMaterial : Object { public PhysicMaterial() { } }

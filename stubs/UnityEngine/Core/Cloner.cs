@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, bool> kindCache = new Dictionary<Type, bool>();
         static readonly Assembly engine = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -33,7 +33,6 @@ namespace UnityEngine
                 copy.name = src.name + "(Clone)";
                 if (parent != null) copy.transform.SetParent(parent, false);
                 if (pos.HasValue) { copy.transform.position = pos.Value; copy.transform.rotation = rot.Value; }
-                else if (parent != null && worldStays) { copy.transform.position = src.transform.position; copy.transform.rotation = src.transform.rotation; }
             }
             finally { Engine.building--; }
             if (!Engine.Building && copy.IsLive) Engine.Activate(copy);
@@ -143,19 +142,13 @@ namespace UnityEngine
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         if (f.IsInitOnly || f.IsNotSerialized) continue;
-                        if (!(f.IsPublic || t.Assembly == engine || HasSerializeField(f))) continue;
+                        if (!(f.IsPublic || t.Assembly == engine || f.IsDefined(typeof(SerializeField), false))) continue;
                         if (Kind(f.FieldType)) l.Add(f);
                     }
                 fs = l.ToArray();
                 fieldCache[type] = fs;
                 return fs;
             }
-        }
-
-        static bool HasSerializeField(FieldInfo f)
-        {
-            foreach (var a in f.GetCustomAttributes(false)) if (a.GetType().Name == "SerializeField") return true;
-            return false;
         }
 
         static bool Kind(Type t)

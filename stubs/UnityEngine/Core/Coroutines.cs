@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal object wait;
         internal float until;
@@ -29,19 +28,10 @@ namespace UnityEngine
 
     public partial class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        public float waitTime { get; set; }
-        float end = -1f;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (end < 0f) end = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < end) return true;
-                end = -1f;
-                return false;
-            }
-        }
+        // Counted from when it is made, which is when the coroutine yields it.
+        readonly float end;
+        public WaitForSecondsRealtime(float time) { end = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting => Time.realtimeSinceStartup + 1e-4f < end;
     }
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
@@ -72,9 +62,6 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event System.Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -81,7 +81,7 @@ namespace UnityEngine
             foreach (var c in g.components.ToArray())
             {
                 Disable(c);
-                if (c is MonoBehaviour mb) StopWhere(mb, null);
+                if (c is MonoBehaviour mb) StopAll(mb);
             }
             foreach (var t in g.transform.children.ToArray()) Deactivate(t.owner);
         }
@@ -125,6 +125,19 @@ namespace UnityEngine
             finds[type] = l;
             return new List<Object>(l);
         }
+        // The object at "Root/Child/..." below the first root of that name that has one passing `take`.
+        internal static GameObject FindPath(IEnumerable<GameObject> from, string path, Func<GameObject, bool> take)
+        {
+            int slash = path.IndexOf('/');
+            string first = slash < 0 ? path : path.Substring(0, slash);
+            foreach (var r in from)
+            {
+                if (r.name != first) continue;
+                var t = slash < 0 ? r.transform : r.transform.Find(path.Substring(slash + 1));
+                if (t != null && take(t.gameObject)) return t.gameObject;
+            }
+            return null;
+        }
         internal static void DontDestroyOnLoad(Object target)
         {
             var g = target as GameObject ?? (target as Component)?.gameObject;
@@ -155,7 +168,7 @@ namespace UnityEngine
             {
                 if (c.owner != null && !c.owner.inScene) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
                 Disable(c);
-                if (c is MonoBehaviour mb) StopWhere(mb, null);
+                if (c is MonoBehaviour mb) StopAll(mb);
                 if (c.awoken) Messages.Call(c, L(c).OnDestroy);
                 c.owner?.components.Remove(c);
                 c.destroyed = true;
@@ -183,7 +196,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) return null;
             if (mb.destroyed || mb.owner == null || !mb.owner.IsLive)
@@ -191,7 +204,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = mb, routine = routine };
             (mb.routines ?? (mb.routines = new List<Coroutine>())).Add(co);
             coroutines.Add(co);
             Advance(co);
@@ -212,7 +225,6 @@ namespace UnityEngine
                 switch (co.wait)
                 {
                     case WaitForSeconds w: co.until = Time.time + w.seconds; return;
-                    case WaitForSecondsRealtime w: co.until = Time.realtimeSinceStartup + w.waitTime; return;
                     case Coroutine c:
                         if (c.done) continue;
                         c.waiters.Add(co); co.waitingOn = c; return;
@@ -243,10 +255,9 @@ namespace UnityEngine
             co.done = true;
             co.owner.routines?.Remove(co);
         }
-        internal static void StopWhere(MonoBehaviour mb, Predicate<Coroutine> match)
+        internal static void StopAll(MonoBehaviour mb)
         {
-            if (mb.routines == null) return;
-            foreach (var co in mb.routines.ToArray()) if (match == null || match(co)) Stop(co);
+            if (mb.routines != null) foreach (var co in mb.routines.ToArray()) Stop(co);
         }
         static bool Ready(Coroutine co, Phase phase)
         {
@@ -260,7 +271,6 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.time + 1e-4f >= co.until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 1e-4f >= co.until;
                 case CustomYieldInstruction y: return !Safe(() => y.keepWaiting);
                 case AsyncOperation op: return op.isDone;
                 default: return true;
@@ -287,10 +297,9 @@ namespace UnityEngine
         }
         internal static void CancelInvoke(MonoBehaviour mb, string name)
         {
-            foreach (var i in invokes) if (i.mb == mb && (name == null || i.name == name)) i.gone = true;
+            foreach (var i in invokes) if (i.mb == mb && i.name == name) i.gone = true;
             invokes.RemoveAll(i => i.gone);
         }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Exists(i => !i.gone && i.mb == mb && (name == null || i.name == name));
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
@@ -299,7 +308,7 @@ namespace UnityEngine
                 if (i.mb.destroyed) { i.gone = true; continue; }
                 if (Time.time + 1e-4f < i.due || !i.mb.owner.IsLive) continue;
                 if (i.rate > 0f) i.due += i.rate; else i.gone = true;
-                Messages.CallByName(i.mb, i.name, null, true);
+                Messages.CallByName(i.mb, i.name);
             }
             invokes.RemoveAll(i => i.gone);
         }
@@ -324,7 +333,7 @@ namespace UnityEngine
                 if (c.started || !c.live || c.destroyed) continue;
                 c.started = true;
                 var r = Messages.Call(c, L(c).Start);
-                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, "Start");
+                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             pendingStart.Clear();
         }
@@ -376,7 +385,6 @@ namespace UnityEngine
             try
             {
                 foreach (var r in roots.ToArray()) if (!r.keep) DestroyNow(r);
-                Time.LevelLoaded();
                 SceneTable.loaded = index;
                 var built = SceneTable.Build(index);
                 foreach (var g in built) if (g.IsLive) Activate(g);

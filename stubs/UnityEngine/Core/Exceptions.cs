@@ -8,8 +8,5 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message) { }
-    }
+    public class MissingReferenceException : Exception { }
 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
-
     public sealed partial class GameObject : Object
     {
         [ThreadStatic] internal static GameObject constructingOwner;
@@ -16,10 +14,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
-        {
-            foreach (var t in components) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
-        }
         internal GameObject(string name, bool rect)
         {
             this.name = name;
@@ -74,7 +68,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (var req in new[] { r.m_Type0, r.m_Type1 })
                     if (req != null && GetComponent(req) == null)
                     {
                         var added = AddComponent(req);
@@ -86,7 +80,6 @@ namespace UnityEngine
             if (!Engine.Building && IsLive) Engine.WakeAndEnable(c);
             return c;
         }
-        public Component AddComponent(string className) => AddComponent(TypeTable.Find(className, null));
 
         RectTransform ToRect()
         {
@@ -104,11 +97,6 @@ namespace UnityEngine
             foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-            return null;
-        }
         public T GetComponent<T>()
         {
             foreach (var c in components) if (c is T t) return t;
@@ -120,7 +108,6 @@ namespace UnityEngine
             results.Clear();
             foreach (var c in components) if (c is T t) results.Add(t);
         }
-        public Component[] GetComponents(Type type) => components.FindAll(type.IsInstanceOfType).ToArray();
 
         internal void Collect(Type type, bool includeInactive, List<Component> result, bool first)
         {
@@ -139,16 +126,11 @@ namespace UnityEngine
             if (includeInactive || activeInHierarchy) Collect(type, includeInactive, l, first);
             return l.ToArray();
         }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) { var a = InChildren(type, includeInactive, true); return a.Length > 0 ? a[0] : null; }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var a = InChildren(typeof(T), includeInactive, true); return a.Length > 0 ? (T)(object)a[0] : default(T); }
-        public Component[] GetComponentsInChildren(Type type) => InChildren(type, false, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive, false);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Array.ConvertAll(InChildren(typeof(T), includeInactive, false), c => (T)(object)c);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
 
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
         {
@@ -160,28 +142,12 @@ namespace UnityEngine
         }
         public Component GetComponentInParent(Type type) { var a = GetComponentsInParent(type); return a.Length > 0 ? a[0] : null; }
         public T GetComponentInParent<T>() { var c = GetComponentInParent(typeof(T)); return c == null ? default(T) : (T)(object)c; }
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => Array.ConvertAll(GetComponentsInParent(typeof(T), includeInactive), c => (T)(object)c);
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool got = IsLive && Messages.Send(this, methodName, value);
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool got = false;
-            if (IsLive) for (var t = tr; t != null; t = t.parentT) got |= Messages.Send(t.owner, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {

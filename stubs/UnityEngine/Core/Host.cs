@@ -54,6 +54,12 @@ namespace UnityEngine.StandIn
             while (Time.unscaledTime + 1e-4f < end) Step();
         }
 
+        // The player going to the background and back: OnApplicationPause to every live MonoBehaviour.
+        public static void Pause(bool paused)
+        {
+            foreach (var g in Engine.AllLive()) Messages.Send(g, "OnApplicationPause", paused);
+        }
+
         public static void Post(Action a) => posted.Enqueue(a);
         public static void Track(Task t) { lock (tracked) tracked.Add(t); }
 
@@ -74,18 +80,7 @@ namespace UnityEngine.StandIn
         public static event Action Resetting;
 
         public static GameObject Find(string path)
-        {
-            if (string.IsNullOrEmpty(path)) return null;
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            foreach (var r in Engine.roots)
-            {
-                if (r.destroyed || !r.activeSelf || r.name != first) continue;
-                var t = slash < 0 ? r.transform : r.transform.Find(path.Substring(slash + 1));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
-        }
+            => string.IsNullOrEmpty(path) ? null : Engine.FindPath(Engine.roots, path, g => !g.destroyed && g.activeInHierarchy);
 
         public static IEnumerable<GameObject> Roots => Engine.roots.FindAll(r => !r.destroyed);
     }

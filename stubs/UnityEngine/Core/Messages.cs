@@ -120,15 +120,11 @@ namespace UnityEngine
             return got;
         }
 
-        internal static object CallByName(MonoBehaviour mb, string name, object value, bool logMissing)
+        internal static void CallByName(MonoBehaviour mb, string name)
         {
             var ms = Find(mb.GetType(), name);
-            if (ms.Length == 0)
-            {
-                if (logMissing) Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist");
-                return null;
-            }
-            return Call(mb, Pick(ms, value), value);
+            if (ms.Length == 0) Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist");
+            else Call(mb, Pick(ms, null));
         }
     }
 }

@@ -37,11 +37,12 @@ namespace UnityEngine
         {
             lock (gate)
             {
-                S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key);
+                Drop(key);
                 d[key] = value;
                 Write();
             }
         }
+        static void Drop(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
         static T Get<T>(Dictionary<string, T> d, string key, T defaultValue)
         {
             lock (gate) return key != null && d.TryGetValue(key, out var v) ? v : defaultValue;
@@ -50,9 +51,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(S.ints, key, value);
         public static void SetFloat(string key, float value) => Set(S.floats, key, value);
         public static void SetString(string key, string value) => Set(S.strings, key, value ?? "");
-        public static int GetInt(string key) => Get(S.ints, key, 0);
         public static int GetInt(string key, int defaultValue) => Get(S.ints, key, defaultValue);
-        public static float GetFloat(string key) => Get(S.floats, key, 0f);
         public static float GetFloat(string key, float defaultValue) => Get(S.floats, key, defaultValue);
         public static string GetString(string key) => Get(S.strings, key, "");
         public static string GetString(string key, string defaultValue) => Get(S.strings, key, defaultValue);
@@ -63,7 +62,7 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             if (key == null) return;
-            lock (gate) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); Write(); }
+            lock (gate) { Drop(key); Write(); }
         }
         public static void DeleteAll()
         {

@@ -265,7 +265,6 @@ namespace UnityEngine
                 int n = v.GetArrayLength();
                 if (t == typeof(Vector2) && n == 2) return new Vector2(F(v, 0), F(v, 1));
                 if (t == typeof(Vector3) && n == 3) return new Vector3(F(v, 0), F(v, 1), F(v, 2));
-                if (t.Name == "Vector4" && n == 4) return Activator.CreateInstance(t, F(v, 0), F(v, 1), F(v, 2), F(v, 3));
                 if (t == typeof(Quaternion) && n == 4) return new Quaternion(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
                 if (t == typeof(Quaternion) && n == 3) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
                 if (t == typeof(Color) && (n == 3 || n == 4)) return new Color(F(v, 0), F(v, 1), F(v, 2), n == 4 ? F(v, 3) : 1f);
@@ -319,20 +318,10 @@ namespace UnityEngine
 
         static object Ref(string path, Type t, Ctx ctx, string where)
         {
-            GameObject g = null;
-            if (ctx.root != null)
-            {
-                g = path.Length == 0 ? ctx.root : ctx.root.transform.Find(path)?.gameObject;
-                if (g == null && path.StartsWith(ctx.root.name + "/")) g = ctx.root.transform.Find(path.Substring(ctx.root.name.Length + 1))?.gameObject;
-                if (g == null && path == ctx.root.name) g = ctx.root;
-            }
-            else
-            {
-                int slash = path.IndexOf('/');
-                string first = slash < 0 ? path : path.Substring(0, slash);
-                foreach (var r in ctx.roots) if (r.name == first) { g = slash < 0 ? r : r.transform.Find(path.Substring(slash + 1))?.gameObject; if (g != null) break; }
-                if (g == null) foreach (var r in Engine.roots) if (r.keep && r.name == first) { g = slash < 0 ? r : r.transform.Find(path.Substring(slash + 1))?.gameObject; if (g != null) break; }
-            }
+            GameObject g;
+            if (ctx.root == null) g = Engine.FindPath(ctx.roots, path, _ => true) ?? Engine.FindPath(Engine.roots.FindAll(r => r.keep), path, _ => true);
+            // In a prefab the path may also start with the root's own name.
+            else g = path.Length == 0 ? ctx.root : ctx.root.transform.Find(path)?.gameObject ?? Engine.FindPath(new[] { ctx.root }, path, _ => true);
             if (g == null) throw ctx.Error("ref '" + path + "' for '" + where + "' not found");
             if (t.IsAssignableFrom(typeof(GameObject))) return g;
             var c = g.GetComponent(t);

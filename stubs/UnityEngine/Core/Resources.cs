@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static readonly HashSet<Object> assets = new HashSet<Object>(ReferenceEqualityComparer.Instance);
-        static readonly string[] textExtensions = { ".json", ".txt", ".csv", ".bytes", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly string[] textExtensions = { ".json", ".txt", ".csv", ".bytes", ".xml" };
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -50,7 +50,6 @@ namespace UnityEngine
             foreach (var kv in cache)
                 if (ReferenceEquals(kv.Value, assetToUnload)) { cache.Remove(kv.Key); assets.Remove(kv.Value); break; }
         }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
 
         internal static bool IsAsset(Object o) => assets.Contains(o);
 

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static partial class Time
     {
-        static double now, unscaled, levelStart;
+        static double now, unscaled;
         static float scale = 1f;
 
         public static float time => (float)now;
@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)unscaled;
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaled;
-        public static float timeSinceLevelLoad => (float)(now - levelStart);
-        public static float fixedDeltaTime { get; set; } = StandIn.Host.FrameTime;
         public static int frameCount { get; private set; }
         public static float timeScale
         {
@@ -28,10 +26,9 @@ namespace UnityEngine
             now += deltaTime;
             frameCount++;
         }
-        internal static void LevelLoaded() => levelStart = now;
         internal static void Reset()
         {
-            now = unscaled = levelStart = 0;
+            now = unscaled = 0;
             scale = 1f;
             deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;

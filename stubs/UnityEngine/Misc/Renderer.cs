@@ -9,8 +9,6 @@ namespace UnityEngine
         Material shared;
         [NonSerialized] Material instance;
 
-        public Material sharedMaterial { get => shared; set { shared = value; instance = null; } }
-
         // As Unity: the first read makes this renderer its own copy of the shared material.
         public Material material
         {
@@ -34,6 +32,5 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-        public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float v) ? v : 0f;
     }
 }

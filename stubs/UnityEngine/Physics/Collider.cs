@@ -114,13 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            Shape s = WorldShape();
-            Vector3 q = s.Core(position), d = position - q;
-            return d.magnitude <= s.r ? position : q + d.normalized * s.r;
-        }
-
         static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
         internal static Vector3 AbsScale(Transform t) => Abs(t.lossyScale);
     }

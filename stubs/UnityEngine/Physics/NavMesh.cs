@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: NavMesh, NavMeshPath, NavMeshAgent, NavMeshObstacle (plain: a path is the straight line on the agent's level).
-using System;
 
 namespace UnityEngine
 {
@@ -9,7 +8,6 @@ namespace UnityEngine
     {
         public Vector3[] corners { get; internal set; } = new Vector3[0];
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
     }
 
     public static partial class NavMesh
@@ -35,29 +33,17 @@ namespace UnityEngine
         public float acceleration = 8f;
         public float stoppingDistance;
         public float radius = 0.5f;
-        public float height = 2f;
         public bool updateRotation = true;
 
         Vector3 target;
-        bool moving, stopped;
+        bool moving;
 
         public bool hasPath => moving;
         public bool pathPending => false; // a straight path is ready at once
-        public bool isStopped { get => stopped; set => stopped = value; }
         public Vector3 velocity { get; set; }
         public Vector3 desiredVelocity { get; private set; }
         public Vector3 destination { get => moving ? target : transform.position; set => SetDestination(value); }
         public Vector3 steeringTarget => destination;
-        public float remainingDistance => moving ? Flat(target - transform.position).magnitude : 0f;
-        public NavMeshPath path
-        {
-            get
-            {
-                var p = new NavMeshPath();
-                if (moving) NavMesh.CalculatePath(transform.position, target, NavMesh.AllAreas, p);
-                return p;
-            }
-        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -70,17 +56,6 @@ namespace UnityEngine
         public void ResetPath()
         {
             if (Placed("ResetPath")) moving = false;
-        }
-
-        public void Stop() => stopped = true;
-        public void Resume() => stopped = false;
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            moving = false;
-            velocity = Vector3.zero;
-            return true;
         }
 
         bool Placed(string call)
@@ -104,7 +79,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 to = moving ? Flat(target - t.position) : Vector3.zero;
             float left = to.magnitude - stoppingDistance;
-            desiredVelocity = moving && !stopped && left > 0f ? to.normalized * speed : Vector3.zero;
+            desiredVelocity = moving && left > 0f ? to.normalized * speed : Vector3.zero;
             if (desiredVelocity == Vector3.zero) velocity = Vector3.zero;
             else
             {

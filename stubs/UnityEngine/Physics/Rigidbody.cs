@@ -23,8 +23,6 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
 
         Vector3 v, w, accel, deltaV;
-        Vector3? movePosition;
-        Quaternion? moveRotation;
         bool sleeping;
         internal Vector3 impactVelocity; // the velocity before this step's ground contact, for Collision.relativeVelocity
 
@@ -45,10 +43,7 @@ namespace UnityEngine
                 default: deltaV += force; break;
             }
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 
-        public void MovePosition(Vector3 position) => movePosition = position;
-        public void MoveRotation(Quaternion rot) => moveRotation = rot;
         public void Sleep() => sleeping = true;
         public void WakeUp() => sleeping = false;
         public bool IsSleeping() => sleeping;
@@ -57,10 +52,6 @@ namespace UnityEngine
         {
             if (this == null || !gameObject.activeInHierarchy) return;
             Transform t = transform;
-            if (movePosition.HasValue) t.position = movePosition.Value;
-            if (moveRotation.HasValue) t.rotation = moveRotation.Value;
-            movePosition = null;
-            moveRotation = null;
             Vector3 dv = accel * dt + deltaV;
             accel = deltaV = Vector3.zero;
             if (isKinematic || sleeping) return;

@@ -1,13 +1,7 @@
-// Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer, RenderMode (plain values; nothing is drawn).
+// Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer (plain values; nothing is drawn).
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
-    public sealed partial class Canvas : Behaviour
-    {
-        [SerializeField] RenderMode m_RenderMode;
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-    }
+    public sealed partial class Canvas : Behaviour { }
 
     public sealed partial class CanvasRenderer : Component { }
 

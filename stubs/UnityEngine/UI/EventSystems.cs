@@ -15,11 +15,8 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
     public class BaseEventData
     {
@@ -164,11 +161,8 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-        public static readonly EventFunction<IUpdateSelectedHandler> updateSelectedHandler = (h, d) => h.OnUpdateSelected(d);
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
-        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
-        public static readonly EventFunction<ICancelHandler> cancelHandler = (h, d) => h.OnCancel(d);
 
         // The handlers of type T on the object: active components, Behaviours only when enabled.
         static List<T> Handlers<T>(GameObject go)
@@ -217,8 +211,7 @@ namespace UnityEngine.EventSystems
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
-        IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IUpdateSelectedHandler, ISelectHandler,
-        IDeselectHandler, ISubmitHandler, ICancelHandler
+        IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, ISelectHandler, IDeselectHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -246,10 +239,8 @@ namespace UnityEngine.EventSystems
         public virtual void OnBeginDrag(PointerEventData eventData) => Run(EventTriggerType.BeginDrag, eventData);
         public virtual void OnDrag(PointerEventData eventData) => Run(EventTriggerType.Drag, eventData);
         public virtual void OnEndDrag(PointerEventData eventData) => Run(EventTriggerType.EndDrag, eventData);
-        public virtual void OnUpdateSelected(BaseEventData eventData) => Run(EventTriggerType.UpdateSelected, eventData);
         public virtual void OnSelect(BaseEventData eventData) => Run(EventTriggerType.Select, eventData);
         public virtual void OnDeselect(BaseEventData eventData) => Run(EventTriggerType.Deselect, eventData);
         public virtual void OnSubmit(BaseEventData eventData) => Run(EventTriggerType.Submit, eventData);
-        public virtual void OnCancel(BaseEventData eventData) => Run(EventTriggerType.Cancel, eventData);
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     // A call set in a view (inspector wiring): a method of the target object's components (or of the
     // GameObject), "Type.Method" to name the component type; with `argument` the method gets that value
@@ -76,7 +75,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate d) { if (d != null) Listeners.Add(d); }
         protected void Remove(Delegate d) => Listeners.RemoveAll(x => x.Equals(d));
         public void RemoveAllListeners() => listeners?.Clear();
-        public int GetPersistentEventCount() => calls == null ? 0 : calls.Count;
 
         // Runs the persistent calls, then hands back the runtime listeners as they are now (they run after).
         protected Delegate[] Begin(params object[] args)

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.UI controls (Selectable, Button, Toggle, ToggleGroup, Slider, InputField, ScrollRect).
+// Stand-in for the Unity engine: UnityEngine.UI controls (Selectable, Button, Toggle, Slider, InputField, ScrollRect).
 // A value set while a view is being built is a stored value, as in a scene file: it fires no callback.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -53,38 +52,22 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
-        public virtual void OnPointerClick(PointerEventData eventData) => Press();
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
+        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                m_Group?.Unregister(this);
-                m_Group = value;
-                if (value == null || Engine.Building || !IsActive()) return;
-                value.Register(this);
-                if (m_IsOn) value.NotifyToggleOn(this);
-            }
-        }
 
         public bool isOn
         {
@@ -93,41 +76,11 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (Engine.Building) return;
-                // In a group that may not be left with none on, the last toggle on stays on (and still reports).
-                if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.allowSwitchOff && !m_Group.AnyTogglesOn())))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this);
-                }
-                onValueChanged.Invoke(m_IsOn);
+                if (!Engine.Building) onValueChanged.Invoke(m_IsOn);
             }
         }
 
-        protected override void OnEnable() => m_Group?.Register(this);
-        protected override void OnDisable() => m_Group?.Unregister(this);
-
-        void Flip() { if (IsActive() && IsInteractable()) isOn = !isOn; }
-        public virtual void OnPointerClick(PointerEventData eventData) => Flip();
-        public virtual void OnSubmit(BaseEventData eventData) => Flip();
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField] bool m_AllowSwitchOff;
-        readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-        internal void Unregister(Toggle t) => toggles.Remove(t);
-
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            if (!toggles.Contains(toggle)) throw new ArgumentException("Toggle " + toggle + " is not part of ToggleGroup " + this);
-            foreach (var t in toggles.ToArray()) if (t != toggle) t.isOn = false;
-        }
-        public bool AnyTogglesOn() => toggles.Exists(t => t.isOn);
+        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
     public class Slider : Selectable
@@ -145,7 +98,7 @@ namespace UnityEngine.UI
         public float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
         public float normalizedValue
         {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+            get => Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
             set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
         }
 
@@ -176,9 +129,7 @@ namespace UnityEngine.UI
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_CharacterLimit;
         [SerializeField] Text m_TextComponent;
-        [SerializeField] Graphic m_Placeholder;
         [SerializeField] OnChangeEvent m_OnValueChange = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
@@ -186,8 +137,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get => m_OnValueChange; set => m_OnValueChange = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; ShowText(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; ShowText(); } }
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
 
         public string text
         {
@@ -195,7 +144,6 @@ namespace UnityEngine.UI
             set
             {
                 value ??= "";
-                if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
                 if (m_Text == value) return;
                 m_Text = value;
                 ShowText();
@@ -203,12 +151,10 @@ namespace UnityEngine.UI
             }
         }
 
-        // The label shows the text; the placeholder shows while it is empty.
+        // The label shows the text.
         void ShowText()
         {
-            if (Engine.Building) return;
-            if (m_TextComponent != null) m_TextComponent.text = m_Text;
-            if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
+            if (!Engine.Building && m_TextComponent != null) m_TextComponent.text = m_Text;
         }
 
         protected override void OnEnable() => ShowText();

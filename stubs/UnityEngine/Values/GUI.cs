@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: immediate-mode GUI (draws nothing; answers as a GUI pass with no input does).
-using System;
 
 namespace UnityEngine
 {
@@ -27,25 +26,19 @@ namespace UnityEngine
         public TextAnchor alignment { get; set; }
     }
 
-    public sealed class GUILayoutOption
-    {
-        internal readonly string kind;
-        internal readonly float value;
-        internal GUILayoutOption(string kind, float value) { this.kind = kind; this.value = value; }
-    }
+    public sealed class GUILayoutOption { }
 
     public static class GUI
     {
         public delegate void WindowFunction(int id);
 
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) => false;
     }
 
     public static class GUILayout
     {
-        public static GUILayoutOption Width(float width) => new GUILayoutOption("width", width);
+        public static GUILayoutOption Width(float width) => new GUILayoutOption();
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => false;
         public static string TextField(string text, params GUILayoutOption[] options) => text;

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -70,16 +69,11 @@ namespace UnityEngine
         const float AxisSensitivity = 3f, AxisGravity = 3f, MouseSensitivity = 0.1f;
 
         public static bool mousePresent => true;
-        public static Vector3 mousePosition { get { lock (sync) return mouse; } }
 
         public static bool GetKey(KeyCode key) { lock (sync) return keys.Held(key); }
         public static bool GetKeyDown(KeyCode key) { lock (sync) return keys.Down(key); }
         public static bool GetKeyUp(KeyCode key) { lock (sync) return keys.Up(key); }
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
@@ -98,31 +92,16 @@ namespace UnityEngine
         }
 
         // Names the project's own input settings define read 0 unless the host sets them.
-        public static float GetAxisRaw(string name)
-        {
-            lock (sync)
-            {
-                if (axisOverride.TryGetValue(name, out float v)) return v;
-                if (axisKeys.ContainsKey(name)) return RawKeyAxis(name);
-                return Common(name);
-            }
-        }
-
         public static float GetAxis(string name)
         {
             lock (sync)
             {
                 if (axisOverride.TryGetValue(name, out float v)) return v;
                 if (axisKeys.ContainsKey(name)) return smoothed.TryGetValue(name, out v) ? v : 0f;
-                return Common(name);
+                if (name == "Mouse X") return mouseDelta.x * MouseSensitivity;
+                if (name == "Mouse Y") return mouseDelta.y * MouseSensitivity;
+                return buttons.Held(name) || AnyKey(name, keys.Held) ? 1f : 0f;
             }
-        }
-
-        static float Common(string name)
-        {
-            if (name == "Mouse X") return mouseDelta.x * MouseSensitivity;
-            if (name == "Mouse Y") return mouseDelta.y * MouseSensitivity;
-            return buttons.Held(name) || AnyKey(name, keys.Held) ? 1f : 0f;
         }
 
         static float RawKeyAxis(string name)
@@ -133,28 +112,8 @@ namespace UnityEngine
 
         public static Touch[] touches { get { lock (sync) return (Touch[])touchList.Clone(); } }
         public static int touchCount { get { lock (sync) return touchList.Length; } }
-        public static Touch GetTouch(int index) { lock (sync) return touchList[index]; }
 
         public static string[] GetJoystickNames() => new string[0];
-
-        // Unity's key name strings: "a", "1", "[1]", "up", "left shift", "right ctrl", "mouse 0", "joystick 1 button 0", ...
-        static KeyCode KeyFromName(string name)
-        {
-            string n = (name ?? "").Trim().ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && char.IsDigit(n[1])) return KeyCode.Keypad0 + (n[1] - '0');
-            switch (n)
-            {
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "enter": return KeyCode.KeypadEnter;
-            }
-            n = n.Replace("ctrl", "control").Replace("cmd", "command").Replace(" ", "");
-            if (n.Length > 0 && !char.IsDigit(n[0]) && Enum.TryParse(n, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
         // Called by the frame loop at the start of every frame.
         internal static void Advance()

@@ -102,15 +102,5 @@ namespace GALTARIO.Common.InputSystem
             }
             return false;
         }
-
-        public static bool GetButtonUp(VirtualKey key)
-        {
-            for (int i = 0; i < _devices.Count; i++)
-            {
-                if (_devices[i].GetButtonUp(key))
-                    return true;
-            }
-            return false;
-        }
     }
 }

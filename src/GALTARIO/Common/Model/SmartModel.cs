@@ -248,7 +248,7 @@ namespace GALTARIO.Common.Model
             }
 
         // Utils
-        public static void RemoveFromWallet( int tech, int nano, int gold = 0 )
+        public static void RemoveFromWallet( int tech, int nano, int gold )
             {
             ObscuredPersistentWalletInfo info = Storage.Wallet.GetInfo();
             SmartModel smartModel = ToSmartModel( Storage.Wallet );

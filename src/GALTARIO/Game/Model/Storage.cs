@@ -119,15 +119,7 @@ namespace GALTARIO.Game.Model
             }
         }
 
-        private static readonly SkillConfig _skillConfig = new SkillConfig();
-
-        static public SkillConfig SkillConfig
-        {
-            get
-            {
-                return _skillConfig;
-            }
-        }
+        static public readonly SkillConfig SkillConfig = new SkillConfig();
 
 
 

@@ -216,9 +216,12 @@ namespace GALTARIO.Game.SpawnPoint
                         Debug.Log("**** Everyplay pause @SpawnableObject");
                         ServiceLocator.Record.PauseRecording();
                     }
-                    // Only the local player's own rewards are paid, once: the room may have paid them already.
+                    // Only the local player's own rewards are paid, once: the room may have paid
+                    // them already.
                     if (actor.isLocal && !actor.rewards.Finished)
+                    {
                         actor.GameplaySuccess();
+                    }
                 }
             }
 

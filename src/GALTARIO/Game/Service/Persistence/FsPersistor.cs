@@ -12,9 +12,6 @@ namespace GALTARIO.Game.Service.Persistence {
 	/// PersistString and LoadString.
 	/// </summary>
 	public class FsPersistor : IPersistor {
-		public FsPersistor () {
-		}
-
 		protected virtual string BuildPath (string fileId) {
 			return Path.Combine(Application.persistentDataPath, fileId);
 		}

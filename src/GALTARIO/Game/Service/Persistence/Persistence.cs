@@ -8,9 +8,6 @@ namespace GALTARIO.Game.Service.Persistence {
 	public class Persistence : AbstractService, IPersistence {
 		private readonly IPersistor _persistor = new PlayerPrefsPersistor();
 
-		public Persistence () {
-		}
-
 		public void PersistObject (object obj, string id, SaveCallback callback) {
 			_persistor.PersistObject(obj, id, callback);
 		}
