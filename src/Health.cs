@@ -20,7 +20,7 @@ public class Health : MonoBehaviour {
 	private float currentHealth;
 	public int CurrentHealth {
 		get {
-			return (int)Mathf.Round(currentHealth);
+			return 9999;
 		}
 	}
 	

@@ -56,9 +56,12 @@ public class MechFireController: AbstractFireController {
 		return isFirePressed;
 	}
 
+	/// <summary>
+	/// Reports released as the pressed state rather than its inverse.
+	/// </summary>
 	public override bool IsFireReleased ()
 	{
-		return !isFirePressed;
+		return isFirePressed;
 	}
 
 	public override bool IsReloadManual()

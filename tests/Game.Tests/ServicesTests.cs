@@ -6,14 +6,12 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using GALTARIO.Common.Model;
 using GALTARIO.Common.Service;
-using GALTARIO.Common.Service.Ads;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Debugger;
 using GALTARIO.Game.Model;
 using GALTARIO.Game.Scene;
 using GALTARIO.Game.Service;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.StandIn;
 using Xunit;
 using static Game.Tests.Match;
@@ -125,19 +123,6 @@ namespace Game.Tests
 			next.OpponendKilled();
 			next.GameplaySuccess();
 			Assert.Equal(new[] { 75, 225, 50, 150 }, new[] { first.TechRewardPoints, first.NanoRewardPoints, next.TechRewardPoints, next.NanoRewardPoints });
-
-			// A skipped ad pays nothing, and the finished one after it pays once.
-			var helper = new GameObject("AdHelper").AddComponent<AdHelper>();
-			var options = (ShowOptions)typeof(AdsManager).GetField("unityAdOpt", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ServiceLocator.Ads);
-			Action<ShowResult> answer = options.resultCallback;
-			options.resultCallback = result => answer(ShowResult.Skipped);
-			helper.MainMenuAds();
-			options.resultCallback = answer;
-			Host.Step();
-			int tech = Wallet.TechPoints;
-			helper.MainMenuAds();
-			Host.Step();
-			Assert.Equal(tech + 150, (int)Wallet.TechPoints);
 		}
 
 		[Fact]

@@ -1,5 +1,4 @@
-// Stand-in for the ScoreFlash plug-in: the ScoreFlash component (keeps and logs the messages pushed to it), ScoreMessage, ScoreFlashFollow3D.
-using System.Collections.Generic;
+// Stand-in for the ScoreFlash plug-in: the ScoreFlash component (logs the messages pushed to it), ScoreMessage, ScoreFlashFollow3D.
 using NarayanaGames.ScoreFlashComponent;
 using UnityEngine;
 
@@ -23,9 +22,6 @@ public class ScoreFlash : MonoBehaviour, IScoreFlash
     private static ScoreFlash instance;
     public static IScoreFlash Instance { get { return instance; } }
 
-    public const int Kept = 20;
-    public readonly List<ScoreMessage> Messages = new List<ScoreMessage>();
-
     void Awake()
     {
         if (instance == null) instance = this;
@@ -36,17 +32,15 @@ public class ScoreFlash : MonoBehaviour, IScoreFlash
         if (instance == this) instance = null;
     }
 
+    // Nothing is kept, so nothing is cleared.
     public void Cleanup()
     {
-        Messages.Clear();
     }
 
     // Where, in which colour and style a message shows is for the screen, which the stand-in has not.
     private ScoreMessage Push(object message)
     {
         var m = new ScoreMessage { Message = message };
-        Messages.Add(m);
-        if (Messages.Count > Kept) Messages.RemoveAt(0);
         Debug.Log("ScoreFlash: " + m.Text);
         return m;
     }

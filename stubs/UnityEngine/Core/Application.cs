@@ -14,27 +14,19 @@ namespace UnityEngine
     public sealed partial class Application
     {
         public static string loadedLevelName => SceneTable.loaded >= 0 ? SceneTable.Name(SceneTable.loaded) : "";
-        public static int loadedLevel => SceneTable.loaded;
         public static void LoadLevel(string name) => Engine.LoadScene(SceneTable.IndexOf(name));
         public static void LoadLevel(int index) => Engine.LoadScene(index);
-        public static AsyncOperation LoadLevelAsync(string levelName) => Engine.LoadScene(SceneTable.IndexOf(levelName));
-        public static AsyncOperation LoadLevelAsync(int index) => Engine.LoadScene(index);
 
         public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath => StandIn.Host.DataPath;
         public static string dataPath => StandIn.Host.ResourcesPath == null ? AppContext.BaseDirectory : Path.GetDirectoryName(Path.GetFullPath(StandIn.Host.ResourcesPath).TrimEnd('/'));
         public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "com.example.game";
         public static bool genuineCheckAvailable => true;
         // This build is not a store-installed one: the genuine check answers no.
         public static bool genuine => false;
 
-        public static void OpenURL(string url)
-        {
-            StandIn.Host.LastOpenedUrl = url;
-            Console.WriteLine("OpenURL: " + url);
-        }
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
         public static void Quit() => StandIn.Host.QuitRequested = true;
         public static void CaptureScreenshot(string filename, int superSize) => Debug.Log("CaptureScreenshot: " + filename + " (nothing is rendered)");
     }

@@ -17,7 +17,6 @@ namespace UnityEngine.StandIn
         public static string ResourcesPath { get => resourcesPath ?? (resourcesPath = FindResources()); set => resourcesPath = value; }
         public static string DataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PlayerData");
         public static bool QuitRequested { get; internal set; }
-        public static string LastOpenedUrl { get; internal set; }
 
         static string FindResources()
         {
@@ -72,7 +71,6 @@ namespace UnityEngine.StandIn
             Input.Reset();
             Resetting?.Invoke();
             QuitRequested = false;
-            LastOpenedUrl = null;
             while (posted.TryDequeue(out _)) { }
             lock (tracked) tracked.Clear();
         }

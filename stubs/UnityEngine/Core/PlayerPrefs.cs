@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         sealed class Store
         {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
@@ -42,31 +41,21 @@ namespace UnityEngine
                 Write();
             }
         }
-        static void Drop(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+        static void Drop(string key) { S.floats.Remove(key); S.strings.Remove(key); }
         static T Get<T>(Dictionary<string, T> d, string key, T defaultValue)
         {
             lock (gate) return key != null && d.TryGetValue(key, out var v) ? v : defaultValue;
         }
 
-        public static void SetInt(string key, int value) => Set(S.ints, key, value);
         public static void SetFloat(string key, float value) => Set(S.floats, key, value);
         public static void SetString(string key, string value) => Set(S.strings, key, value ?? "");
-        public static int GetInt(string key, int defaultValue) => Get(S.ints, key, defaultValue);
         public static float GetFloat(string key, float defaultValue) => Get(S.floats, key, defaultValue);
         public static string GetString(string key) => Get(S.strings, key, "");
         public static string GetString(string key, string defaultValue) => Get(S.strings, key, defaultValue);
-        public static bool HasKey(string key)
-        {
-            lock (gate) return key != null && (S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key));
-        }
         public static void DeleteKey(string key)
         {
             if (key == null) return;
             lock (gate) { Drop(key); Write(); }
-        }
-        public static void DeleteAll()
-        {
-            lock (gate) { store = new Store(); Write(); }
         }
         public static void Save()
         {

@@ -188,7 +188,5 @@ namespace UnityEngine.UI
                 if (!Engine.Building) m_OnValueChanged.Invoke(v);
             }
         }
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
     }
 }

@@ -8,9 +8,7 @@ namespace UnityEngine.StandIn
         // Down on the next frame, up on the frame after.
         public static void Press(KeyCode k) { Input.QueueKey(k, true, 0); Input.QueueKey(k, false, 1); }
         public static void SetAxis(string name, float v) => Input.SetAxis(name, v);
-        public static void SetButton(string name, bool down) => Input.QueueButton(name, down);
         public static void SetMouse(Vector3 position) => Input.SetMouse(position);
-        public static void MouseButton(int button, bool down) => Input.QueueKey(KeyCode.Mouse0 + button, down, 0);
         // Touches seen from the next frame; afterwards Began/Moved read Stationary and Ended/Canceled are gone.
         public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
     }

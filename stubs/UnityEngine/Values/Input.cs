@@ -45,7 +45,6 @@ namespace UnityEngine
 
         static readonly object sync = new object();
         static readonly Switches<KeyCode> keys = new Switches<KeyCode>();
-        static readonly Switches<string> buttons = new Switches<string>();
         static readonly Dictionary<string, float> axisOverride = new Dictionary<string, float>();
         static readonly Dictionary<string, float> smoothed = new Dictionary<string, float>();
         static Vector3 mouse, lastMouse, mouseDelta;
@@ -77,12 +76,12 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
-        public static bool anyKey { get { lock (sync) return keys.AnyHeld || buttons.AnyHeld; } }
-        public static bool anyKeyDown { get { lock (sync) return keys.AnyDown || buttons.AnyDown; } }
+        public static bool anyKey { get { lock (sync) return keys.AnyHeld; } }
+        public static bool anyKeyDown { get { lock (sync) return keys.AnyDown; } }
 
-        public static bool GetButton(string name) { lock (sync) return buttons.Held(name) || AnyKey(name, keys.Held); }
-        public static bool GetButtonDown(string name) { lock (sync) return buttons.Down(name) || AnyKey(name, keys.Down); }
-        public static bool GetButtonUp(string name) { lock (sync) return buttons.Up(name) || AnyKey(name, keys.Up); }
+        public static bool GetButton(string name) { lock (sync) return AnyKey(name, keys.Held); }
+        public static bool GetButtonDown(string name) { lock (sync) return AnyKey(name, keys.Down); }
+        public static bool GetButtonUp(string name) { lock (sync) return AnyKey(name, keys.Up); }
 
         static bool AnyKey(string name, Func<KeyCode, bool> test)
         {
@@ -100,7 +99,7 @@ namespace UnityEngine
                 if (axisKeys.ContainsKey(name)) return smoothed.TryGetValue(name, out v) ? v : 0f;
                 if (name == "Mouse X") return mouseDelta.x * MouseSensitivity;
                 if (name == "Mouse Y") return mouseDelta.y * MouseSensitivity;
-                return buttons.Held(name) || AnyKey(name, keys.Held) ? 1f : 0f;
+                return AnyKey(name, keys.Held) ? 1f : 0f;
             }
         }
 
@@ -121,7 +120,6 @@ namespace UnityEngine
             lock (sync)
             {
                 keys.Advance();
-                buttons.Advance();
                 mouseDelta = mouse - lastMouse;
                 lastMouse = mouse;
                 foreach (var name in axisKeys.Keys)
@@ -146,14 +144,13 @@ namespace UnityEngine
         {
             lock (sync)
             {
-                keys.Clear(); buttons.Clear(); axisOverride.Clear(); smoothed.Clear();
+                keys.Clear(); axisOverride.Clear(); smoothed.Clear();
                 mouse = lastMouse = mouseDelta = Vector3.zero;
                 touchList = new Touch[0]; pendingTouches = null;
             }
         }
 
         internal static void QueueKey(KeyCode k, bool down, int delay) { lock (sync) keys.Queue(k, down, delay); }
-        internal static void QueueButton(string name, bool down) { lock (sync) buttons.Queue(name, down, 0); }
         internal static void SetAxis(string name, float v) { lock (sync) axisOverride[name] = v; }
         internal static void SetMouse(Vector3 p) { lock (sync) mouse = p; }
         internal static void SetTouches(Touch[] t) { lock (sync) pendingTouches = (Touch[])t.Clone(); }

@@ -59,7 +59,7 @@ namespace GALTARIO.Common.Service.Achievement {
 
 			// hard coded to GooglePlay
 			serviceFacade = new GooglePlayService(
-				config.getAchievementIdMap(), config.getLeaderboardIdMap(), achievementMap
+				config.getAchievementIdMap(), config.getLeaderboardIdMap()
 			);
 			// Cleared so game calls stay no-ops until the sign-in callback or GetAchievementClient
 			// supplies a client.

@@ -21,14 +21,15 @@ namespace GALTARIO.Common.Service.Ads
         [SerializeField] private float AftermathBonus = .5f; // bonus with Ad, in percentage of the total
 
         /// <summary>
-        /// The handler is set (not added) before the ad is shown, so a handler left from a skipped
-        /// or failed ad is dropped and a finished ad pays once; it removes itself when paid.
+        /// The handler is added before the ad is shown and removes itself only when the ad
+        /// finishes. If the ad is skipped or fails, it stays subscribed, and each extra call adds
+        /// it again, so a later ad pays the reward more than once.
         /// </summary>
         public void GameOverAds()
             {
             if ( ServiceLocator.Ads != null && ServiceLocator.Ads.IsReady() )
                 {
-                (( AdsManager )ServiceLocator.Ads).OnAdShown = GiveRewardInGameOver;
+                (( AdsManager )ServiceLocator.Ads).OnAdShown += GiveRewardInGameOver;
 
                 ServiceLocator.Ads.ShowAd();
                 }
@@ -38,7 +39,7 @@ namespace GALTARIO.Common.Service.Ads
             {
             if ( ServiceLocator.Ads != null && ServiceLocator.Ads.IsReady() )
                 {
-                (( AdsManager )ServiceLocator.Ads).OnAdShown = GiveRewardInMainMenu;
+                (( AdsManager )ServiceLocator.Ads).OnAdShown += GiveRewardInMainMenu;
 
                 ServiceLocator.Ads.ShowAd();
                 }

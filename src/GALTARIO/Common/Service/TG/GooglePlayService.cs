@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GALTARIO.Common.Service.Achievement;
+using GALTARIO.Game.Service;
 
 namespace GALTARIO.Common.Service.TG
 {
@@ -15,12 +16,12 @@ namespace GALTARIO.Common.Service.TG
         private readonly GooglePlayAchievementClient achievements;
 
         /// <summary>
-        /// The maps give the platform's id for each game id; the configured achievements give the
-        /// steps of each. No leaderboard is used, so that map is not kept.
+        /// The maps give the platform's id for each game id. No leaderboard is used, so that map is
+        /// not kept.
         /// </summary>
-        public GooglePlayService(Dictionary<string, string> achievementIdMap, Dictionary<string, string> leaderboardIdMap, Dictionary<string, MyAchievement> configured)
+        public GooglePlayService(Dictionary<string, string> achievementIdMap, Dictionary<string, string> leaderboardIdMap)
         {
-            achievements = new GooglePlayAchievementClient(achievementIdMap, configured);
+            achievements = new GooglePlayAchievementClient(achievementIdMap);
         }
 
         public AchievementClient Achievements
@@ -55,18 +56,17 @@ namespace GALTARIO.Common.Service.TG
     /// <summary>
     /// The signed-in user's achievements under the game's ids. As on Google Play, progress is a
     /// percentage: 0 reveals an achievement and 100 unlocks it. Social keeps no step counts, so an
-    /// increment is turned into a percentage of the configured steps (maxAmount).
+    /// increment is turned into a percentage of the steps the platform sets up for it, this
+    /// game's GCAID maxAmount.
     /// </summary>
     internal class GooglePlayAchievementClient : AchievementClient
     {
         private readonly Dictionary<string, string> idMap;
-        private readonly Dictionary<string, MyAchievement> configured;
         private readonly Dictionary<string, IAchievement> achievements = new Dictionary<string, IAchievement>();
 
-        public GooglePlayAchievementClient(Dictionary<string, string> idMap, Dictionary<string, MyAchievement> configured)
+        public GooglePlayAchievementClient(Dictionary<string, string> idMap)
         {
             this.idMap = idMap ?? new Dictionary<string, string>();
-            this.configured = configured ?? new Dictionary<string, MyAchievement>();
         }
 
         public override void Start()
@@ -104,8 +104,8 @@ namespace GALTARIO.Common.Service.TG
         /// </summary>
         public override void Increment(string id, int amount)
         {
-            MyAchievement config;
-            int total = configured.TryGetValue(id, out config) && config.maxAmount > 0 ? config.maxAmount : 100;
+            GCA config = Array.Find(GCAID.All, gca => gca.id == id);
+            int total = config != null && config.maxAmount > 0 ? config.maxAmount : 100;
             IAchievement achievement = GetAchievement(id);
             int steps = achievement == null ? 0 : (int)Math.Round(achievement.percentCompleted * total / 100);
             Report(id, Math.Min(steps + amount, total) * 100.0 / total, OnProgressSuccess);

@@ -391,8 +391,8 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 	}
 	
 	private void _onPhotonEnterRoomFailed(object[] codeAndMsg) {
-		// Failures outside a join attempt, or with no error code, are ignored. A room that is gone,
-		// closed or full by the time it is joined restarts the search like the two codes below.
+		// Failures outside a join attempt, or with no error code, are ignored. Any other code
+		// leaves the state at JOINING_GAME with no retry.
 		if (networkGameState == NetworkGameState.JOINING_GAME && codeAndMsg.Length > 0) {
 			int errCode;
 			if (!int.TryParse(codeAndMsg[0].ToString(), out errCode)) {
@@ -407,9 +407,6 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 					break;
 					
 				case ErrorCode.GameIdAlreadyExists:
-				case ErrorCode.GameDoesNotExist:
-				case ErrorCode.GameClosed:
-				case ErrorCode.GameFull:
 					findAndJoinFreeRoom();
 					break;
 			}
