@@ -32,7 +32,7 @@ public class ListMechLine : ScrollerPage {
 		sbtn.GotoWindow = ID.UNASSIGNED;
 		sbtn.RegisterClickListener(delegate (IModel model) {
 			MechLineModel line  = (MechLineModel)model;
-			Window mechsWnd = UnitySingleton<WindowManager>.Instance.ShowWindow(ID.Windows.ListGeneric);
+			Window mechsWnd = UnitySingleton<WindowManager>.Instance.ShowWindowWithContext(ID.Windows.ListGeneric, FindMechsOfLine(line));
 			
 			ListGeneric scroller = mechsWnd.GetComponentInChildren<ListGeneric>();
             // The template has to be assigned before SetMultiContext so the new items are created

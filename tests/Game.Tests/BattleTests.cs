@@ -33,7 +33,8 @@ namespace Game.Tests
 			Host.KeyDown(KeyCode.W);
 			Host.Wait(1);
 			Host.KeyUp(KeyCode.W);
-			Assert.True(Vector3.Dot(me.transform.position - start, forward) > 3);
+			float walked = Vector3.Dot(me.transform.position - start, forward);
+			Assert.True(walked > 3);
 			Host.KeyDown(KeyCode.D);
 			Host.Wait(1);
 			Host.KeyUp(KeyCode.D);
@@ -43,6 +44,13 @@ namespace Game.Tests
 			Host.Wait(1);
 			Host.KeyUp(KeyCode.LeftArrow);
 			Assert.True(((yaw - me.transform.eulerAngles.y + 360) % 360) is > 1 and < 90);
+			// The move sensitivity sets the speed: at 1 the mech walks half as far again as at the default 0.5.
+			Storage.LocalSettings.MoveSensitivity = 1;
+			start = me.transform.position;
+			Host.KeyDown(KeyCode.W);
+			Host.Wait(1);
+			Host.KeyUp(KeyCode.W);
+			Assert.InRange(Vector3.Distance(start, me.transform.position) / walked, 1.3f, 1.7f);
 
 			// The radar centres on the player and marks the other mechs.
 			Transform radar = Host.Find(Hud + "Radar/Minimap").transform;
@@ -54,6 +62,8 @@ namespace Game.Tests
 			Assert.Equal("40", Match.Text(Hud + "PlayerUi/AmmoRight/Ammo"));
 			RectTransform corner = Host.Find(Hud + "Crosshair/tl").GetComponent<RectTransform>();
 			float rest = corner.anchoredPosition.x;
+			// The crosshair follows the player's guns only, not the bot's.
+			Assert.Equal(-25f, rest);
 			Host.KeyDown(KeyCode.Space);
 			Host.Wait(3.5f);
 			Host.KeyUp(KeyCode.Space);
@@ -89,6 +99,7 @@ namespace Game.Tests
 		public void AHitLowersHealth_AtZeroTheMechDiesAndTheKillerScores_ThenItRespawnsAtAFreeNode()
 		{
 			Match.Menu(api.Url);
+			Storage.PlayerSelection.Mech.GetInfo().SelectedSkill = ID.StrToID("KI.Kv1n.ToughMonstrosity").ToInt();
 			PhotonMech me = Match.Battle();
 			PhotonMech bot = Match.Bot();
 			bot.DisableShooting();
@@ -98,6 +109,9 @@ namespace Game.Tests
 			Assert.InRange(health, 600, 799);
 			Host.Step();
 			Assert.Equal(string.Format("{0:0}%", health * 100f / 800), Match.Text(Hud + "PlayerUi/HealthAmount"));
+			// ToughMonstrosity's passive regeneration: 2 % of the initial health every 5 s.
+			Host.Wait(5);
+			Assert.Equal(health + 16, (int)me.CurrentHealth);
 
 			bot.ShootAt(me, 1000, me.transform.position);
 			Assert.Equal(1, me.rewards.DeathCount);
@@ -110,6 +124,7 @@ namespace Game.Tests
 			Assert.NotNull(Host.Find("Match/Cameras/DeathCamera"));
 			Assert.Null(Host.Find(me.name + "/Head"));
 			Assert.False(me.IsPlaying);
+			Assert.Contains(Object.FindObjectOfType<ScoreFlash>().Messages, m => m.Text.StartsWith((string)me.PlayerName + " was destroyed by "));
 
 			// After the respawn wait the mech is staged on a free player node and released again.
 			Assert.True(Match.Until(() => me.IsPlaying && me.spawnable.clientState == GALTARIO.Game.SpawnPoint.ClientState.Playing));

@@ -144,6 +144,11 @@ namespace Game.Tests
 			Assert.True(Host.Click("UI/InGameMenu/LeaveButton"));
 			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu" && ServiceLocator.Photon.GetNetworkGameState() == NetworkGameState.IDLE));
 			Assert.Equal(1, Storage.GameFlags.GetInfo().GamesPlayed);
+			// The next match's skill bar gets the new skill manager only.
+			while (Host.Click("UI/ShareModalWindow(Clone)/Body/CancelButton"))
+				Host.Step();
+			Match.Battle();
+			Assert.DoesNotContain("SkillManager.AddSkill", Harness.Log);
 		}
 
 		[Fact]

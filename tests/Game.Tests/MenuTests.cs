@@ -56,6 +56,7 @@ namespace Game.Tests
 
 			Press(KeyCode.Backspace);
 			Assert.Equal("ListGeneric", Current);
+			Assert.NotNull(Host.Find("UI/ListGeneric/Scroll/Content/OCN.T1.iBall"));
 			Click("UI/ListGeneric/Back");
 			Assert.Equal("ListMechLines", Current);
 			Click("UI/ListMechLines/Scroll/Content/AMI");

@@ -249,6 +249,8 @@ namespace Testing.FPS
             // The target speed is chosen on every physics step, so holding Fire1 switches to
             // sprint speed at once.
             movementSettings.UpdateDesiredTargetSpeed();
+            // The move sensitivity (0 to 1) scales it from half to one and a half; the default 0.5 keeps it.
+            movementSettings.CurrentTargetSpeed *= 0.5f + localSettings.MoveSensitivity;
 
             move.x = InputProvider.Instance.GetAxis("Horizontal");
             move.y = InputProvider.Instance.GetAxis("Vertical");

@@ -42,6 +42,8 @@ namespace GALTARIO.Common.Audio
 			_effectsVolume = volume;
 		}
 
+		public static float EffectsVolume { get { return _effectsVolume; } }
+
 		public static void SetUIVolume(float volume)
 		{
 			_uiVolume = volume;

@@ -3,6 +3,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using GALTARIO.Game.Skill;
 using GALTARIO.Game.Scene;
 using GALTARIO.Common.Core;
+using GALTARIO.Common.Audio;
 using InControl;
 using UnityEngine;
 using GALTARIO.Common.Unity;
@@ -199,6 +200,9 @@ namespace GALTARIO.Game.Actor
                 IsPlaying = true;
                 rewards.startPlaying();
                 logger.Log("startPlaying {0} rewards={1}", this, rewards);
+                if (isLocal && skillProperties != null) {
+                    InvokeRepeating("regenerateHealth", PassivetHealthRegenTimerInterval, PassivetHealthRegenTimerInterval);
+                }
             }
             
             if (skillManager != null && IsPlaying) {
@@ -230,6 +234,7 @@ namespace GALTARIO.Game.Actor
                 IsPlaying = false;
                 rewards.stopPlaying();
                 logger.Log("stopPlaying {0} rewards={1}", this, rewards);
+                CancelInvoke("regenerateHealth");
             }
         
             // After OnDestroy, the skill manager is not touched.
@@ -390,9 +395,21 @@ namespace GALTARIO.Game.Actor
         public abstract void EnableShooting();
         
         
+        /// <summary>
+        /// Passive regeneration: the initial health times the regen multiplier above its default,
+        /// up to the initial health, through the same path as damage.
+        /// </summary>
+        void regenerateHealth()
+        {
+            int regen = Math.Min(InitialHealth - CurrentHealth, Mathf.RoundToInt(InitialHealth * (skillProperties.HealthRegenMultiplier - AbstractSkillManager.NORMAL_DEFAULT)));
+            if (regen > 0) {
+                UpdateHealth(regen, null);
+            }
+        }
+
         void playHitEffects()
         {
-            audioSource.PlayOneShot(hitSound);
+            audioSource.PlayOneShot(hitSound, AudioManager.EffectsVolume);
         }
 
     }

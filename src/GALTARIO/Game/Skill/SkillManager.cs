@@ -169,6 +169,7 @@ public class SkillManager : AbstractSkillManager, ITopic  {
         if (registered) {
             TypeConnector<PlayerWeaponManager>.Instance.UnsubscribeFromTopic(OnWeaponManager, OnWeaponChange);
             TypeConnector<BaseActor>.Instance.UnsubscribeFromTopic(OnBaseActor, null);
+            TypeConnector<SkillManager>.Instance.UnregisterTopic(this);
             registered = false;
         }
         if (runners != null) {

@@ -106,6 +106,7 @@ namespace GALTARIO.Game.UI
         
         void OnWeaponChange(PlayerWeaponManager manager, object obj)
         {
+            if (!manager.GetComponentInParent<BaseActor>().IsLocalPlayer) return;
             BaseShooter shooter = (BaseShooter)obj;
             // A later change replaces the shooter stored for that manager. A null shooter is kept
             // in the map but left out of the array.
@@ -115,7 +116,7 @@ namespace GALTARIO.Game.UI
 
         void OnWeaponManager(PlayerWeaponManager manager, bool active)
         {
-            if (active)
+            if (active && manager.GetComponentInParent<BaseActor>().IsLocalPlayer)
             {
                 if (!_shooterMap.ContainsKey(manager))
                 {

@@ -2,6 +2,7 @@ using System;
 
 using UnityEngine;
 
+using GALTARIO.Common.Audio;
 using GALTARIO.Util;
 
 namespace GALTARIO.Game.Weapon.Shooting
@@ -51,7 +52,7 @@ namespace GALTARIO.Game.Weapon.Shooting
 		{
 			if (shootSound != null)
 			{
-                audioSource.PlayOneShot(shootSound);
+                audioSource.PlayOneShot(shootSound, AudioManager.EffectsVolume);
 			}
 			if (muzzleEffects != null)
 			{
@@ -86,7 +87,7 @@ namespace GALTARIO.Game.Weapon.Shooting
 		{
 			if (shootSound != null)
 			{
-				audioSource.PlayOneShot(shootSound);
+				audioSource.PlayOneShot(shootSound, AudioManager.EffectsVolume);
 			}
 			if (muzzleEffects != null)
 			{
@@ -114,7 +115,7 @@ namespace GALTARIO.Game.Weapon.Shooting
 		{
 			if (reloadSound != null)
 			{
-				audioSource.PlayOneShot(reloadSound);
+				audioSource.PlayOneShot(reloadSound, AudioManager.EffectsVolume);
 			}
 		}
 
