@@ -124,7 +124,7 @@ namespace Game.Tests
 			Assert.NotNull(Host.Find("Match/Cameras/DeathCamera"));
 			Assert.Null(Host.Find(me.name + "/Head"));
 			Assert.False(me.IsPlaying);
-			Assert.Contains(Object.FindObjectOfType<ScoreFlash>().Messages, m => m.Text.StartsWith((string)me.PlayerName + " was destroyed by "));
+			Assert.Contains("ScoreFlash: " + me.PlayerName + " was destroyed by ", Harness.Log);
 
 			// After the respawn wait the mech is staged on a free player node and released again.
 			Assert.True(Match.Until(() => me.IsPlaying && me.spawnable.clientState == GALTARIO.Game.SpawnPoint.ClientState.Playing));
