@@ -1,4 +1,4 @@
-// Stand-in for the game's API server: the endpoints the client code calls, bound to 127.0.0.1.
+// Stand-in for the game's API server: the endpoints the client code calls, bound to 127.0.0.1 (also named localhost).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -37,6 +37,7 @@ namespace ApiServer
             Port = port;
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             Task.Run(Loop);
         }

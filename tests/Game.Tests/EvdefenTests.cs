@@ -146,8 +146,12 @@ namespace Game.Tests
 			Object.Instantiate(Resources.Load<GameObject>("Demo/Garage")).name = "Garage";
 			Host.Step();
 			const string h = "Garage/Windows/Hangar/", w = "Garage/Windows/Weapons/";
-			foreach (string b in new[] { "SuitHeavy/Use", "SuitHeavy/Skill", "Skills/Regeneration/Assign", "Next" })
+			foreach (string b in new[] { "SuitHeavy/Use", "SuitHeavy/Skill", "Skills/Regeneration/Assign" })
 				Click(h + b);
+			var hangar = Host.Describe(); // every view re-renders after the frame's rendering
+			Assert.Contains(h + "SuitLight/Use/Label: Text \"Use suit\"", hangar);
+			Assert.Contains(h + "SuitHeavy/SkillName: Text \"Selected skill:\\nRegeneration\"", hangar);
+			Click(h + "Next");
 			Click(w + "Slots/Slot1");
 			Assert.Contains(w + "Name: Text \"Laser\"", Host.Describe());
 			Click(w + "Purchase"); // not researched yet: nothing is bought
@@ -185,7 +189,7 @@ namespace Game.Tests
 			GameObject tool = Object.Instantiate(Resources.Load<GameObject>("Tools/TestSecureHTTP"));
 			Host.Wait(1);
 			string panel = tool.transform.Find("Panel").GetComponent<Text>().text;
-			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 0", "*** Test SECURE GET : success!", "*** Test SECURE POST : success!" })
+			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 2", "*** Test SECURE GET : success!", "*** Test SECURE POST : success!" })
 				Assert.Contains(line, panel);
 		}
 	}

@@ -144,8 +144,10 @@ namespace Game.Tests
 		public void TheFirstMatchUnlocksItsAchievement_ItsClaimPopupShowsOnceAndSharesToTheFeed()
 		{
 			Match.Menu(api.Url);
-			Match.Battle();
+			PhotonMech me = Match.Battle(), bot = Match.Bot();
+			me.ShootAt(bot, 10000, bot.transform.position);
 			Assert.True(Match.Until(() => Host.Find(Share + "OkButton") != null, 330));
+			Click(Share + "CancelButton"); // "Scrap metal": the next popup still offers SHARE
 			Assert.Equal("Achievement unlocked - First battle", Match.Text(Share + "TitleBar/Title"));
 			Assert.True(ServiceLocator.Achievements.GetAchievement(GCAID.PLAY_GAME_1).completed);
 			Assert.DoesNotContain("Coroutine couldn't be started", Harness.Log);
@@ -161,6 +163,7 @@ namespace Game.Tests
 			FB.API("/me/feed", Facebook.HttpMethod.GET, result => feed = result.Text);
 			Host.Step();
 			Assert.Contains("First battle", feed);
+			Assert.Contains("game.jpg", feed);
 
 			Click("UI/InGameEnd/ContinueButton");
 			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu"));
@@ -190,14 +193,24 @@ namespace Game.Tests
 		public void WithReplaysOnTheMatchIsRecordedPausedAtTheEndAndShared_AdClicksReachAnalytics()
 		{
 			Everyplay.StopRecording();
+			GameAnalyticsSDK.GameAnalytics.Events.Clear();
 			Match.Menu(api.Url);
 			Click("UI/MenuHome/SettingsButton", "UI/MenuSettings/MenuRight/Record", "UI/MenuSettings/Back");
 			Match.Battle();
 			Assert.True(Match.Until(() => Everyplay.IsRecording(), 5) && !Everyplay.IsPaused());
 			Assert.True(Match.Until(() => Host.Find(Share + "CancelButton") != null, 330));
 			Assert.True(Everyplay.IsPaused());
-			Click(Share + "CancelButton", "UI/InGameEnd/ShareReplay");
+			// Continued unshared, the next match records itself.
+			Click(Share + "CancelButton", "UI/InGameEnd/ContinueButton");
+			Assert.True(Match.Until(() => Application.loadedLevelName == "MainMenu"));
+			Match.Battle();
+			Assert.True(Match.Until(() => !Everyplay.IsPaused(), 5) && Everyplay.IsRecording());
+			Assert.True(Match.Until(() => Host.Find("UI/InGameEnd/ShareReplay") != null, 330));
+			Host.Step();
+			Click("UI/InGameEnd/ShareReplay");
 			Assert.False(Everyplay.IsRecording());
+			Assert.Contains("Design:Button:InGameUI:MenuAM", GameAnalyticsSDK.GameAnalytics.Events);
+			Assert.Contains("Design:Button:Social:ShareAM", GameAnalyticsSDK.GameAnalytics.Events);
 
 			Click("UI/InGameEnd/Ads/AdButton");
 			Host.Step();

@@ -42,7 +42,7 @@ namespace UnityEngine
             c.live = true;
             var l = L(c);
             if (l.Update != null) c.nodeUpdate = updates.AddLast(c);
-            if (l.LateUpdate != null) c.nodeLate = lates.AddLast(c);
+            if (l.LateUpdate != null || l.OnRenderObject != null) c.nodeLate = lates.AddLast(c);
             if (l.FixedUpdate != null) c.nodeFixed = fixeds.AddLast(c);
             if (!c.started) pendingStart.Add(c);
             Messages.Call(c, l.OnEnable);
@@ -356,6 +356,7 @@ namespace UnityEngine
                 RunCoroutines(Phase.Update);
                 RunInvokes();
                 Run(lates, l => l.LateUpdate);
+                Run(lates, l => l.OnRenderObject); // after rendering, as for one camera
                 RunCoroutines(Phase.End);
                 RunDestroys();
             }

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal sealed class Lifecycle
         {
-            public Func<Component, object> Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
+            public Func<Component, object> Awake, OnEnable, Start, Update, LateUpdate, OnRenderObject, FixedUpdate, OnDisable, OnDestroy;
             public MethodInfo OnLevelWasLoaded;
         }
 
@@ -68,7 +68,7 @@ namespace UnityEngine
                 l = new Lifecycle
                 {
                     Awake = P("Awake"), OnEnable = P("OnEnable"), Start = P("Start"), Update = P("Update"),
-                    LateUpdate = P("LateUpdate"), FixedUpdate = P("FixedUpdate"), OnDisable = P("OnDisable"),
+                    LateUpdate = P("LateUpdate"), OnRenderObject = P("OnRenderObject"), FixedUpdate = P("FixedUpdate"), OnDisable = P("OnDisable"),
                     OnDestroy = P("OnDestroy"), OnLevelWasLoaded = P1("OnLevelWasLoaded"),
                 };
                 lifecycles[type] = l;

@@ -87,6 +87,9 @@ namespace GALTARIO.Common.Service.Record
 				return;
 			}
 			
+			// a recording paused at the last match's end is stopped, so the new match records itself
+			if (Everyplay.IsPaused())
+				EpStopRecording();
 			if (Everyplay.IsSupported() && 
 				Everyplay.IsRecordingSupported()&& 
 				!Everyplay.IsRecording())

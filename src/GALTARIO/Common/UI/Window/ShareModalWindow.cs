@@ -100,7 +100,7 @@ namespace GALTARIO.Common.UI.Window {
       }
 
       /// <summary>
-      /// Unlike the base Init, the cancel button is always shown even when no handler is given.
+      /// Unlike the base Init, the share and cancel buttons are always shown even when no handler is given.
       /// </summary>
       public void Init (string title, string content, PostData data, System.Action cancelClickHandler = null)
       {
@@ -117,6 +117,7 @@ namespace GALTARIO.Common.UI.Window {
          _title.text = Localization.Get (title);
          _content.text = Localization.Get (content);
 
+         _facebookBtn.gameObject.SetActive (true);
          _facebookBtn.onClick.RemoveAllListeners();
          _facebookBtn.onClick.AddListener(AutoClose);
          _facebookBtn.onClick.AddListener(ShareOnFacebook);
