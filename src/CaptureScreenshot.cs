@@ -71,14 +71,13 @@ public class CaptureScreenshot : MonoBehaviour
 		var lastIndex = 0;
 		if (preserveImages)
 		{
-			// Only the day of the month is compared, so a file from the same day in another month
-			// counts as today's and is kept.
-			var date = System.DateTime.Now.Day;
+			// The full calendar date is compared, so only files created today are kept.
+			var date = System.DateTime.Now.Date;
 			//going for each file
 			foreach (var file in files)
 			{
 				//is older than today, delete it
-				if (System.IO.File.GetCreationTime (file).Day != date)
+				if (System.IO.File.GetCreationTime (file).Date != date)
 				{
 					System.IO.File.Delete (file);
 					deletedFiles++;
@@ -91,10 +90,9 @@ public class CaptureScreenshot : MonoBehaviour
 					var parts = name.Split ('-');
 					int index;
 
-					// Only names with exactly one '-' count, e.g. "name-007.png"; the current
-					// "name-007-View.png" format splits into three parts and is skipped, so it
-					// never raises lastIndex.
-					if (parts.Length == 2 && int.TryParse (parts [1], out index) && index > lastIndex)
+					// The index is the second part, e.g. "007" in the current "name-007-View.png"
+					// format.
+					if (parts.Length >= 2 && int.TryParse (parts [1], out index) && index > lastIndex)
 					{
 						lastIndex = index;
 					}
@@ -116,8 +114,8 @@ public class CaptureScreenshot : MonoBehaviour
 
 		if (deletedFiles > 0)
 		{
-			// Reports files.Length, which counts kept files as well as deleted ones.
-			Debug.LogWarning ("Deleted " + files.Length + " old files");
+			// Reports only the files that were deleted.
+			Debug.LogWarning ("Deleted " + deletedFiles + " old files");
 		}
 	}
 
@@ -185,9 +183,9 @@ public class CaptureScreenshot : MonoBehaviour
 		    }
 
 
-			// Names look like folder\name-001-View.png; ++imageIndex makes the first capture of a
-			// fresh session 001.
-			var finalName = string.Format ("{0}\\{1}-{2:000}-{3}.png", imageFolder, imageName, ++imageIndex, currentView);
+			// Names look like name-001-View.png inside the image folder; ++imageIndex makes the first
+			// capture of a fresh session 001.
+			var finalName = System.IO.Path.Combine (imageFolder, string.Format ("{0}-{1:000}-{2}.png", imageName, ++imageIndex, currentView));
 
 			Debug.LogWarning ("Print " + finalName);
 
