@@ -161,8 +161,8 @@ public class DemoWeaponView : DemoView
             Use.enabled = true;
             if (IsThisPilotView)
             {
-                // The pilot view only ever equips Weapons[0], whatever is selected.
-                if (DemoUIManager.SelectedWeaponPilot == Weapons[0])
+                // The pilot view equips the selected weapon.
+                if (DemoUIManager.SelectedWeaponPilot == Weapons[_selection])
                 {
                     Use.enabled = false;
                     Use.transform.GetChild(0).GetComponent<Text>().text = "Weapon Equipped";
@@ -196,7 +196,7 @@ public class DemoWeaponView : DemoView
 
     public void UseWeaponPilot()
     {
-        DemoUIManager.SelectedWeaponPilot = Weapons[0];
+        DemoUIManager.SelectedWeaponPilot = Weapons[getWeaponIndex()];
         Render();
     }
 
