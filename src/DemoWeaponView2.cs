@@ -163,7 +163,7 @@ public class DemoWeaponView2 : DemoView
 
 		if (IsThisPilotView)
 		{
-			Debug.Log("selected weapon is " + DemoUIManager.SelectedWeaponPilot.Name + " and this is " + Weapon.Name);
+			Debug.Log("selected weapon is " + (DemoUIManager.SelectedWeaponPilot != null ? DemoUIManager.SelectedWeaponPilot.Name : "none") + " and this is " + Weapon.Name);
 			if (DemoUIManager.SelectedWeaponPilot == Weapon)
 			{
 				Use.enabled = false;
@@ -386,7 +386,7 @@ public class DemoWeaponView2 : DemoView
 
 	public void UpgradeDPM()
 	{
-		Weapon.DPM += DemoWeapon.MaxAccuracy * 0.2f;
+		Weapon.DPM += DemoWeapon.MaxDPM * 0.2f;
 		Weapon.UpgradeLevel++;
 	}
 
