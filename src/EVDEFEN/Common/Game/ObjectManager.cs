@@ -45,7 +45,8 @@ namespace EVDEFEN.Common.Game
         public static UnityEngine.Object Instantiate(UnityEngine.Object original 
             , Vector3 position, Quaternion rotation)
         {
-            GameObject ret = UnityEngine.Object.Instantiate(original, position, rotation) as GameObject;
+            UnityEngine.Object clone = UnityEngine.Object.Instantiate(original, position, rotation);
+            GameObject ret = clone is Component ? ((Component)clone).gameObject : clone as GameObject;
             return ret;
         }
 
