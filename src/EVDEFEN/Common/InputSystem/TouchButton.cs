@@ -38,7 +38,7 @@ namespace GALTARIO.Common.InputSystem
 
 			// An Ended touch first sets _pressedBefore above and then releases the button, so
 			// GetButtonUp returns true until PostProcess.
-			if ( touch.phase == TouchPhase.Ended )
+			if ( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled )
 			{
 				// Release fully
 				ReleaseTouch( touch );
