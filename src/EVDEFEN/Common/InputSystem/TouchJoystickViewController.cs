@@ -95,10 +95,11 @@ namespace GALTARIO.Common.InputSystem
 
             // Paused frames still flush released elements above, but new touches are ignored and
             // AnyKey keeps its last value.
-            if (IsPaused == true || Input.touchCount == 0)
+            if (IsPaused == true)
                 return;
 
             Touch[] touches = Input.touches;
+            ReleaseLostFingers(touches);
             for (int i = 0; i < touches.Length; i++)
             {
                 int fingerId = touches[i].fingerId;
@@ -154,7 +155,12 @@ namespace GALTARIO.Common.InputSystem
                     // Only fingers that hit at least one element are tracked; others are retried
                     // as new touches next frame.
                     if (newlyBounded.Count > 0)
-                        _trackedFingers.Add(fingerId, newlyBounded);
+                    {
+                        if (touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled)
+                            _oldElements.AddRange(newlyBounded);
+                        else
+                            _trackedFingers.Add(fingerId, newlyBounded);
+                    }
                 }
 
             }
@@ -163,6 +169,43 @@ namespace GALTARIO.Common.InputSystem
                 AnyKey = true;
             else
                 AnyKey = false;
+        }
+
+        private void ReleaseLostFingers(Touch[] touches)
+        {
+            List<int> lost = null;
+            foreach (KeyValuePair<int, List<ITouchElement>> pair in _trackedFingers)
+            {
+                bool stillDown = false;
+                for (int i = 0; i < touches.Length; i++)
+                {
+                    if (touches[i].fingerId == pair.Key && touches[i].phase != TouchPhase.Began)
+                    {
+                        stillDown = true;
+                        break;
+                    }
+                }
+                if (stillDown == false)
+                {
+                    if (lost == null)
+                        lost = new List<int>();
+                    lost.Add(pair.Key);
+                }
+            }
+
+            if (lost == null)
+                return;
+
+            for (int i = 0; i < lost.Count; i++)
+            {
+                List<ITouchElement> bounded = _trackedFingers[lost[i]];
+                for (int j = 0; j < bounded.Count; j++)
+                {
+                    bounded[j].ReleaseTouch(new Touch());
+                }
+                _trackedFingers.Remove(lost[i]);
+                _oldElements.AddRange(bounded);
+            }
         }
 
         public float GetAxis(string axisName, AxisOrientation orientation)
