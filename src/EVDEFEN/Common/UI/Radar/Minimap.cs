@@ -48,9 +48,8 @@ namespace EVDEFEN.Common.UI.Radar
 	       
 	        
 	        centerPos = _center.transform.position;
-	        // Yaw only, so the map turns with the player's heading; 365 rather than 360 adds a
-	        // further 5-degree turn.
-	        centerRot = Quaternion.Euler(0, 365.0f - _center.transform.localRotation.eulerAngles.y, 0);
+	        // Yaw only, so the map turns with the player's heading.
+	        centerRot = Quaternion.Euler(0, 360.0f - _center.transform.localRotation.eulerAngles.y, 0);
 
 	        for (int i = 0; i < _tracked.Count; i++)
 	        {
