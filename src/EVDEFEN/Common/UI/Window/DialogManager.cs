@@ -94,9 +94,10 @@ namespace EVDEFEN.Common.UI.Window
 
             if (dialogClosedDelegate != null)
             {
-                dialogClosedDelegate(result, callerContext);
-                // Cleared after the call so that a second close does not notify the caller again.
+                DialogClosed closedDelegate = dialogClosedDelegate;
+                // Cleared before the call so that a second close does not notify the caller again.
                 dialogClosedDelegate = null;
+                closedDelegate(result, callerContext);
             }
         }
 
