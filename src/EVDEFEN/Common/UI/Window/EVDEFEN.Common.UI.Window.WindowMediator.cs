@@ -127,7 +127,7 @@ namespace EVDEFEN.Common.UI.Window
                         Type componentType = components[j].GetType();
 
                         // Button Component
-                        if (componentType.IsAssignableFrom(buttonType))
+                        if (buttonType.IsAssignableFrom(componentType))
                         {
                             // Components whose type passes the IsAssignableFrom test against
                             // Button are passed on as a Button.
