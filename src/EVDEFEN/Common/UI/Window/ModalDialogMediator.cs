@@ -174,8 +174,9 @@ namespace EVDEFEN.Common.UI.Window
             }
 
             if ( dialogClosedDelegate != null ) {
-                dialogClosedDelegate(result, callerContext);
+                var callback = dialogClosedDelegate;
                 dialogClosedDelegate = null; // ensure we only send one callback
+                callback(result, callerContext);
             }
         }
 
