@@ -95,14 +95,14 @@ namespace EVDEFEN.UI.Test
         private void calculate()
         {
             // Method 1
-            if (Time.realtimeSinceStartup > nextPeriod)
+            if (Time.time > nextPeriod)
             {
                 deltaPosition1 = target.transform.position - prevPosition1;
                 prevPosition1 = target.transform.position;
-                // Divides by the nominal period, not the real elapsed time. With 0.25 s and 1.5 m
+                // Divides by the game time elapsed since the previous sample. With 0.25 s and 1.5 m
                 // moved this gives 6 m/s.
-                currentSpeed1 = deltaPosition1.magnitude / measurePeriod;
-                nextPeriod += measurePeriod;
+                currentSpeed1 = deltaPosition1.magnitude / (Time.time - (nextPeriod - measurePeriod));
+                nextPeriod = Time.time + measurePeriod;
             }
 
             // Paused frames (deltaTime 0) are skipped to avoid dividing by zero.
