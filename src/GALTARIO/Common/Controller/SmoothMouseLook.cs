@@ -59,7 +59,7 @@ namespace GALTARIO.Common.Controller
             }
             else
             {
-                _mouseAbsolute += mouse;
+                _mouseAbsolute += Vector2.Scale(mouse, sensitivity);
             }
 
             if (clampInDegrees.x < 360)
