@@ -40,7 +40,7 @@ namespace GALTARIO.Common.InputSystem
 
         public object Clone()
         {
-            return new KeyProperty(Name, IsAxis, Inverted, Sensitivity, TriggerCondition, AxisOrientation.NONE);
+            return new KeyProperty(Name, IsAxis, Inverted, Sensitivity, TriggerCondition, Orientation);
         }
     }
 }
