@@ -41,7 +41,7 @@ namespace GALTARIO.Common.Model
         {
             // The comparison uses the new value's own Equals, so boxed value types compare by
             // value: setting 5 on a field that already holds 5 writes nothing and notifies no one.
-            if (!(newValue.Equals(Value)))
+            if (!object.Equals(newValue, Value))
             {
                 _field.SetValue(_refModel, newValue);
                 if (_callbacks != null)
@@ -74,7 +74,7 @@ namespace GALTARIO.Common.Model
                 ObservableProperty prop = (ObservableProperty)obj;
                 if (Name != prop.Name)
                     return false;
-                if (!Value.Equals(prop.Value))
+                if (!object.Equals(Value, prop.Value))
                     return false;
                 return true;
             }
