@@ -13,7 +13,7 @@ namespace GALTARIO.Common.Service.Achievement
 
         /// <summary>
         /// A value below 100 never gives the full count: an amount that rounds down to 0 is raised
-        /// to 1, and one that reaches maxAmount drops to maxAmount - 1. For example, with maxAmount
+        /// to 1 unless maxAmount is 1, and one that reaches maxAmount drops to maxAmount - 1. For example, with maxAmount
         /// 10, 5% gives curAmount 0, so it becomes 1 and the percentage 10; 99.9% gives 9.
         /// </summary>
         public double percentCompleted
@@ -34,7 +34,7 @@ namespace GALTARIO.Common.Service.Achievement
                         // the percentage below divides by zero, giving NaN or infinity.
                         _curAmount = ( int )( maxAmount * value / 100 );
 
-                        if( _curAmount == 0 )
+                        if( _curAmount == 0 && maxAmount != 1 )
                             {
                             _curAmount = 1;
                             _percentCompleted = _curAmount * 100.0 / maxAmount;
