@@ -22,13 +22,14 @@ namespace GALTARIO.Common.Service.Ads
 
         /// <summary>
         /// The handler is added before the ad is shown and removes itself only when the ad
-        /// finishes. If the ad is skipped or fails, it stays subscribed, and each extra call adds
-        /// it again, so a later ad pays the reward more than once.
+        /// finishes. If the ad is skipped or fails, it stays subscribed, but each call removes it
+        /// before adding it again, so a later ad pays the reward only once.
         /// </summary>
         public void GameOverAds()
             {
             if ( ServiceLocator.Ads != null && ServiceLocator.Ads.IsReady() )
                 {
+                (( AdsManager )ServiceLocator.Ads).OnAdShown -= GiveRewardInGameOver;
                 (( AdsManager )ServiceLocator.Ads).OnAdShown += GiveRewardInGameOver;
 
                 ServiceLocator.Ads.ShowAd();
@@ -39,6 +40,7 @@ namespace GALTARIO.Common.Service.Ads
             {
             if ( ServiceLocator.Ads != null && ServiceLocator.Ads.IsReady() )
                 {
+                (( AdsManager )ServiceLocator.Ads).OnAdShown -= GiveRewardInMainMenu;
                 (( AdsManager )ServiceLocator.Ads).OnAdShown += GiveRewardInMainMenu;
 
                 ServiceLocator.Ads.ShowAd();
