@@ -66,12 +66,12 @@ namespace GALTARIO.Common.UI.Radar {
 		}
 
 		void Update() {
-			// With no centre or nothing tracked only the label is hidden; an arrow shown earlier
-			// stays as it was.
+			// With no centre or nothing tracked both the label and the arrow are hidden.
 			if (_referencePoint == null || _tracked.Count == 0) {
 				if (_indicatorUI.gameObject.activeSelf) {
 					_indicatorUI.gameObject.SetActive(false);
 				}
+				_arrowUI.gameObject.SetActive(false);
 				return;
 			}
 
@@ -94,6 +94,7 @@ namespace GALTARIO.Common.UI.Radar {
 			// Covers items that all have ShowInDetector off.
 			if (trackedObj == null) {
 				_indicatorUI.gameObject.SetActive(false);
+				_arrowUI.gameObject.SetActive(false);
 				return;
 			}
 
@@ -108,8 +109,8 @@ namespace GALTARIO.Common.UI.Radar {
 					// A point behind the camera projects mirrored, so flipping x and y makes the
 					// arrow point toward the item's real side.
 					if (viewPos.z < 0f) {
-						viewPos.x *= -1f;
-						viewPos.y *= -1f;
+						viewPos.x = 1f - viewPos.x;
+						viewPos.y = 1f - viewPos.y;
 					}
 
 					Vector3 _normalized = (viewPos - _screenCenter).normalized;
