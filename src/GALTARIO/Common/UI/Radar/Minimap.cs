@@ -40,7 +40,7 @@ namespace GALTARIO.Common.UI.Radar {
 			
 			centerPos = _center.transform.position;
 			// Turning by the negated heading keeps the centre's forward pointing up on the map.
-			centerRot = Quaternion.Euler(0, 365f - _center.transform.localRotation.eulerAngles.y, 0);
+			centerRot = Quaternion.Euler(0, 360f - _center.transform.localRotation.eulerAngles.y, 0);
 
 			for (int i = 0; i < _tracked.Count; ++i) {
 				objPos = _tracked[i].transform.position;
