@@ -94,6 +94,10 @@ namespace GALTARIO.Common.UI
 		virtual protected void OnDestroy()
 		{
 			Storage.UnregisterLoadListener(Refresh);
+			if (_context != null) {
+				_context.Off(PropertyOfModel, OnPropertyChange);
+				_context = null;
+			}
 		}
 	}
 }
