@@ -41,7 +41,7 @@ namespace GALTARIO.Common.UI.SmartUI {
 			if (GotoWindow.InCollection == ModelCollectionType.LEVEL) {
 				LevelModel lm = Storage.GetLevel (GotoWindow);
 				XDebug.Log("Application.LoadLevel={0}", lm == null ? string.Empty : lm.UnitySceneName);
-				Application.LoadLevel (lm.UnitySceneName);
+				if (lm != null) Application.LoadLevel (lm.UnitySceneName);
 				return;
 			}
 
