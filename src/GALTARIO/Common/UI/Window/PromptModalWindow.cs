@@ -30,6 +30,7 @@ namespace GALTARIO.Common.UI.Window
 			_onOkPress = okClickHandler;
 			_onCancelPress = cancelClickHandler;
 			
+			_okButton.gameObject.SetActive(true);
 			_okButton.onClick.AddListener(OkButtonPressed);
 			SelectedDefault.SetSelected(_okButton.gameObject);
 			
