@@ -50,7 +50,8 @@ namespace GALTARIO.Common.UI.Window
 			_windowHolder = gameObject.transform;
 			// Resolved in Awake so Start and GoToInitialScreen can use it; a Window component is
 			// added if the object has none.
-			_initialWindow = getWindowInObject (InitialWindow);
+			if (InitialWindow != null)
+				_initialWindow = getWindowInObject (InitialWindow);
 		}
 
 		protected override void Start()
