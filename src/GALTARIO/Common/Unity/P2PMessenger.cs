@@ -41,7 +41,7 @@ namespace GALTARIO.Common.Unity
 				// A plain P2PMessenger from an earlier online setup is removed first; AddOrCreate
 				// would otherwise return it instead of adding the offline subclass.
 				createdMessenger = parent.GetComponent<P2PMessenger>();
-				if (createdMessenger != null)
+				if (createdMessenger != null && !(createdMessenger is P2PMessengerOffline))
 				{
 					// cleanup from prior config
 					UnityEngine.Object.DestroyImmediate(createdMessenger);
