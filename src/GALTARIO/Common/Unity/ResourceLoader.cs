@@ -37,7 +37,10 @@ namespace GALTARIO.Common.Unity
             if (_resourceCache.ContainsKey(path)) {
                 // Unloading frees the asset for everyone holding the cached reference, not only
                 // the caller.
-                Resources.UnloadAsset(_resourceCache[path]);
+                Object cached = _resourceCache[path];
+                if (!(cached is GameObject || cached is Component)) {
+                    Resources.UnloadAsset(cached);
+                }
                 _resourceCache.Remove(path);
             }
         }
@@ -50,7 +53,9 @@ namespace GALTARIO.Common.Unity
 
         public static void UnloadAll() {
             foreach (KeyValuePair<string, Object> resource in _resourceCache) {
-                Resources.UnloadAsset(resource.Value);
+                if (!(resource.Value is GameObject || resource.Value is Component)) {
+                    Resources.UnloadAsset(resource.Value);
+                }
             }
             _resourceCache.Clear();
         }
