@@ -29,10 +29,10 @@ namespace GALTARIO.Common.Unity
 		public float maxUp = -maxRotation;
 		public float maxDown = maxRotation;
 		/// <summary>
-		/// snapToZero of 1.0 covers every allowed value (|value| ≤ 0.5), so one RotateToOrigo call
-		/// always zeroes the cached value.
+		/// RotateToOrigo steps toward zero and treats a cached value with |value| below
+		/// snapToZero as zero.
 		/// </summary>
-		public float snapToZero = 1.0f;
+		public float snapToZero = 0.01f;
 		
 		void Awake()
 		{
