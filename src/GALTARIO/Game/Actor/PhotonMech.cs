@@ -214,7 +214,7 @@ namespace GALTARIO.Game.Actor
 				}
 			}
 			MechModel mech = Storage.GetMech(mechConfig.Mech);
-			if (this.HasWeapons && mech.MechDamageMultiplier > 0f)
+			if (this.HasWeapons && mech != null && mech.MechDamageMultiplier > 0f)
 			{
 				logger.Log("Start {0} MechDamageMultiplier={1}", this, mech.MechDamageMultiplier);
 				for (int i = 0; i < this.weaponManagers.Length; i++)
@@ -916,6 +916,11 @@ namespace GALTARIO.Game.Actor
 							num += 2;
 						}
 					}
+					else
+					{
+						Array.Copy(BitConverter.GetBytes(99), 0, array, num, 2);
+						num += 6;
+					}
 				}
 				if (num > 0)
 				{
@@ -1009,9 +1014,9 @@ namespace GALTARIO.Game.Actor
 				}
 				else
 				{
-					string message = Localization.Format("ingame.mex.playerdestroyed", this.PlayerName, opponent.PlayerName);
+					string message = Localization.Format("ingame.mex.playerdestroyed", this.PlayerName, (opponent != null) ? (string)opponent.PlayerName : string.Empty);
 					this.sendTextMessage(message);
-					this.messenger.sendMessage(3, opponent.actorId, P2PTargets.All);
+					this.messenger.sendMessage(3, (opponent != null) ? opponent.actorId : 0, P2PTargets.All);
 				}
 			}
 			else
