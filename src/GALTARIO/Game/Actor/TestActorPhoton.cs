@@ -50,7 +50,7 @@ namespace GALTARIO.Game.Actor
 		{
 			// Only the owning client drives the full weapon system; remote copies just update
 			// weapon state toward the look point.
-			if (photonManager.isMine) {
+			if (photonManager != null && photonManager.isMine) {
 				base.updateWeaponSystem(lookAtPoint);
 			} else {
 
