@@ -199,11 +199,9 @@ public class SkillModelLoader : ModelLoader
 	        FactoryDescriptor = "not.implemented.yet"
 	    });
         
-        // This SkillName reuses the IMachine key while its other keys are Overpower's, so both
-        // skills show the same name text.
         models.Add(new SkillModel(new ID("OCN.SliverSkin.Overpower", ModelType))
         {
-            SkillName = "skill.imachine.name",
+            SkillName = "skill.overpower.name",
             Description = "skill.overpower.desc",
             ActiveDescription = "skill.overpower.activedesc",
             PassiveDescription = "skill.overpower.passivedesc",
