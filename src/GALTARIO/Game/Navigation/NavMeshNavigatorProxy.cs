@@ -31,7 +31,7 @@ namespace GALTARIO.Game.Navigation
             Vector3 dir = flattenY(model.position - prevModelPos);
             // Under this small move the model turns to the navigator's facing instead, so
             // LookRotation never gets a near-zero vector.
-            if (dir.sqrMagnitude > 0.1f)
+            if (dir.sqrMagnitude > Vector3.kEpsilon)
             {
                 model.rotation = Quaternion.Lerp(model.rotation, Quaternion.LookRotation(dir), Time.deltaTime * rotationTrackSpeed);
             }
