@@ -62,10 +62,10 @@ namespace GALTARIO.Game.Scene
             this._levelModelId = this._levelModel.Id;
 
             logger.Log("setPhotonRoom {0} photonRoomType={1}", this, roomSettings.roomType);
-            if (this._room.roomType != roomSettings.roomType)
+            PhotonRoom oldRoomType = this._room.roomType;
+            this._room = roomSettings;
+            if (oldRoomType != roomSettings.roomType || gameplayModel == null)
             {
-                this._room = roomSettings;
-
                 GameplayModel oldm = gameplayModel;
                 gameplayModel = loadGameplayModel(_levelModel, _room.roomType, out _prefabName);
                 if (gameplayModel == null)
