@@ -82,7 +82,7 @@ namespace GALTARIO.Game.Scene {
 			// Waits until the end of the frame before reading PhotonMechAuto from the new object.
 			YieldInstruction waitTime = new WaitForEndOfFrame();
 			yield return waitTime;
-			PhotonMechAuto mech = netBot.GetComponent<PhotonMechAuto>();
+			PhotonMechAuto mech = (netBot != null) ? netBot.GetComponent<PhotonMechAuto>() : null;
 			logger.Log("returnAutoMech {0}", this, mech);
 			autoMechCreated(mech);
 		}
