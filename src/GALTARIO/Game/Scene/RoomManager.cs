@@ -306,7 +306,7 @@ namespace GALTARIO.Game.Scene
 		{
 			string prefabName = data.prefabName;
 			if(logger.LogEnabled) {
-				logger.Log ("CREATE NetworkPrefab {0} prefab={1} isLocal={2} isMasterClient={3} id={3}", 
+				logger.Log ("CREATE NetworkPrefab {0} prefab={1} isLocal={2} isMasterClient={3} id={4}", 
 					this, prefabName, PhotonNetwork.player.isLocal, PhotonNetwork.player.isMasterClient, PhotonNetwork.player.ID
 					);
 			}
@@ -1121,7 +1121,7 @@ namespace GALTARIO.Game.Scene
 
 		void removeClient (int playerId)
 		{
-			for (int i = 0; i < queue.Count; i++) {
+			for (int i = queue.Count - 1; i >= 0; i--) {
 				if (queue [i].playerId == playerId) {
 					logger.Log ("removeClient {0} playerId={1}", 
 						this, playerId
