@@ -391,8 +391,8 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 	}
 	
 	private void _onPhotonEnterRoomFailed(object[] codeAndMsg) {
-		// Failures outside a join attempt, or with no error code, are ignored. Any other code
-		// leaves the state at JOINING_GAME with no retry.
+		// Failures outside a join attempt, or with no error code, are ignored. A full or closed
+		// room restarts the search; any other code sets the ERROR state.
 		if (networkGameState == NetworkGameState.JOINING_GAME && codeAndMsg.Length > 0) {
 			int errCode;
 			if (!int.TryParse(codeAndMsg[0].ToString(), out errCode)) {
@@ -408,6 +408,15 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 					
 				case ErrorCode.GameIdAlreadyExists:
 					findAndJoinFreeRoom();
+					break;
+
+				case ErrorCode.GameFull:
+				case ErrorCode.GameClosed:
+					findAndJoinFreeRoom();
+					break;
+
+				default:
+					SET_STATE(NetworkGameState.ERROR);
 					break;
 			}
 		}
