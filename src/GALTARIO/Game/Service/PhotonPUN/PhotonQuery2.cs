@@ -55,7 +55,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			_callbackAction = () => {
 				if (logger.LogEnabled) {logger.Log("connect {0} DONE service status={1}", PhotonNetwork.connectionStateDetailed, ServiceLocator.Photon.GetStatusText()); }
 				var regions = PhotonNetwork.networkingPeer.AvailableRegions;
-				if (logger.LogEnabled) {logger.Log("AvailableRegions={0}",  PhotonNetwork.connectionStateDetailed, PhotonQuery.CountfOf(regions)); }
+				if (logger.LogEnabled) {logger.Log("AvailableRegions={0}", PhotonQuery.CountfOf(regions)); }
 				callback(regions);
 			};
 
