@@ -172,6 +172,7 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			if (PhotonNetwork.connected) {
 				PhotonNetwork.Disconnect();
 			}
+			_onConnectedToMaster = null;
 			StopAllCoroutines();
 		}
 
@@ -191,12 +192,17 @@ namespace GALTARIO.Game.Service.PhotonPUN {
 			return best;
 		}
 
+		private void OnFailedToConnectToPhoton(DisconnectCause cause) {
+			logger.Log("OnFailedToConnectToPhoton cause={0}", cause);
+			_onConnectedToMaster = null;
+		}
+
 		private void OnConnectedToMaster() {
 			if (logger.LogEnabled) {logger.Log("OnConnectedToMaster server={0}",  PhotonNetwork.ServerAddress);}
 			if (null != _onConnectedToMaster) {
 				Coroutines.executeOnNextFrame(() => {
 					var onConnectedToMaster = _onConnectedToMaster; _onConnectedToMaster = null;
-					onConnectedToMaster();
+					if (null != onConnectedToMaster) {onConnectedToMaster();}
 				});
 			}
 		}
