@@ -14,6 +14,8 @@ namespace GALTARIO.Game.SpawnPoint
 
         public SpawnPointNode spawnPointNode;
 
+        private int stayCount = 0;
+
         /// <summary>
         /// Returns the BoxCollider's local size.y, without scale. Returns 0 when there is no
         /// BoxCollider.
@@ -28,13 +30,20 @@ namespace GALTARIO.Game.SpawnPoint
             return 0;
         }
 
+        void OnDisable()
+        {
+            // An inactive collider gets no exit message, so the count starts again from zero.
+            stayCount = 0;
+        }
+
         void OnCollisionEnter(Collision collision)
         {
             BaseActor baseActor = collision.collider.gameObject.GetComponent<BaseActor>();
             if (baseActor != null)
             {
-                // A single flag, not a count: if two actors overlap, the first one to leave clears
-                // it while the other is still standing there.
+                // Actors in contact are counted, so the flag is cleared only when the last one
+                // leaves.
+                stayCount++;
                 spawnPointNode.setOnStay(true);
                 logger.Log("OnCollision Enter {0} with {1} at {2}", gameObject.GetHierarchy(), baseActor, baseActor.transform.position);
             }
@@ -55,7 +64,8 @@ namespace GALTARIO.Game.SpawnPoint
             }
             if (baseActor != null)
             {
-                spawnPointNode.setOnStay(false);
+                if (stayCount > 0) stayCount--;
+                if (stayCount == 0) spawnPointNode.setOnStay(false);
                 logger.Log("OnCollision Exit {0} with {1} at {2}", gameObject.GetHierarchy(), baseActor, baseActor.transform.position);
             }
             else
