@@ -206,6 +206,7 @@ namespace GALTARIO.Game.SpawnPoint
             }
             YieldInstruction waitTime = new WaitForSeconds(releaseDelay);
             Rigidbody rigidbody = currentSpawnable.GetComponent<Rigidbody>();
+            SpawnableObject releasing = currentSpawnable;
 
             logger.Log("releaseTimer {0} START releaseDelay={1} currentSpawnable={2} {3}", this, releaseDelay, currentSpawnable, XDebug.Format(currentSpawnable));
             helper.gameObject.SetActive(false);
@@ -247,7 +248,7 @@ namespace GALTARIO.Game.SpawnPoint
 
             helper.gameObject.SetActive(true);
             // ClearSpawnable can run during the wait and leave nothing to release.
-            if (currentSpawnable != null)
+            if (currentSpawnable != null && currentSpawnable == releasing)
             {
                 logger.Log("releaseTimer {0} currentSpawnable={1} {2}", this, currentSpawnable, XDebug.Format(currentSpawnable));
                 // The local keeps the object, because SetSpawnable(null) clears the field before
