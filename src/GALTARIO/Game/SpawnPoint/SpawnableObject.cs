@@ -129,7 +129,7 @@ namespace GALTARIO.Game.SpawnPoint
             BaseActor actor = GetComponent<BaseActor>();
             // The name and log text are rebuilt only when the role or locality changes, so
             // ToString stays cheap between changes.
-            if (prevType != clientType || actor.isLocal != isLocalClient)
+            if (prevType != clientType || (actor != null && actor.isLocal != isLocalClient))
             {
                 string playerName;
                 if (photonView.isSceneView)
@@ -150,7 +150,7 @@ namespace GALTARIO.Game.SpawnPoint
 
                 clientTypeText = string.Format("{0}:{1}", playerName, this.clientType.ToString());
                 logger.Log("ClientType for {0} changed {1} -> {2} player={3} isLocal {4} -> {5}",
-                           this.gameObject.GetName(), prevType, clientType, playerName, actor.isLocal, isLocalClient);
+                           this.gameObject.GetName(), prevType, clientType, playerName, actor != null && actor.isLocal, isLocalClient);
             }
         }
 
@@ -236,7 +236,7 @@ namespace GALTARIO.Game.SpawnPoint
                 makeSleep(rigidbody);
             }
 
-            if (actor.isNetbot)
+            if (actor != null && actor.isNetbot)
             {
                 setClientState(ClientState.Removed);
                 StartCoroutine(_onRemoved());
@@ -698,7 +698,7 @@ namespace GALTARIO.Game.SpawnPoint
 
             // A dead netbot stays out of play, so its node is kept and the run count is not
             // raised.
-            if (actor.isNetbot && actor.IsDead)
+            if (actor != null && actor.isNetbot && actor.IsDead)
             {
                 return;
             }
