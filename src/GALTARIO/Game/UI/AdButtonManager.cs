@@ -68,7 +68,7 @@ namespace GALTARIO.Game.UI
 		}
 
 		private void checkButtons() {
-			if(adButtons.Count > 0) {
+			if(fyber != null && adButtons.Count > 0) {
 				bool adAvailable = fyber.IsAdAvailable();
 				int buttonsWithBonuses = 0;
 				int buttonsOnCooldown = 0;
@@ -100,6 +100,7 @@ namespace GALTARIO.Game.UI
 			}
 
 			if (onCoolDown) {
+				button.isOnCooldown = true;
 				button.updateCooldownState(time - DateTime.UtcNow.Ticks);
 			} else {
 				button.updateNormalState(adAvailable);
