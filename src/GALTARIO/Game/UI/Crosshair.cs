@@ -124,6 +124,10 @@ namespace GALTARIO.Game.UI
                     UpdateShooterList();
                 }
             }
+            else if (_shooterMap.Remove(manager))
+            {
+                UpdateShooterList();
+            }
         }
 
         void UpdateShooterList()
