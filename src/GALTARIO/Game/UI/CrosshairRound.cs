@@ -99,9 +99,15 @@ namespace GALTARIO.Game.UI
              BaseActor actor = manager.GetComponentInParent<BaseActor>();
              if (actor.IsLocalPlayer && shooter != null) {
                 _shooterMap[manager] = shooter;
+             } else if (shooter == null) {
+                _shooterMap.Remove(manager);
              }
         }
         void OnWeaponManager(PlayerWeaponManager manager, bool active) {
+            if (!active) {
+                _shooterMap.Remove(manager);
+                return;
+            }
             BaseActor actor = manager.GetComponentInParent<BaseActor>();
             if (active && actor.IsLocalPlayer && !_shooterMap.ContainsKey(manager)) {
                BaseShooter shooter = manager.GetShooter();
