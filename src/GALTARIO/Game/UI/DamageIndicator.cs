@@ -39,6 +39,7 @@ namespace GALTARIO.Game.UI {
             TypeConnector<BaseActor>.Instance.UnsubscribeFromTopic(OnBaseActor, null);
             if (_player != null) {
                 _player.OnHit -= ShowIndicator;
+                _player.OnSpawn -= Show;
             }
         }
 
