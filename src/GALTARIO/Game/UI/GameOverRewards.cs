@@ -50,6 +50,7 @@ namespace GALTARIO.Game.UI
             {
                 // The level-up text is formatted with the pilot's name and current level. Without
                 // a level-up the whole parent row is hidden rather than left empty.
+                LvlUpInfo.transform.parent.gameObject.SetActive(true);
                 LvlUpInfo.text = Localization.Format(LvlUpText, PlayerSelection.Pilot.PilotName, PlayerSelection.Pilot.GetInfo().Level);
             }
             else
