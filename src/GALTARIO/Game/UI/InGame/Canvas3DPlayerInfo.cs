@@ -28,6 +28,7 @@ namespace GALTARIO.Game.UI.InGame
 		public BaseActor actor;
 		public BaseActor localPlayer;
 		public Transform lookAtTarget;
+		private bool subscribed;
 
 		public float scaleMultiplier;
 		public float distance;
@@ -56,9 +57,9 @@ namespace GALTARIO.Game.UI.InGame
 			if (localPlayer == null)
 			{
 				// Subscription happens only while no local player is known; OnDestroy unsubscribes
-				// only when one was found, so a label that never saw the local player stays
-				// subscribed.
+				// whenever a subscription was made.
 				TypeConnector<BaseActor>.Instance.SubscribeToTopic(OnBaseActor, OnBaseActorChange);
+				subscribed = true;
 			}
 			_myTransform = rotateParent ? parent.transform : transform;
 			_originalScale = _myTransform.localScale;
@@ -67,9 +68,10 @@ namespace GALTARIO.Game.UI.InGame
 		void OnDestroy()
 		{
             logger.Log("OnDestroy actor={0} localPlayer={1}", actor, localPlayer);
-			if (localPlayer != null)
+			if (localPlayer != null || subscribed)
 			{
 				localPlayer = null;
+				subscribed = false;
 				TypeConnector<BaseActor>.Instance.UnsubscribeFromTopic(OnBaseActor, OnBaseActorChange);
 			}
 		}
@@ -86,7 +88,7 @@ namespace GALTARIO.Game.UI.InGame
             }
             else
             {
-                if (localPlayer != null)
+                if (localPlayer != null && instance == localPlayer)
                 {
                     localPlayer = null;
                     stopFollowTarget();
