@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 using GALTARIO.Game.Weapon.Shooting;
 using GALTARIO.Game.Weapon;
 using GALTARIO.Common.InputSystem;
@@ -17,9 +18,15 @@ namespace GALTARIO.Game.UI.InGame {
         private float hideTime;
         private bool visible;
         private bool _originalFillDir;
+        private UnityAction _reloadAction;
 		
 		public void SetShooter(BaseShooter shooter) {
-		    gameObject.GetComponent<Button>().onClick.AddListener(() => shooter.Reload());
+		    Button button = gameObject.GetComponent<Button>();
+		    if (_reloadAction != null) {
+		        button.onClick.RemoveListener(_reloadAction);
+		    }
+		    _reloadAction = () => shooter.Reload();
+		    button.onClick.AddListener(_reloadAction);
 			_shooter = shooter;
             // Grab the fill direction from the assigned reload image
             _originalFillDir = Reload.fillClockwise;
