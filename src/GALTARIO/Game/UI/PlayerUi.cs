@@ -91,6 +91,8 @@ namespace GALTARIO.Game.UI
 				{
 						if (activated && instance.IsLocalPlayer) {
 								_actor = instance;
+								_leftWeapon = null;
+								_rightWeapon = null;
 								// Passing true also searches inactive children, so weapons that
 								// are currently hidden still get their counters bound.
 								PlayerWeaponManager[] weapons = _actor.GetComponentsInChildren<PlayerWeaponManager> (true);
@@ -167,6 +169,7 @@ namespace GALTARIO.Game.UI
 								if (HealthText.text != "PAUSE") {
 										HealthText.text = "PAUSE";
 								}
+								prevHealth = -1;
 								return;
 						}
 						// Health is redrawn only when its integer part changes. For example, at
