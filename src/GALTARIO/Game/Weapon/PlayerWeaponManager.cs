@@ -33,7 +33,10 @@ namespace GALTARIO.Game.Weapon
 		{
 			// Cleared in Start, so a weapon assigned in the inspector is not treated as the
 			// current weapon.
-			currentWeapon = null;
+			if (!weaponCache.ContainsValue(currentWeapon))
+			{
+				currentWeapon = null;
+			}
 		}
 
 		void OnEnable()
@@ -130,6 +133,8 @@ namespace GALTARIO.Game.Weapon
 			{
 				Object.Destroy(shooters[i].gameObject);
 			}
+
+			weaponCache.Clear();
 
 			currentWeapon = null;
 			SetShooter(null);
