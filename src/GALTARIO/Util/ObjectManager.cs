@@ -24,8 +24,8 @@ namespace GALTARIO.Util {
         public static GameObject GetRootObject (string parentName = ROOT_NAME) {
             GameObject parent = null;
             // A null name skips lookup and returns null, so the clone is left unparented. Each
-            // name is cached on first use, so later calls never search the scene again.
-            if (parentName != null && !parents.TryGetValue(parentName, out parent)) {
+            // name is cached on first use, so later calls search the scene again only if it was destroyed.
+            if (parentName != null && (!parents.TryGetValue(parentName, out parent) || parent == null)) {
                 // An existing scene object with this name is reused before a new one is made, so
                 // only the first match found is ever used.
                 parent = GameObject.Find(parentName);
@@ -34,9 +34,8 @@ namespace GALTARIO.Util {
                     // Keeps new parent roots at the top of the hierarchy.
                     parent.transform.SetAsFirstSibling();
                 }
-                // The cache keeps the reference even after the object is destroyed; later lookups
-                // then return that destroyed object instead of a fresh one.
-                parents.Add(parentName, parent);
+                // A destroyed cached object is replaced here by the one just found or made.
+                parents[parentName] = parent;
             }
             return parent;
         }
