@@ -43,8 +43,8 @@ namespace GALTARIO.Util {
             // Sentinel position that no real pointer is expected to report, so the first event
             // always raycasts.
             prevPos = new Vector2(-999f, -999f);
-            // Later compared for exact equality with the mask of a single layer, so the mask must
-            // name exactly one layer to match anything.
+            // Later tested against the mask of each hit object's layer; any layer in the mask
+            // matches.
             _layerMaskValue = TouchInputMask.value;
         }
 
@@ -154,9 +154,11 @@ namespace GALTARIO.Util {
         }
 
         private bool FindAndSetTargets (PointerEventData eventData) {
-            // In this mode the list is never filled from Targets, so the forwarded calls go to
-            // whatever PropagateTo already holds.
+            // In this mode the list is filled from Targets, so the forwarded calls go to the
+            // fixed target list.
             if (PropagateToTargets) {
+                PropagateTo.Clear();
+                PropagateTo.AddRange(Targets);
                 return true;
             }
 
@@ -179,7 +181,7 @@ namespace GALTARIO.Util {
                 for (int i = 0; i < tempResults.Count; i++) {
                     layerNames[0] = LayerMask.LayerToName(tempResults[i].gameObject.layer);
                     int layerMaskValue = LayerMask.GetMask(layerNames);
-                    if (_layerMaskValue == layerMaskValue) {
+                    if ((_layerMaskValue & layerMaskValue) != 0) {
                         // Skips this object itself, which would otherwise receive its own
                         // forwarded event.
                         if (tempResults[i].gameObject != gameObject) {
