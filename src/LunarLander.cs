@@ -30,7 +30,7 @@ public class LunarLander : MonoBehaviour
         maximumDistance = currentDistance * 1.1f ;
     }
 
-    private void Update()
+    private void FixedUpdate()
     {
         currentDistance = measureDistance() ;
 
