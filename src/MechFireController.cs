@@ -57,11 +57,11 @@ public class MechFireController: AbstractFireController {
 	}
 
 	/// <summary>
-	/// Reports released as the pressed state rather than its inverse.
+	/// Reports released as the inverse of the pressed state.
 	/// </summary>
 	public override bool IsFireReleased ()
 	{
-		return isFirePressed;
+		return !isFirePressed;
 	}
 
 	public override bool IsReloadManual()
