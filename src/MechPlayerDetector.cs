@@ -25,6 +25,7 @@ public class MechPlayerDetector : MonoBehaviour
 
 	private Vector3 lastTargetPos;
 	private Vector3 lastSensorPos;
+	private Vector3 lastSensorForward;
 	public string sensorTag = "Enemy Ai Eye Position";
 	public string sensorRootTag = "Enemy";
 
@@ -86,12 +87,13 @@ public class MechPlayerDetector : MonoBehaviour
 
 	void Update()
 	{
-		// The raycast runs only when the player or sensorRoot has moved. Turning alone keeps the
-		// last result, so isTargetVisible can be stale until something moves.
-		if ( lastTargetPos != target.position || lastSensorPos != sensorRoot.position)
+		// The raycast runs only when the player or sensorRoot has moved or the sensor has turned.
+		// Otherwise the last result is kept.
+		if ( lastTargetPos != target.position || lastSensorPos != sensorRoot.position || lastSensorForward != sensor.forward)
 		{
 			lastTargetPos = target.position;
 			lastSensorPos = sensorRoot.position;
+			lastSensorForward = sensor.forward;
 			ray.origin = sensor.position;
 			// The ray follows where the sensor faces rather than pointing at the target, so the
 			// player is seen only when the sensor is aimed at it.

@@ -48,8 +48,10 @@ namespace Game.Tests
 
 			// Too close: it backs off to its minimum distance; far away: it comes back into range.
 			player.transform.position = enemy.transform.position + new Vector3(2, 0, 0);
-			Host.Wait(4);
+			Host.Wait(1);
 			Assert.True(ai.fleeing);
+			Host.Wait(3);
+			Assert.False(ai.fleeing); // back in range and seen as its sensor turns: it holds
 			Assert.InRange(Vector3.Distance(enemy.transform.position, player.transform.position), ai.minimumDistance, ai.maximumDistance + 1);
 			player.transform.position = new Vector3(0, 0, -20);
 			Host.Wait(8);
