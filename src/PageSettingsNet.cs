@@ -56,7 +56,7 @@ public class PageSettingsNet : UITemplate {
     }
 
     private void OnGetRegions (List<Region> regions) {
-        if (regions == null) {
+        if (regions == null || _isPolling) {
             return;
         }
         GetPings ();
@@ -81,13 +81,14 @@ public class PageSettingsNet : UITemplate {
             // Best-region mode always stores none as the preferred region.
             GameConfig.GetInfo ().PreferredRegion = CloudRegionCode.none;
         } else {
-            // This loop picks the first row that is switched on and assumes at least one is on.
+            // This loop picks the first row that is switched on; with no row on, best-region mode
+            // stays, as the rest of the game reads none only in that mode.
             int i = 0;
-            while (!Toggles [i].Toggle.isOn) {
+            while (i < Toggles.Length && !Toggles [i].Toggle.isOn) {
                 i++;
             }
-            GameConfig.GetInfo ().PreferredRegion = Toggles [i].Region;
-            GameConfig.GetInfo ().ChooseBestRegion = false;
+            GameConfig.GetInfo ().PreferredRegion = i < Toggles.Length ? Toggles [i].Region : CloudRegionCode.none;
+            GameConfig.GetInfo ().ChooseBestRegion = i == Toggles.Length;
         }
         GameConfig.SaveGame ();
         WindowManager.Instance.GoBack ();
@@ -95,10 +96,11 @@ public class PageSettingsNet : UITemplate {
 
     private void UpdatePings (List<Region> availableRegions) {
         // A null list means the round failed. Awake is run again after PoolInterval to fetch
-        // regions afresh, and _isPolling stays true meanwhile, so UpdateView does not start a
-        // second round.
+        // regions afresh, and _isPolling is cleared meanwhile, so UpdateView can start a round
+        // and the fetch only starts one if none is running.
         if (availableRegions == null) {
             // Re init
+            _isPolling = false;
             Coroutines.delayedExecute (new WaitForSeconds (PoolInterval), Awake);
             return;
         }
@@ -113,11 +115,13 @@ public class PageSettingsNet : UITemplate {
         if (isActiveAndEnabled) {
             // Invoke finds the method by name, so renaming GetPings would silently stop the
             // repeat.
+            _isPolling = true;
             Invoke ("GetPings", PoolInterval);
         }
     }
     private void GetPings () {
         if (!isActiveAndEnabled) {
+            _isPolling = false;
             return;
         }
         _isPolling = true;
