@@ -102,6 +102,17 @@ public class PhotonRoomListenerTimer : MonoBehaviour
             windowVisible = false;
         }
         logger.Log("OnWindowManager active={0} initialWindowId={1} windowVisible={2}", active, initialWindowId == null ? string.Empty : initialWindowId.ToString(), windowVisible);
+        StartTimerIfVisible();
+    }
+
+    private void StartTimerIfVisible()
+    {
+        if (windowVisible && manager != null && manager._roomState == RoomState.Playing && !timerRunning && enabled)
+        {
+            timerRunning = true;
+            logger.Log("StartCoroutine timerRunning=true");
+            StartCoroutine(timer(_pollingTime));
+        }
     }
 
     void OnWindowChange(WindowManager manager, object data)
@@ -110,7 +121,8 @@ public class PhotonRoomListenerTimer : MonoBehaviour
         if (window != null)
         {
             windowVisible = initialWindowId == window.WindowId;
-            logger.Log("OnWindowChange window={0} WindowId={1} registered={2} timerRunning={3}, enabled={4}", this, window, window == null ? string.Empty : window.WindowId.ToString(), registered, timerRunning, enabled);
+            logger.Log("OnWindowChange window={0} WindowId={1} registered={2} timerRunning={3}, enabled={4}", window, window == null ? string.Empty : window.WindowId.ToString(), registered, timerRunning, enabled);
+            StartTimerIfVisible();
         }
     }
 
@@ -118,7 +130,7 @@ public class PhotonRoomListenerTimer : MonoBehaviour
     {
         logger.Log("OnRoomManager manager={0} active={1} timerRunning={2}", manager, active, timerRunning);
         this.manager = active ? manager : null;
-        if (manager == null)
+        if (this.manager == null)
         {
             if (timerRunning)
             {
@@ -142,12 +154,12 @@ public class PhotonRoomListenerTimer : MonoBehaviour
         logger.Log("OnRoomManagerChange manager={0} timerRunning={1}, enabled={2}, windowVisible={3}", manager, timerRunning, enabled, windowVisible);
         if (manager._roomState == RoomState.Playing)
         {
-            // timerRunning is set even when disabled, so OnEnable skips starting it. Only
+            // timerRunning is set only when the coroutine starts, so OnEnable starts it later. Only
             // OnDisable or a state change clears the flag.
             if (!timerRunning && windowVisible)
             {
-                timerRunning = true;
-                logger.Log("StartCoroutine timerRunning=true, enabled={0}", enabled);
+                timerRunning = enabled;
+                logger.Log("StartCoroutine timerRunning={0}", timerRunning);
                 if (enabled)
                 {
                     StartCoroutine(timer(_pollingTime));
