@@ -114,6 +114,7 @@ public class SerializableDictionary<TKey, TValue> : IXmlSerializable
 
     // Steps into the wrapper element. Either list may be missing, and a missing one keeps its
     // previous contents.
+    bool wasEmpty = reader.IsEmptyElement;
     reader.ReadStartElement();
 
     if(reader.Name == "_keys") {
@@ -126,6 +127,9 @@ public class SerializableDictionary<TKey, TValue> : IXmlSerializable
         reader.ReadStartElement();
         var serializer = new XmlSerializer(_values.GetType());
         _values = (List<TValue>) serializer.Deserialize(reader);
+        reader.ReadEndElement();
+    }
+    if(!wasEmpty) {
         reader.ReadEndElement();
     }
     OnXmlDeserialization(reader);
