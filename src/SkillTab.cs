@@ -63,7 +63,9 @@ public class SkillTab : UITemplate
 		// Rebuilding from the stored skills recreates every button, so selection returns to the
 		// first skill after a language change.
 		if (this._skills != null) {
+			Action<SkillModel> listeners = this._onSkillSelect;
 			this.SetMultiContext(this._skills);
+			this._onSkillSelect = listeners;
 			SmartLabel[] labels = this.SkillDetailsPanel.GetComponentsInChildren<SmartLabel>(true);
 			for(int i = 0; i < labels.Length; i++) {
 				labels[i].LocalizeLabel();
