@@ -28,9 +28,10 @@ public class SmartLock : SmartComponent
 	public void ChangeMaterial(bool isLocked) 
 	{
 		if(isLocked) {
-			// Each locked update adds another GrayscaleTexture, while unlocking destroys only the
-			// last one stored.
-			grayscale = this.gameObject.AddComponent<GrayscaleTexture>();
+			// Repeated locked updates reuse the one stored GrayscaleTexture, which unlocking
+			// destroys.
+			if(grayscale == null)
+				grayscale = this.gameObject.AddComponent<GrayscaleTexture>();
 			if(IsPremium())
 				grayscale.ChangeFrameColor(UnityEngine.Color.yellow);
 		} else {
