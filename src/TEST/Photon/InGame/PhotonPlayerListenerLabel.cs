@@ -58,6 +58,9 @@ namespace TEST.Photon.InGame
 
     public void ResetStatus ()
     {
+      if (actor == null) {
+        return;
+      }
       // With an empty name online, the label falls back to UNK plus actorId, so actorId 3 gives
       // "UNK3".
       if (PhotonNetwork.offlineMode) {
