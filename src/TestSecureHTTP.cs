@@ -88,7 +88,7 @@ public class TestSecureHTTP : MonoBehaviour {
             Dictionary<string, object> parsed = (Dictionary<string, object>)rawData;
             // Logs whether the cast produced an object, together with the runtime type of rawData,
             // to help diagnose the response shape.
-            Debug.Log("obj is " + ((parsed == null) ? "null" : "valid") + rawData.GetType());
+            Debug.Log("obj is " + ((parsed == null) ? "null" : "valid") + ((rawData == null) ? "" : rawData.GetType().ToString()));
             // Indexing "valid" throws KeyNotFoundException if the response lacks that key; the
             // value is printed as returned, not interpreted.
             PrintDebug("*** Test GOOGLE_PLAY : success! IsValid: " + parsed["valid"]);
@@ -149,7 +149,7 @@ public class TestSecureHTTP : MonoBehaviour {
         // before an InvalidCastException could stop the callback.
         http.SecurePost(url, data, (rawData, headers) => {
             // parse the JSON we received into the proper data structure
-            Debug.Log("rawData is " + ((rawData==null) ? "null" : "valid") + rawData.GetType());
+            Debug.Log("rawData is " + ((rawData==null) ? "null" : "valid") + ((rawData==null) ? "" : rawData.GetType().ToString()));
             Dictionary<string, object> parsed = (Dictionary<string, object>)rawData;
             PrintDebug("*** Test APPLE : success! IsValid: " + parsed["valid"]);
         }, (status, headers) => {
