@@ -48,7 +48,7 @@ namespace Testing
                 actor = instance;
                 enabled = true;
             }
-            else
+            else if (instance == actor)
             {
                 actor = null;
                 enabled = false;
@@ -103,7 +103,7 @@ namespace Testing
                 RaycastShooter shooter = weaponManagers[index].GetComponentInChildren<RaycastShooter>();
                 if (shooter != null)
                 {
-                    shooters[shooterCount] = shooter;
+                    if (shooterCount < shooters.Length) shooters[shooterCount] = shooter;
                     shooterCount++;
                 }
             }
