@@ -62,6 +62,10 @@ namespace Testing
         private void OnBaseActor(GALTARIO.Game.Actor.BaseActor instance)
         {
             measuringTarget = instance.gameObject.GetComponent<Transform>();
+            if(measuringTarget != null)
+            {
+                prevRot = measuringTarget.rotation;
+            }
             enabled = measuringTarget != null;
         }
 
