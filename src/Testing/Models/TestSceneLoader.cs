@@ -102,6 +102,7 @@ namespace Testing.Models
 				{
 					Storage.LoadGame();
 				});
+				persistence.Start();
 			}
 		}
 		
