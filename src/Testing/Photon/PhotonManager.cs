@@ -270,7 +270,10 @@ namespace Testing.Photon
             PhotonSpawnPoints.Instance.setCurrentSpawnPoint(spawnPointIndex);
             int newSpawnPointIndex;
             Transform spawnPointTransform = PhotonSpawnPoints.Instance.getNextSpawnPoint(out newSpawnPointIndex);
-            SetSpawnPosition(newSpawnPointIndex);
+            if (isMine)
+            {
+                SetSpawnPosition(newSpawnPointIndex);
+            }
 
             CapsuleCollider capsuleCollider = gameObject.GetComponent<CapsuleCollider>();
             // Half the capsule height lifts the player so the capsule rests on the spawn point
