@@ -49,7 +49,7 @@ namespace Testing.Photon
 
         private void startPhoton()
         {
-            if (PhotonNetwork.offlineMode == true)
+            if (!AllowOfflineMode && PhotonNetwork.offlineMode == true)
             {
                 // Leaving offline mode is needed before auto-connect can reach the server.
                 PhotonNetwork.offlineMode = false;
