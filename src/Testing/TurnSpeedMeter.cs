@@ -37,6 +37,7 @@ namespace Testing
 			// Appending the number format turns the label into a format string, e.g. "Turn speed
 			// {0:0.0}".
 			labelText = string.Format ("{0} {1}", labelText, textFormat);
+			fpsNextPeriod = Time.realtimeSinceStartup + fpsMeasurePeriod;
 		}
 
 		private void Update()
