@@ -5,11 +5,20 @@ public class TimedBurnout : MonoBehaviour {
 	public Material m_Mat;
 	public float m_fTime;
 	public float m_fDestruktionSpeed = 0.1f;
+	private Material m_InstancedMat;
 	// Use this for initialization
 	void Start () {
 		// Reading .material gives this renderer its own copy, so other objects sharing the
 		// material are unaffected.
 		m_Mat = GetComponent<Renderer>().material;
+		m_InstancedMat = m_Mat;
+	}
+
+	void OnDestroy () {
+		if (m_InstancedMat != null)
+		{
+			Destroy(m_InstancedMat);
+		}
 	}
 	
 	// Update is called once per frame
