@@ -20,8 +20,8 @@ public class VirtualProp : MonoBehaviour{
 	void Start(){
 		myTransform = GetComponent<Transform>();
 		myRigidbody = GetComponent<Rigidbody>();
-		// targetHeight is used as a world Y position here, but as a ray distance from
-		// raycastPosition in Update.
+		// targetHeight is only a starting world Y target here; Update places the target
+		// targetHeight above the ground hit, measured from raycastPosition.
 		targetPosition.y = targetHeight;
 		// Correction starts only when the ground distance leaves a 10 percent band; with
 		// targetHeight 2 that band is 1.8 to 2.2.
@@ -36,6 +36,10 @@ public class VirtualProp : MonoBehaviour{
 			// Only height changes; x and z follow the current position.
 			targetPosition.x = myTransform.position.x;
 			targetPosition.z = myTransform.position.z;
+			if (currentDistance > 0.0f)
+			{
+				targetPosition.y = currentRaycastHit.point.y + targetHeight + (myTransform.position.y - raycastPosition.position.y);
+			}
 			myTransform.position = Vector3.Lerp(myTransform.position, targetPosition, correctionSpeed * Time.deltaTime);
 		}
 	}
@@ -51,7 +55,8 @@ public class VirtualProp : MonoBehaviour{
 			return currentRaycastHit.distance;
 		}
 
-		// A miss reads as 0, below the minimum, so the prop is pulled toward targetHeight.
+		// A miss reads as 0, below the minimum, so the prop is pulled toward the last target
+		// height (the world Y targetHeight until the ground is first hit).
 		return 0.0f;
 	}
 }
