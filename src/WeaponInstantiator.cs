@@ -52,6 +52,8 @@ public class WeaponInstantiator : UnityBehaviour {
         }
         if (root == null) {
             Debug.LogError("Root error!");
+            enabled = false;
+            return;
         }
         shootPos = root.FindGameObjectWithTag(shootPosTag);
         // The fallback also overwrites shootPosTag itself.
