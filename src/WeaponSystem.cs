@@ -111,10 +111,12 @@ public class WeaponSystem : UnityBehaviour {
         var instantiatedWeapons = instantiatedPrefab.GetComponentsInChildren<Weapon>(true);
         if (instantiatedWeapons.Length == 0) {
             logger.LogError("'{0}' is unable to instantiate 'Weapon' because it was not found from prefab '{1}'", this.GetHierarchy(), prefab.GetHierarchy());
+            Destroy(instantiatedPrefab);
             return;
         }
         if (instantiatedWeapons.Length != 1) {
             logger.LogError("'{0}' is unable to instantiate 'Weapon' because it more than one weapon in prefab '{1}'", this.GetHierarchy(), prefab.GetHierarchy());
+            Destroy(instantiatedPrefab);
             return;
         }
         instantiatedPrefab.transform.SetParent(this.gameObject.transform);
@@ -153,10 +155,12 @@ public class WeaponSystem : UnityBehaviour {
         var instantiatedWeapons = instantiatedPrefab.GetComponentsInChildren<Weapon>(true);
         if (instantiatedWeapons.Length == 0) {
             logger.LogError("'{0}' is unable to instantiate 'Weapon' because it was not found from prefab '{1}'", this.GetHierarchy(), config.weaponPrefab.GetHierarchy());
+            Destroy(instantiatedPrefab);
             return;
         }
         if (instantiatedWeapons.Length != 1) {
             logger.LogError("'{0}' is unable to instantiate 'Weapon' because it more than one weapon in prefab '{1}'", this.GetHierarchy(), config.weaponPrefab.GetHierarchy());
+            Destroy(instantiatedPrefab);
             return;
         }
         instantiatedPrefab.transform.SetParent(this.gameObject.transform);
