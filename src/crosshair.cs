@@ -147,14 +147,14 @@ public class Crosshair : MonoBehaviour {
             t4.gameObject.SetActive(true);
         }
           
-        float mostInnacurateWeaponsAccuracy = _weapons[0].CurrentWeapon.CurrentAccuracy;
+        float mostInnacurateWeaponsAccuracy = float.MaxValue;
 
 
         // Ratio of current to base accuracy, taken from the weapon with the lowest current value.
-        float percent = mostInnacurateWeaponsAccuracy/ _weapons[0].CurrentWeapon.accuracy;
-        for (int i = 1; i < _weapons.Length; ++i)
+        float percent = 1f;
+        for (int i = 0; i < _weapons.Length; ++i)
         {
-            if (_weapons[i].CurrentWeapon.CurrentAccuracy < mostInnacurateWeaponsAccuracy)
+            if (_weapons[i].CurrentWeapon != null && _weapons[i].CurrentWeapon.CurrentAccuracy < mostInnacurateWeaponsAccuracy)
             {
                 mostInnacurateWeaponsAccuracy = _weapons[i].CurrentWeapon.CurrentAccuracy;
                 percent = mostInnacurateWeaponsAccuracy / _weapons[i].CurrentWeapon.accuracy;
