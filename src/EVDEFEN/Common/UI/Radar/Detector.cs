@@ -130,8 +130,8 @@ namespace EVDEFEN.Common.UI.Radar
 					// it.
 					if (viewPos.z < 0)
 	                {
-	                    viewPos.x *= -1.0f;
-	                    viewPos.y *= -1.0f;
+	                    viewPos.x = 1.0f - viewPos.x;
+	                    viewPos.y = 1.0f - viewPos.y;
 	                }
 
 	                Vector3 dir = (viewPos - _screenCenter).normalized;
