@@ -26,6 +26,13 @@ namespace GALTARIO.Game.UI.Template
 			this._model.OnChange(this._stat.PropertyOfModel, this.OnStatChange);
 		}
 
+		void OnDestroy()
+		{
+			if (this._model != null) {
+				this._model.Off(this._stat.PropertyOfModel, this.OnStatChange);
+			}
+		}
+
 		public override void Render()
 		{
 			this._stat = this.transform.FindChild("StatValue").GetComponent<SmartLabel>();
