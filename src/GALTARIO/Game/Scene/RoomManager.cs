@@ -705,7 +705,7 @@ namespace GALTARIO.Game.Scene
 				logger.Log ("roomPolling END no WindowManager");
 				logger.Log ("*");
 				XDebug.Log ("Application.LoadLevel={0}", level == null ? string.Empty : level.UnitySceneName);
-				Application.LoadLevel (level.UnitySceneName);
+				if (level != null) Application.LoadLevel (level.UnitySceneName);
 			}
 		}
 
