@@ -771,7 +771,7 @@ namespace GALTARIO.Game.Actor
 		{
 			logger.Log ("OnRoomManager {0} manager={1} active={2}", this, manager, active);
 			this.manager = active ? manager : null;
-			if (manager != null)
+			if (this.manager != null)
 			{
 				roomPlaying = isRoomPlayable (manager);
 			}
