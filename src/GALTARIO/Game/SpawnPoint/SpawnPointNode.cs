@@ -194,7 +194,8 @@ namespace GALTARIO.Game.SpawnPoint
 
         private IEnumerator releaseTimer()
         {
-            bool isNetbot = currentSpawnable.GetComponent<BaseActor>().isNetbot;
+            BaseActor actor = currentSpawnable.GetComponent<BaseActor>();
+            bool isNetbot = actor != null && actor.isNetbot;
             float releaseDelay;
             if (isNetbot)
             {
