@@ -337,8 +337,7 @@ namespace GALTARIO.Game.SpawnPoint
 
         public void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
         {
-            // Both otherPlayer and playerId are written into the {1} slot.
-            logger.LogWarning("OnPhotonPlayerDisconnected {0} playerId={1} otherPlayer={1} id={2}", this, playerId, otherPlayer, otherPlayer.ID);
+            logger.LogWarning("OnPhotonPlayerDisconnected {0} playerId={1} otherPlayer={2} id={3}", this, playerId, otherPlayer, otherPlayer.ID);
             if (otherPlayer.ID == playerId)
             {
                 logger.Log("*");
@@ -359,7 +358,7 @@ namespace GALTARIO.Game.SpawnPoint
                 if (oldClientType != clientType)
                 {
                     BaseActor actor = GetComponent<BaseActor>();
-                    if (actor.isNetbot)
+                    if (actor != null && actor.isNetbot)
                     {
                         PhotonMechAuto pma = actor as PhotonMechAuto;
                         if (pma != null)
