@@ -136,9 +136,8 @@ namespace GALTARIO.Common.InputSystem
                     for (int j = 0; j < _tempResult.Count; j++)
                     {
                         s[0] = LayerMask.LayerToName(_tempResult[j].gameObject.layer);
-                        // Equality, not a bit test, so a hit only counts when TouchInputMask holds
-                        // exactly that one layer.
-                        if (LayerMask.GetMask(s) == TouchInputMask.value)
+                        // A hit counts when its layer is any of the layers in TouchInputMask.
+                        if ((LayerMask.GetMask(s) & TouchInputMask.value) != 0)
                         {
                             ITouchElement element = _tempResult[j].gameObject.GetComponent<ITouchElement>();
                             // Elements already held by another finger are skipped, so one finger
