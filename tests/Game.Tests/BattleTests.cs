@@ -144,6 +144,28 @@ namespace Game.Tests
 			Assert.Contains("galtario_kill_bots_1", Harness.Log);
 		}
 
+		[Fact]
+		public void AHitFromAShooterNoLongerInTheRoomStillKills_ANodeIsFreeAgainOnceItsMechWalksOff()
+		{
+			Match.Menu(api.Url);
+			PhotonMech me = Match.Battle();
+			Host.Wait(8); // past the release delay: the node's collider is back
+			Host.KeyDown(KeyCode.W);
+			Host.Wait(2);
+			Host.KeyUp(KeyCode.W);
+			Host.Wait(1);
+			foreach (var n in GALTARIO.Game.SpawnPoint.SpawnPointManager2.Instance.spawnPoints)
+				Assert.True(n.isFree, n.ToString());
+
+			// The shooter's view id is not in the room (it has left), so the hit has no opponent.
+			me._recvUpdateHealthRPC(GALTARIO.Common.Unity.P2PMessenger.convert(-1000, 99999));
+			Host.Step();
+			Host.Step();
+			Assert.Equal(1, me.rewards.DeathCount);
+			Assert.False(me.IsPlaying);
+			Assert.True(Match.Until(() => me.IsPlaying && me.spawnable.clientState == GALTARIO.Game.SpawnPoint.ClientState.Playing));
+		}
+
 		static bool OnPlayerNode(BaseActor actor)
 		{
 			foreach (var n in GALTARIO.Game.SpawnPoint.SpawnPointManager2.Instance.spawnPoints)

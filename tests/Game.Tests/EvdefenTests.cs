@@ -1,5 +1,8 @@
 // J23 (the older single-player kit in the DemoLevel01 scene), J24 (the demo garage) and J25 (TestSecureHTTP).
 using System.Reflection;
+using EVDEFEN.Common.UI.Window;
+using GALTARIO.Common.Service;
+using GALTARIO.Game.Model;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -141,6 +144,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFollowUpDialogOpenedFromACloseCallbackReportsItsResult()
+		{
+			StartLevel();
+			var results = new System.Collections.Generic.List<DialogResult>();
+			DialogManager.Instance.ShowDialog(new DialogData { dialogType = DialogType.OK_CANCEL, titleText = "First?",
+				callback = (r, c) => {
+					results.Add(r);
+					DialogManager.Instance.ShowDialog(new DialogData { dialogType = DialogType.OK_CANCEL, titleText = "Second?", callback = (r2, c2) => results.Add(r2) });
+				} });
+			Host.Step();
+			Assert.True(Host.Click(Dialog + "Ok"));
+			Host.Step();
+			Assert.Contains(Dialog + "Question: Text \"Second?\"", Host.Describe());
+			Assert.True(Host.Click(Dialog + "Cancel"));
+			Host.Step();
+			Assert.Equal(new[] { DialogResult.OK, DialogResult.CANCEL }, results);
+		}
+
+		[Fact]
+		public void TheDetectorArrowPointsAtAQuestItemBehindThePlayer()
+		{
+			GameObject player = StartLevel();
+			Transform cam = player.transform.Find("Camera");
+			Host.Find("DialogTrigger").transform.position = cam.position - cam.forward * 10 + cam.right * 2;
+			Host.Step();
+			Transform arrow = Host.Find("Canvas/Radar/Detector/Arrow(Clone)").transform;
+			Assert.True(arrow.gameObject.activeSelf);
+			Assert.InRange(arrow.eulerAngles.z, 260f, 280f); // to the right: angle 0, rotation -90
+		}
+
+		[Fact]
 		public void TheGarageResearchesAndBuysAWeapon_ThenStartsTheLevelWithTheChosenKit()
 		{
 			Harness.Fresh(api.Url);
@@ -185,6 +219,34 @@ namespace Game.Tests
 			Click("Canvas/Skills/Suit");
 			Host.Wait(5);
 			Assert.Equal(90, Hp(health));
+		}
+
+		[Fact]
+		public void TestSceneLoaderStartsPersistenceAndLoadsTheSave()
+		{
+			Harness.Fresh(api.Url);
+			Host.Start("Boot");
+			Storage.Wallet.GetInfo().GOLD = 1234;
+			Storage.SaveGame();
+
+			Harness.Restart(api.Url);
+			Host.Start("DemoLevel01");
+			var go = new GameObject("Loader");
+			go.SetActive(false);
+			go.AddComponent<Testing.Models.TestSceneLoader>().Store = false;
+			go.SetActive(true);
+			Host.Step();
+			Assert.True(ServiceLocator.Persistence.IsRunning);
+			Assert.Equal(1234, (int)Storage.Wallet.GetInfo().GOLD);
+		}
+
+		[Fact]
+		public void AScreenshotSessionNumbersOnFromTodaysKeptShots()
+		{
+			Harness.Fresh(api.Url);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "galtario_captured-007-MainMenu.png"), "");
+			var shot = new GameObject("Shot").AddComponent<CaptureScreenshot>();
+			Assert.Equal(7, shot.imageIndex);
 		}
 
 		[Fact]

@@ -149,6 +149,8 @@ namespace Game.Tests
 				Host.Step();
 			Match.Battle();
 			Assert.DoesNotContain("SkillManager.AddSkill", Harness.Log);
+			// The clones of the next match gather under a live group object again.
+			Assert.True(GALTARIO.Util.ObjectManager.GetRootObject() != null);
 		}
 
 		[Fact]
@@ -172,6 +174,23 @@ namespace Game.Tests
 			Assert.Equal(0, room.GetFreeNodeIdFor(me.spawnable));
 			Assert.Equal(7, room.GetFreeNodeIdFor(bot.spawnable));
 			Assert.Equal(6, room.GetFreeNodeIdFor(bot.spawnable));
+		}
+
+		[Fact]
+		public void ConfirmingBestRegionOffWithNoRegionChosen_KeepsBestRegionAndGoesBack()
+		{
+			Match.Menu(api.Url);
+			Assert.True(Host.Click("UI/MenuHome/MultiplayerButton"));
+			Assert.True(Host.Click("UI/MenuMultiplayer/NetButton"));
+			Host.Wait(1);
+			Assert.True(Host.Click("UI/MenuSettingsNet/BestRegion"));
+			Assert.True(Host.Click("UI/MenuSettingsNet/ConfirmButton"));
+			Host.Step();
+			Assert.DoesNotContain(Host.Describe(), l => l.StartsWith("UI/MenuSettingsNet/"));
+			Assert.DoesNotContain("Exception", Harness.Log);
+			Match.Menu(api.Url, fresh: false);
+			Assert.True(Storage.GameConfig.GetInfo().ChooseBestRegion);
+			Assert.Equal(CloudRegionCode.none, Storage.GameConfig.GetInfo().PreferredRegion);
 		}
 
 		[Fact]

@@ -115,6 +115,10 @@ namespace Game.Tests
 			PersistentGameFlagsInfo flags = Storage.GameFlags.GetInfo();
 			Assert.True(flags.SmallBonusActive && !flags.BigBonusActive);
 			Assert.InRange(new TimeSpan(flags.NextAdTimestamp - DateTime.UtcNow.Ticks).TotalHours, 2.9, 3);
+			// The cooldown, seen after a restart, runs out: the label shows its text again.
+			flags.NextAdTimestamp = DateTime.UtcNow.Ticks - 1;
+			Host.Wait(1.5f);
+			Assert.Equal("WATCH A VIDEO", Match.Text(small + "/Label"));
 
 			var first = new GameplayRewards();
 			first.OpponendKilled();
