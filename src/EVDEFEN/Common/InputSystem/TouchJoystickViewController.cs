@@ -95,10 +95,11 @@ namespace GALTARIO.Common.InputSystem
 
             // Paused frames still flush released elements above, but new touches are ignored and
             // AnyKey keeps its last value.
-            if (IsPaused == true || Input.touchCount == 0)
+            if (IsPaused == true)
                 return;
 
             Touch[] touches = Input.touches;
+            ReleaseLostFingers(touches);
             for (int i = 0; i < touches.Length; i++)
             {
                 int fingerId = touches[i].fingerId;
@@ -135,9 +136,8 @@ namespace GALTARIO.Common.InputSystem
                     for (int j = 0; j < _tempResult.Count; j++)
                     {
                         s[0] = LayerMask.LayerToName(_tempResult[j].gameObject.layer);
-                        // Equality, not a bit test, so a hit only counts when TouchInputMask holds
-                        // exactly that one layer.
-                        if (LayerMask.GetMask(s) == TouchInputMask.value)
+                        // A hit counts when its layer is any of the layers in TouchInputMask.
+                        if ((LayerMask.GetMask(s) & TouchInputMask.value) != 0)
                         {
                             ITouchElement element = _tempResult[j].gameObject.GetComponent<ITouchElement>();
                             // Elements already held by another finger are skipped, so one finger
@@ -154,7 +154,12 @@ namespace GALTARIO.Common.InputSystem
                     // Only fingers that hit at least one element are tracked; others are retried
                     // as new touches next frame.
                     if (newlyBounded.Count > 0)
-                        _trackedFingers.Add(fingerId, newlyBounded);
+                    {
+                        if (touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled)
+                            _oldElements.AddRange(newlyBounded);
+                        else
+                            _trackedFingers.Add(fingerId, newlyBounded);
+                    }
                 }
 
             }
@@ -163,6 +168,43 @@ namespace GALTARIO.Common.InputSystem
                 AnyKey = true;
             else
                 AnyKey = false;
+        }
+
+        private void ReleaseLostFingers(Touch[] touches)
+        {
+            List<int> lost = null;
+            foreach (KeyValuePair<int, List<ITouchElement>> pair in _trackedFingers)
+            {
+                bool stillDown = false;
+                for (int i = 0; i < touches.Length; i++)
+                {
+                    if (touches[i].fingerId == pair.Key && touches[i].phase != TouchPhase.Began)
+                    {
+                        stillDown = true;
+                        break;
+                    }
+                }
+                if (stillDown == false)
+                {
+                    if (lost == null)
+                        lost = new List<int>();
+                    lost.Add(pair.Key);
+                }
+            }
+
+            if (lost == null)
+                return;
+
+            for (int i = 0; i < lost.Count; i++)
+            {
+                List<ITouchElement> bounded = _trackedFingers[lost[i]];
+                for (int j = 0; j < bounded.Count; j++)
+                {
+                    bounded[j].ReleaseTouch(new Touch());
+                }
+                _trackedFingers.Remove(lost[i]);
+                _oldElements.AddRange(bounded);
+            }
         }
 
         public float GetAxis(string axisName, AxisOrientation orientation)
