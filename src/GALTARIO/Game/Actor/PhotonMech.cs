@@ -146,13 +146,13 @@ namespace GALTARIO.Game.Actor
 			{
 				this.photonView = PhotonView.Get(this);
 				this.photonPlayer = (!PhotonNetwork.offlineMode) ? ((!this.photonView.isSceneView) ? this.photonView.owner : null) : PhotonNetwork.player;
-				string text = this.gameObject.name.Replace("(Clone)", string.Empty);
-				int num = text.LastIndexOf('.');
-				if (num > 0)
+				string baseName = this.gameObject.name.Replace("(Clone)", string.Empty);
+				int dotIndex = baseName.LastIndexOf('.');
+				if (dotIndex > 0)
 				{
-					text = text.Substring(num + 1);
+					baseName = baseName.Substring(dotIndex + 1);
 				}
-				this.gameObject.name = $"{text}:{((!this.photonView.isMine) ? "R" : "L")}{((!this.isNetbot) ? string.Empty : "B")}{this.photonView.viewID}";
+				this.gameObject.name = $"{baseName}:{((!this.photonView.isMine) ? "R" : "L")}{((!this.isNetbot) ? string.Empty : "B")}{this.photonView.viewID}";
 				this._name = this.gameObject.name;
 				logger.Log("=== setup {0} viewID={1} photonPlayer={2} offline={3} connection={4}", this, this.photonView.viewID, this.photonPlayer, PhotonNetwork.offlineMode, PhotonNetwork.connectionState);
 				this.messenger = P2PMessenger.Create(this.gameObject, $"M:{this._name}", new Action<short>(this.dispatchMessage), new Action<short, int>(this.dispatchMessage), new Action<short, long>(this.dispatchMessage), null, delegate(short messageId, string message)
@@ -258,7 +258,7 @@ namespace GALTARIO.Game.Actor
 					}
 					else
 					{
-						this.stopPlaying((!this.IsDead) ? true : false);
+						this.stopPlaying(!this.IsDead);
 					}
 				}
 			}
@@ -266,8 +266,7 @@ namespace GALTARIO.Game.Actor
 
 		private void dispatchMessage(short messageId)
 		{
-			P2PMSG p2PMSG = (P2PMSG)messageId;
-			if (p2PMSG != P2PMSG.ON_RESURRECT)
+			if ((P2PMSG)messageId != P2PMSG.ON_RESURRECT)
 			{
 				return;
 			}
@@ -289,8 +288,7 @@ namespace GALTARIO.Game.Actor
 
 		private void dispatchMessage(short messageId, long parameter)
 		{
-			P2PMSG p2PMSG = (P2PMSG)messageId;
-			if (p2PMSG != P2PMSG.UPDATE_HEALTH)
+			if ((P2PMSG)messageId != P2PMSG.UPDATE_HEALTH)
 			{
 				return;
 			}
@@ -299,8 +297,7 @@ namespace GALTARIO.Game.Actor
 
 		private void dispatchMessage(short messageId, string parameter)
 		{
-			P2PMSG p2PMSG = (P2PMSG)messageId;
-			if (p2PMSG != P2PMSG.SEND_TEXT)
+			if ((P2PMSG)messageId != P2PMSG.SEND_TEXT)
 			{
 				return;
 			}
@@ -309,8 +306,7 @@ namespace GALTARIO.Game.Actor
 
 		private void dispatchMessage(short messageId, byte[] parameter)
 		{
-			P2PMSG p2PMSG = (P2PMSG)messageId;
-			if (p2PMSG != P2PMSG.UPDATE_SHOOTER)
+			if ((P2PMSG)messageId != P2PMSG.UPDATE_SHOOTER)
 			{
 				return;
 			}
@@ -366,41 +362,41 @@ namespace GALTARIO.Game.Actor
 			if (!playerSelection.Mech.IsNullOrUnassinged())
 			{
 				IModel model = Storage.GetModel(playerSelection.Mech.Id);
-				string text = ResourceResolver.ResolvePath<GameObject>(model, ResourceResolver.Suffix.NET);
-				prefabName = Path.GetFileName(text);
-				logger.Log("GetInstantiationData model={0} resourcePath={1} prefabName={2}", model, text, prefabName);
+				string resourcePath = ResourceResolver.ResolvePath<GameObject>(model, ResourceResolver.Suffix.NET);
+				prefabName = Path.GetFileName(resourcePath);
+				logger.Log("GetInstantiationData model={0} resourcePath={1} prefabName={2}", model, resourcePath, prefabName);
 			}
 			List<object> list = new List<object>();
 			if (!playerSelection.Pilot.IsNullOrUnassinged())
 			{
-				list.Add(2);
+				list.Add(OP.PILOT_ID);
 				list.Add(playerSelection.Pilot.Id.ToInt());
 				logger.Log("GetInstantiationData Pilot={0}", playerSelection.Pilot);
 			}
 			if (!playerSelection.PilotWeapon.IsNullOrUnassinged())
 			{
-				list.Add(3);
-				list.Add(3);
+				list.Add(OP.WEAPON_MOUNT_POSITION_PLAYER);
+				list.Add((int)WeaponMountPosition.Right);
 				list.Add(playerSelection.PilotWeapon.Id.ToInt());
 				logger.Log("GetInstantiationData PilotWeapon={0}", playerSelection.PilotWeapon);
 			}
 			if (!playerSelection.Mech.IsNullOrUnassinged())
 			{
-				list.Add(1);
+				list.Add(OP.MECH_ID);
 				list.Add(playerSelection.Mech.Id.ToInt());
 				logger.Log("GetInstantiationData Mech={0}", playerSelection.Mech);
 			}
 			if (!playerSelection.MechWeaponRight.IsNullOrUnassinged())
 			{
-				list.Add(4);
-				list.Add(3);
+				list.Add(OP.WEAPON_MOUNT_POSITION_MECH);
+				list.Add((int)WeaponMountPosition.Right);
 				list.Add(playerSelection.MechWeaponRight.Id.ToInt());
 				logger.Log("GetInstantiationData MechWeaponRight={0}", playerSelection.MechWeaponRight);
 			}
 			if (!playerSelection.MechWeaponLeft.IsNullOrUnassinged())
 			{
-				list.Add(4);
-				list.Add(1);
+				list.Add(OP.WEAPON_MOUNT_POSITION_MECH);
+				list.Add((int)WeaponMountPosition.Left);
 				list.Add(playerSelection.MechWeaponLeft.Id.ToInt());
 				logger.Log("GetInstantiationData MechWeaponLeft={0}", playerSelection.MechWeaponLeft);
 			}
@@ -415,36 +411,36 @@ namespace GALTARIO.Game.Actor
 			while (i < data.Length - 1)
 			{
 				object obj = data[++i];
-				if (obj.Equals(2))
+				if (obj.Equals(OP.PILOT_ID))
 				{
-					ID id = ID.IntToID((int)data[++i]);
-					logger.Log("applyInstantiationData Pilot={0}", id);
-					mechConfig.Pilot = id;
+					ID pilotId = ID.IntToID((int)data[++i]);
+					logger.Log("applyInstantiationData Pilot={0}", pilotId);
+					mechConfig.Pilot = pilotId;
 				}
-				else if (obj.Equals(1))
+				else if (obj.Equals(OP.MECH_ID))
 				{
-					ID id2 = ID.IntToID((int)data[++i]);
-					logger.Log("applyInstantiationData Mech={0}", id2);
-					mechConfig.Mech = id2;
+					ID mechId = ID.IntToID((int)data[++i]);
+					logger.Log("applyInstantiationData Mech={0}", mechId);
+					mechConfig.Mech = mechId;
 				}
-				else if (obj.Equals(3) || obj.Equals(4))
+				else if (obj.Equals(OP.WEAPON_MOUNT_POSITION_PLAYER) || obj.Equals(OP.WEAPON_MOUNT_POSITION_MECH))
 				{
 					WeaponMountPosition weaponMountPosition = (WeaponMountPosition)(int)data[++i];
-					ID id3 = ID.IntToID((int)data[++i]);
-					logger.Log("applyInstantiationData mountPosition={0} id={1}", weaponMountPosition, id3);
-					if (obj.Equals(3))
+					ID weaponId = ID.IntToID((int)data[++i]);
+					logger.Log("applyInstantiationData mountPosition={0} id={1}", weaponMountPosition, weaponId);
+					if (obj.Equals(OP.WEAPON_MOUNT_POSITION_PLAYER))
 					{
-						mechConfig.PilotWeapon = id3;
+						mechConfig.PilotWeapon = weaponId;
 					}
 					else
 					{
 						switch (weaponMountPosition)
 						{
 						case WeaponMountPosition.Right:
-							mechConfig.MechWeaponRight = id3;
+							mechConfig.MechWeaponRight = weaponId;
 							break;
 						case WeaponMountPosition.Left:
-							mechConfig.MechWeaponLeft = id3;
+							mechConfig.MechWeaponLeft = weaponId;
 							break;
 						}
 					}
@@ -492,9 +488,9 @@ namespace GALTARIO.Game.Actor
 			MechModel mech = Storage.GetMech(config.Mech);
 			if (mech != null)
 			{
-				MechCharacterController component = base.GetComponent<MechCharacterController>();
-				component.enabled = false;
-				MovementSettings moveSettings = component.MoveSettings;
+				MechCharacterController characterController = base.GetComponent<MechCharacterController>();
+				characterController.enabled = false;
+				MovementSettings moveSettings = characterController.MoveSettings;
 				moveSettings.ForwardSpeed = mech.Speed;
 				moveSettings.BackwardSpeed = mech.ReverseSpeed;
 				moveSettings.StrafeSpeed = mech.StrafeSpeed;
@@ -508,12 +504,12 @@ namespace GALTARIO.Game.Actor
 			UnityEngine.Object.Destroy(this.animatorController);
 			this.animatorController = null;
 			this.loadLocalWeapons(config);
-			RadarTrackable component2 = base.GetComponent<RadarTrackable>();
-			if (component2 != null)
+			RadarTrackable radarTrackable = base.GetComponent<RadarTrackable>();
+			if (radarTrackable != null)
 			{
-				Radar.Untrack(component2);
-				component2.Type = RadarObjectType.PLAYER;
-				Radar.Track(component2);
+				Radar.Untrack(radarTrackable);
+				radarTrackable.Type = RadarObjectType.PLAYER;
+				Radar.Track(radarTrackable);
 			}
 			if (mech != null)
 			{
@@ -538,21 +534,21 @@ namespace GALTARIO.Game.Actor
 				this.remoteRepresentation.SetActive(true);
 			}
 			MechModel mech = Storage.GetMech(config.Mech);
-			Rigidbody component = base.GetComponent<Rigidbody>();
+			Rigidbody body = base.GetComponent<Rigidbody>();
 			if (this.isNetbot)
 			{
 				if (this.isLocal)
 				{
-					component.isKinematic = false;
+					body.isKinematic = false;
 				}
 				else
 				{
-					component.isKinematic = true;
+					body.isKinematic = true;
 				}
 			}
 			else
 			{
-				component.isKinematic = true;
+				body.isKinematic = true;
 			}
 			this.navigator.initNavigator();
 			this.animatorController.navigator = this.navigator;
@@ -635,16 +631,16 @@ namespace GALTARIO.Game.Actor
 				}
 				if (weaponModel != null)
 				{
-					string text = ResourceResolver.ResolvePath<GameObject>(weaponModel, ResourceResolver.Suffix.REMOTE_WEAPON);
-					GameObject gameObject = Resources.Load(text, typeof(GameObject)) as GameObject;
-					if (gameObject != null)
+					string weaponPrefabPath = ResourceResolver.ResolvePath<GameObject>(weaponModel, ResourceResolver.Suffix.REMOTE_WEAPON);
+					GameObject weaponPrefab = Resources.Load(weaponPrefabPath, typeof(GameObject)) as GameObject;
+					if (weaponPrefab != null)
 					{
-						logger.Log("loadRemoteWeapons weaponPrefabName={0}", text);
-						this.weaponManagers[j].AddWeapon(text, weaponModel);
+						logger.Log("loadRemoteWeapons weaponPrefabName={0}", weaponPrefabPath);
+						this.weaponManagers[j].AddWeapon(weaponPrefabPath, weaponModel);
 					}
 					else
 					{
-						logger.LogWarning("loadRemoteWeapons weaponPrefabName={0} NOT_FOUND!", text);
+						logger.LogWarning("loadRemoteWeapons weaponPrefabName={0} NOT_FOUND!", weaponPrefabPath);
 						this.weaponManagers[j].AddWeapon(weaponModel);
 					}
 				}
@@ -691,13 +687,13 @@ namespace GALTARIO.Game.Actor
 		{
 			if (this._transform != null)
 			{
-				if (this._transform.position.y < -2500f)
+				if (this._transform.position.y < FALL_OUT_LIMIT2)
 				{
 					logger.LogError("FALLING TOO FAR last time {0} position={1}", this, this._transform.position);
 					this.ShootAt(this, 10 * this.CurrentHealth, base.transform.position);
 					this._transform = null;
 				}
-				else if (this._transform.position.y < -2000f && !this.fallingTooFar)
+				else if (this._transform.position.y < FALL_OUT_LIMIT1 && !this.fallingTooFar)
 				{
 					this.fallingTooFar = true;
 					logger.LogWarning("FALLING TOO FAR first time {0} position={1}", this, this._transform.position);
@@ -722,7 +718,7 @@ namespace GALTARIO.Game.Actor
 				{
 					if (this.navigator.getMoveState() != MoveState.Stopped)
 					{
-						this.navigator.setNavigatorState(0);
+						this.navigator.setNavigatorState(AbstractNavigator.STOPPED);
 					}
 				}
 				else
@@ -734,7 +730,7 @@ namespace GALTARIO.Game.Actor
 			}
 			else if (this.IsDead && this.isLocal && this.navigator.getMoveState() != MoveState.Stopped)
 			{
-				this.navigator.setNavigatorState(0);
+				this.navigator.setNavigatorState(AbstractNavigator.STOPPED);
 			}
 			if (this.playerInfo != null)
 			{
@@ -756,18 +752,18 @@ namespace GALTARIO.Game.Actor
 			}
 			else if (this.isLocal)
 			{
-				MechCharacterController component = base.GetComponent<MechCharacterController>();
+				MechCharacterController characterController = base.GetComponent<MechCharacterController>();
 				if (start)
 				{
 					logger.Log("_startPlaying {0} START {1} spawnable={2}", this, XDebug.Format(this, false), this.spawnable);
-					component.enabled = true;
-					component.Init();
+					characterController.enabled = true;
+					characterController.Init();
 				}
 				else
 				{
 					logger.Log("_startPlaying {0} STOP {1} spawnable={2}", this, XDebug.Format(this, false), this.spawnable);
-					component.enabled = false;
-					component.Init();
+					characterController.enabled = false;
+					characterController.Init();
 				}
 			}
 			else
@@ -784,7 +780,7 @@ namespace GALTARIO.Game.Actor
 
 		private void sendTextMessage(string message)
 		{
-			this.messenger.sendMessage(0, message, P2PTargets.All);
+			this.messenger.sendMessage((short)P2PMSG.SEND_TEXT, message, P2PTargets.All);
 		}
 
 		private void _helpSendTextMessageRPC(string message)
@@ -885,8 +881,8 @@ namespace GALTARIO.Game.Actor
 		{
 			if (this.isLocal)
 			{
-				byte[] array = new byte[6 * this.weaponManagers.Length];
-				int num = 0;
+				byte[] payload = new byte[6 * this.weaponManagers.Length];
+				int offset = 0;
 				for (int i = 0; i < this.weaponManagers.Length; i++)
 				{
 					BaseShooter shooter = this.weaponManagers[i].GetShooter();
@@ -895,36 +891,36 @@ namespace GALTARIO.Game.Actor
 						if (shooter.StateChanged())
 						{
 							ShooterState shooterState = shooter.shooterState;
-							short value = (short)i;
-							short value2 = (short)shooterState.currentClipCount;
-							short value3 = (short)shooterState.currentAmmoCount;
-							Array.Copy(BitConverter.GetBytes(value), 0, array, num, 2);
-							num += 2;
-							Array.Copy(BitConverter.GetBytes(value2), 0, array, num, 2);
-							num += 2;
-							Array.Copy(BitConverter.GetBytes(value3), 0, array, num, 2);
-							num += 2;
+							short weaponIndex = (short)i;
+							short clipCount = (short)shooterState.currentClipCount;
+							short ammoCount = (short)shooterState.currentAmmoCount;
+							Array.Copy(BitConverter.GetBytes(weaponIndex), 0, payload, offset, 2);
+							offset += 2;
+							Array.Copy(BitConverter.GetBytes(clipCount), 0, payload, offset, 2);
+							offset += 2;
+							Array.Copy(BitConverter.GetBytes(ammoCount), 0, payload, offset, 2);
+							offset += 2;
 							shooter.ResetStateChanged();
 						}
 						else
 						{
-							Array.Copy(BitConverter.GetBytes(99), 0, array, num, 2);
-							num += 2;
-							Array.Copy(BitConverter.GetBytes(0), 0, array, num, 2);
-							num += 2;
-							Array.Copy(BitConverter.GetBytes(0), 0, array, num, 2);
-							num += 2;
+							Array.Copy(BitConverter.GetBytes(99), 0, payload, offset, 2);
+							offset += 2;
+							Array.Copy(BitConverter.GetBytes(0), 0, payload, offset, 2);
+							offset += 2;
+							Array.Copy(BitConverter.GetBytes(0), 0, payload, offset, 2);
+							offset += 2;
 						}
 					}
 					else
 					{
-						Array.Copy(BitConverter.GetBytes(99), 0, array, num, 2);
-						num += 6;
+						Array.Copy(BitConverter.GetBytes(99), 0, payload, offset, 2);
+						offset += 6;
 					}
 				}
-				if (num > 0)
+				if (offset > 0)
 				{
-					this.messenger.sendMessage(6, array, P2PTargets.Others);
+					this.messenger.sendMessage((short)P2PMSG.UPDATE_SHOOTER, payload, P2PTargets.Others);
 				}
 			}
 		}
@@ -933,24 +929,24 @@ namespace GALTARIO.Game.Actor
 		{
 			if (!this.isLocal)
 			{
-				int num = 0;
-				while (num < bytes.Length)
+				int offset = 0;
+				while (offset < bytes.Length)
 				{
-					int num2 = BitConverter.ToInt16(bytes, num);
-					num += 2;
-					if (num2 == 99)
+					int weaponIndex = BitConverter.ToInt16(bytes, offset);
+					offset += 2;
+					if (weaponIndex == 99)
 					{
-						num += 4;
+						offset += 4;
 					}
 					else
 					{
-						int newClipCount = (int)BitConverter.ToInt16(bytes, num);
-						num += 2;
-						int newAmmoCount = (int)BitConverter.ToInt16(bytes, num);
-						num += 2;
-						if (num2 >= 0 && num2 < this.weaponManagers.Length)
+						int newClipCount = BitConverter.ToInt16(bytes, offset);
+						offset += 2;
+						int newAmmoCount = BitConverter.ToInt16(bytes, offset);
+						offset += 2;
+						if (weaponIndex >= 0 && weaponIndex < this.weaponManagers.Length)
 						{
-							BaseShooter shooter = this.weaponManagers[num2].GetShooter();
+							BaseShooter shooter = this.weaponManagers[weaponIndex].GetShooter();
 							if (shooter != null)
 							{
 								shooter.UpdateShooter(newClipCount, newAmmoCount);
@@ -969,11 +965,11 @@ namespace GALTARIO.Game.Actor
 				if (this.isLocal)
 				{
 					base.UpdateHealth(healthChange, opponent);
-					this.messenger.sendMessage(2, this.CurrentHealth, P2PTargets.Others);
+					this.messenger.sendMessage((short)P2PMSG.SET_HEALTH, this.CurrentHealth, P2PTargets.Others);
 				}
 				else
 				{
-					this.messenger.sendMessage(5, P2PMessenger.convert(healthChange, opponent.actorId), P2PTargets.Others);
+					this.messenger.sendMessage((short)P2PMSG.UPDATE_HEALTH, P2PMessenger.convert(healthChange, opponent.actorId), P2PTargets.Others);
 				}
 			}
 			else
@@ -1016,7 +1012,7 @@ namespace GALTARIO.Game.Actor
 				{
 					string message = Localization.Format("ingame.mex.playerdestroyed", this.PlayerName, (opponent != null) ? (string)opponent.PlayerName : string.Empty);
 					this.sendTextMessage(message);
-					this.messenger.sendMessage(3, (opponent != null) ? opponent.actorId : 0, P2PTargets.All);
+					this.messenger.sendMessage((short)P2PMSG.ON_DEAD, (opponent != null) ? opponent.actorId : 0, P2PTargets.All);
 				}
 			}
 			else
@@ -1072,7 +1068,7 @@ namespace GALTARIO.Game.Actor
 			base.OnDead(actorFromView);
 			if (this.isLocal)
 			{
-				this.messenger.sendMessage(4, P2PTargets.All);
+				this.messenger.sendMessage((short)P2PMSG.ON_RESURRECT, P2PTargets.All);
 			}
 		}
 
@@ -1144,12 +1140,12 @@ namespace GALTARIO.Game.Actor
 			{
 				return this.lastActor;
 			}
-			PhotonView photonView = PhotonView.Find(viewId);
-			if (photonView != null)
+			PhotonView view = PhotonView.Find(viewId);
+			if (view != null)
 			{
-				BaseActor component = photonView.GetComponent<BaseActor>();
+				BaseActor actor = view.GetComponent<BaseActor>();
 				this.lastViewId = viewId;
-				this.lastActor = component;
+				this.lastActor = actor;
 			}
 			else
 			{

@@ -7,6 +7,7 @@ using GALTARIO.Game.Navigation;
 using GALTARIO.Game.Sensor;
 using GALTARIO.Game.Scene;
 using GALTARIO.Game.Weapon.Shooting;
+using GALTARIO.Game.Weapon;
 using GALTARIO.Common.Core;
 using GALTARIO.Util;
 
@@ -102,9 +103,9 @@ namespace GALTARIO.Game.Actor
 			logger.Log ("GetInstantiationData mechModel={0} tier={1} resourcePath={2} prefabName={3}", mechModel, tier, resourcePath, prefabName);
 			var objs = new System.Collections.Generic.List<object> ();
 
-			// The payload is read positionally on the receiving side, so the order and the literal
-			// markers must match what the instantiation handler expects.
-			objs.Add (1);
+			// The payload is read positionally on the receiving side, so the order and the markers
+			// must match what the instantiation handler expects.
+			objs.Add (OP.MECH_ID);
 			objs.Add (mechModel.Id.ToInt());
 
 			// load and send single weapon
@@ -112,12 +113,12 @@ namespace GALTARIO.Game.Actor
 			logger.Log ("GetInstantiationData weaponId={0}", weaponId);
 			// The same weapon id is sent twice under different slot markers so both mounts receive
 			// it.
-			objs.Add (4);
-			objs.Add (3);
+			objs.Add (OP.WEAPON_MOUNT_POSITION_MECH);
+			objs.Add ((int)WeaponMountPosition.Right);
 			objs.Add (weaponId.ToInt());
 
-			objs.Add (4);
-			objs.Add (1);
+			objs.Add (OP.WEAPON_MOUNT_POSITION_MECH);
+			objs.Add ((int)WeaponMountPosition.Left);
 			objs.Add (weaponId.ToInt());
 
 			var data = objs.ToArray ();
@@ -629,8 +630,8 @@ namespace GALTARIO.Game.Actor
 			if (navMeshObstacle.enabled)
 				navMeshObstacle.enabled = false;
 
-			// 1 is written as the following state here, 0 as stopped and -1 as fleeing.
-			navigator.setNavigatorState (1);
+			// FORWARD is written as the following state here, STOPPED as stopped and BACKWARD as fleeing.
+			navigator.setNavigatorState (AbstractNavigator.FORWARD);
 			navMeshAgent.enabled = true;
 
 			if (!navMeshAgent.updateRotation)
@@ -648,7 +649,7 @@ namespace GALTARIO.Game.Actor
 				            navigator.getMoveState (), MoveState.Stopped, 
 				            targetDistance, navMeshAgent.hasPath ? 1 : 0, navMeshAgent.pathPending ? 1 : 0, targetDistance);
 			}
-			navigator.setNavigatorState (0);
+			navigator.setNavigatorState (AbstractNavigator.STOPPED);
 			if (navMeshAgent.enabled)
 			{
 				if (navMeshAgent.hasPath || navMeshAgent.pathPending)
@@ -674,7 +675,7 @@ namespace GALTARIO.Game.Actor
 				navMeshObstacle.enabled = false;
 			}
 
-			navigator.setNavigatorState (-1);
+			navigator.setNavigatorState (AbstractNavigator.BACKWARD);
 			navMeshAgent.enabled = true;
 		}
 
