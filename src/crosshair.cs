@@ -18,14 +18,14 @@ public class Crosshair : MonoBehaviour {
     public Sprite altCenter;
     public FireControllerPlayer fireControllerPlayer;
     private WeaponSystem[] _weapons;
-    private RectTransform t1;
-    private RectTransform t2;
-    private RectTransform t3;
-    private RectTransform t4;
-    private Vector2 p1;
-    private Vector2 p2;
-    private Vector2 p3;
-    private Vector2 p4;
+    private RectTransform topLeft;
+    private RectTransform topRight;
+    private RectTransform bottomLeft;
+    private RectTransform bottomRight;
+    private Vector2 topLeftRest;
+    private Vector2 topRightRest;
+    private Vector2 bottomLeftRest;
+    private Vector2 bottomRightRest;
     public GameObject center;
     public Image currentCenter;
     private Vector2 temp;
@@ -65,16 +65,16 @@ public class Crosshair : MonoBehaviour {
             altCenter = normalCenter;
         }
 
-        t1 = transform.FindChild("tl").GetComponent<RectTransform>();
-        t2 = transform.FindChild("tr").GetComponent<RectTransform>();
-        t3 = transform.FindChild("bl").GetComponent<RectTransform>();
-        t4 = transform.FindChild("br").GetComponent<RectTransform>();
+        topLeft = transform.FindChild("tl").GetComponent<RectTransform>();
+        topRight = transform.FindChild("tr").GetComponent<RectTransform>();
+        bottomLeft = transform.FindChild("bl").GetComponent<RectTransform>();
+        bottomRight = transform.FindChild("br").GetComponent<RectTransform>();
 
         // Rest positions; each frame's offset is measured from these, not from the last frame.
-        p1 = t1.anchoredPosition;
-        p2 = t2.anchoredPosition;
-        p3 = t3.anchoredPosition;
-        p4 = t4.anchoredPosition;
+        topLeftRest = topLeft.anchoredPosition;
+        topRightRest = topRight.anchoredPosition;
+        bottomLeftRest = bottomLeft.anchoredPosition;
+        bottomRightRest = bottomRight.anchoredPosition;
 
         temp = new Vector2();
 
@@ -126,25 +126,25 @@ public class Crosshair : MonoBehaviour {
             return;
         }
         // While time is stopped the crosshair hides once; it shows again when time runs.
-        if (Time.timeScale == 0 && t1.gameObject.activeSelf == true)
+        if (Time.timeScale == 0 && topLeft.gameObject.activeSelf == true)
         {
             currentCenter.sprite = normalCenter;
             normalSprite = true;
 
             center.SetActive(false);
-            t1.gameObject.SetActive(false);
-            t2.gameObject.SetActive(false);
-            t3.gameObject.SetActive(false);
-            t4.gameObject.SetActive(false);
+            topLeft.gameObject.SetActive(false);
+            topRight.gameObject.SetActive(false);
+            bottomLeft.gameObject.SetActive(false);
+            bottomRight.gameObject.SetActive(false);
             return;
         }
-        else if (t1.gameObject.activeSelf == false && Time.timeScale > 0)
+        else if (topLeft.gameObject.activeSelf == false && Time.timeScale > 0)
         {
             center.SetActive(true);
-            t1.gameObject.SetActive(true);
-            t2.gameObject.SetActive(true);
-            t3.gameObject.SetActive(true);
-            t4.gameObject.SetActive(true);
+            topLeft.gameObject.SetActive(true);
+            topRight.gameObject.SetActive(true);
+            bottomLeft.gameObject.SetActive(true);
+            bottomRight.gameObject.SetActive(true);
         }
           
         float mostInnacurateWeaponsAccuracy = float.MaxValue;
@@ -165,23 +165,23 @@ public class Crosshair : MonoBehaviour {
 
         // Offset is (1 - percent) times MaxOffset: at percent 0.6 and MaxOffset 50 each corner
         // moves 20 units out diagonally.
-        float newPercent = ((-percent + 1)/1) * MaxOffset;
+        float offset = ((-percent + 1)/1) * MaxOffset;
 
-        temp.x = p1.x - newPercent;
-        temp.y = p1.y + newPercent;
-        t1.anchoredPosition = temp;
+        temp.x = topLeftRest.x - offset;
+        temp.y = topLeftRest.y + offset;
+        topLeft.anchoredPosition = temp;
 
-        temp.x = p2.x + newPercent;
-        temp.y = p2.y + newPercent;
-        t2.anchoredPosition = temp;
+        temp.x = topRightRest.x + offset;
+        temp.y = topRightRest.y + offset;
+        topRight.anchoredPosition = temp;
 
-        temp.x = p3.x - newPercent;
-        temp.y = p3.y - newPercent;
-        t3.anchoredPosition = temp;
+        temp.x = bottomLeftRest.x - offset;
+        temp.y = bottomLeftRest.y - offset;
+        bottomLeft.anchoredPosition = temp;
 
-        temp.x = p4.x + newPercent;
-        temp.y = p4.y - newPercent;
-        t4.anchoredPosition = temp;
+        temp.x = bottomRightRest.x + offset;
+        temp.y = bottomRightRest.y - offset;
+        bottomRight.anchoredPosition = temp;
 
         // The sprite is only swapped when the state changes, not every frame.
         if (fireControllerPlayer != null && fireControllerPlayer.isAutoFirePressed == true)

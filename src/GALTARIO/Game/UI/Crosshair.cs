@@ -23,15 +23,15 @@ namespace GALTARIO.Game.UI
         private float accuracyRatio;
         private float currentOffset;
 
-        private RectTransform t1;
-        private RectTransform t2;
-        private RectTransform t3;
-        private RectTransform t4;
+        private RectTransform topLeft;
+        private RectTransform topRight;
+        private RectTransform bottomLeft;
+        private RectTransform bottomRight;
 
-        private Vector2 p1;
-        private Vector2 p2;
-        private Vector2 p3;
-        private Vector2 p4;
+        private Vector2 topLeftRest;
+        private Vector2 topRightRest;
+        private Vector2 bottomLeftRest;
+        private Vector2 bottomRightRest;
 
         private Image center;
 
@@ -50,17 +50,17 @@ namespace GALTARIO.Game.UI
         {
             // Needs children named tl, tr, bl, br and center. Their positions at Awake become the
             // rest pose the spread is added to.
-            t1 = transform.FindChild("tl").GetComponent<RectTransform>();
-            t2 = transform.FindChild("tr").GetComponent<RectTransform>();
-            t3 = transform.FindChild("bl").GetComponent<RectTransform>();
-            t4 = transform.FindChild("br").GetComponent<RectTransform>();
+            topLeft = transform.FindChild("tl").GetComponent<RectTransform>();
+            topRight = transform.FindChild("tr").GetComponent<RectTransform>();
+            bottomLeft = transform.FindChild("bl").GetComponent<RectTransform>();
+            bottomRight = transform.FindChild("br").GetComponent<RectTransform>();
 
             center = transform.FindChild("center").GetComponent<Image>();
 
-            p1 = t1.anchoredPosition;
-            p2 = t2.anchoredPosition;
-            p3 = t3.anchoredPosition;
-            p4 = t4.anchoredPosition;
+            topLeftRest = topLeft.anchoredPosition;
+            topRightRest = topRight.anchoredPosition;
+            bottomLeftRest = bottomLeft.anchoredPosition;
+            bottomRightRest = bottomRight.anchoredPosition;
 
             _centerOriginalSprite = center.sprite;
 
@@ -162,20 +162,20 @@ namespace GALTARIO.Game.UI
         {
             hidden = true;
             center.gameObject.SetActive(false);
-            t1.gameObject.SetActive(false);
-            t2.gameObject.SetActive(false);
-            t3.gameObject.SetActive(false);
-            t4.gameObject.SetActive(false);
+            topLeft.gameObject.SetActive(false);
+            topRight.gameObject.SetActive(false);
+            bottomLeft.gameObject.SetActive(false);
+            bottomRight.gameObject.SetActive(false);
         }
 
         public void Show()
         {
             hidden = false;
             center.gameObject.SetActive(true);
-            t1.gameObject.SetActive(true);
-            t2.gameObject.SetActive(true);
-            t3.gameObject.SetActive(true);
-            t4.gameObject.SetActive(true);
+            topLeft.gameObject.SetActive(true);
+            topRight.gameObject.SetActive(true);
+            bottomLeft.gameObject.SetActive(true);
+            bottomRight.gameObject.SetActive(true);
         }
 
         void Update()
@@ -207,21 +207,21 @@ namespace GALTARIO.Game.UI
 
             // Each corner moves away from the centre along its own diagonal: left ones toward
             // negative x, top ones toward positive y.
-            temp.x = p1.x - currentOffset;
-            temp.y = p1.y + currentOffset;
-            t1.anchoredPosition = temp;
+            temp.x = topLeftRest.x - currentOffset;
+            temp.y = topLeftRest.y + currentOffset;
+            topLeft.anchoredPosition = temp;
 
-            temp.x = p2.x + currentOffset;
-            temp.y = p2.y + currentOffset;
-            t2.anchoredPosition = temp;
+            temp.x = topRightRest.x + currentOffset;
+            temp.y = topRightRest.y + currentOffset;
+            topRight.anchoredPosition = temp;
 
-            temp.x = p3.x - currentOffset;
-            temp.y = p3.y - currentOffset;
-            t3.anchoredPosition = temp;
+            temp.x = bottomLeftRest.x - currentOffset;
+            temp.y = bottomLeftRest.y - currentOffset;
+            bottomLeft.anchoredPosition = temp;
 
-            temp.x = p4.x + currentOffset;
-            temp.y = p4.y - currentOffset;
-            t4.anchoredPosition = temp;
+            temp.x = bottomRightRest.x + currentOffset;
+            temp.y = bottomRightRest.y - currentOffset;
+            bottomRight.anchoredPosition = temp;
 
             if (_shootingController != null)
             {
