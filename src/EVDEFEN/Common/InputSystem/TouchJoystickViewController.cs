@@ -64,15 +64,15 @@ namespace GALTARIO.Common.InputSystem
             _allTouchElements = transform.GetComponentsInChildren<ITouchElement>(true);
             for (int i = 0; i < _allTouchElements.Length; i++)
             {
-                if (((Component)_allTouchElements[i]).gameObject.activeSelf == false)
-                    ((Component)_allTouchElements[i]).gameObject.SetActive(true);
+                if (_allTouchElements[i].gameObject.activeSelf == false)
+                    _allTouchElements[i].gameObject.SetActive(true);
 
                 // Elements are keyed by their tag, so two axes or two buttons with the same tag
                 // make Add throw.
                 if (_allTouchElements[i] is TouchAxes)
-                    _touchAxis.Add(((Component)_allTouchElements[i]).tag, (TouchAxes)_allTouchElements[i]);
+                    _touchAxis.Add(_allTouchElements[i].tag, (TouchAxes)_allTouchElements[i]);
                 else if (_allTouchElements[i] is TouchButton)
-                    _touchButtons.Add(((Component)_allTouchElements[i]).tag, (TouchButton)_allTouchElements[i]);
+                    _touchButtons.Add(_allTouchElements[i].tag, (TouchButton)_allTouchElements[i]);
             }
         }
 
@@ -142,7 +142,7 @@ namespace GALTARIO.Common.InputSystem
                             ITouchElement element = _tempResult[j].gameObject.GetComponent<ITouchElement>();
                             // Elements already held by another finger are skipped, so one finger
                             // cannot steal another's stick or button.
-                            if ((Component)element != null && element.IsBeingTouched == false)
+                            if (element != null && element.IsBeingTouched == false)
                             {
                                 element.ListenToTouch(touches[i]);
                                 element.ProcessTouchEvent(touches[i]);

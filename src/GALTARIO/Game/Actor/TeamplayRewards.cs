@@ -109,7 +109,7 @@ namespace GALTARIO.Game.Actor {
 		public void OpponentKilled(BaseActor opponent)
 		{
 			// Kills of actors with team 0 or below change nothing on this team.
-			if (opponent.Team > 0)
+			if (opponent.Team > TeamNumber.UNKOWN)
 			{ 
 				// A kill on another team adds a point and may end the match early, because the
 				// referee is asked to check with suddenDeath set to false.

@@ -201,7 +201,7 @@ namespace GALTARIO.Game.Service
 
         private void NewDesignEvent(string eventName, int eventValue)
         {
-            _NewDesignEvent(eventName, (float)eventValue);
+            _NewDesignEvent(eventName, eventValue);
         }
 
         private void _NewDesignEvent(string eventName, float? eventValue)

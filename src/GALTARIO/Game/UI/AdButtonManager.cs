@@ -117,13 +117,13 @@ namespace GALTARIO.Game.UI
 				button.MyButton.gameObject.SetActive(false);
 			} else if (button.ButtonType == AdButtonType.SmallBonus) {
 				Storage.GameFlags.GetInfo().SmallBonusActive = true;
-				WindowManager.Instance.ShowModal("menu.gameend.adpopup.title", Localization.Format("menu.popup.adbonus", new object[] { (float)GameplayRewards.smallMultiplier * 100f }));
+				WindowManager.Instance.ShowModal("menu.gameend.adpopup.title", Localization.Format("menu.popup.adbonus", new object[] { GameplayRewards.smallMultiplier * 100f }));
 				Storage.GameFlags.GetInfo().NextAdTimestamp = getTimestamp(3);
 				Storage.SaveGame();
 				button.isOnCooldown = true;
 			} else if (button.ButtonType == AdButtonType.BigBonus) {
 				Storage.GameFlags.GetInfo().BigBonusActive = true;
-				WindowManager.Instance.ShowModal("menu.gameend.adpopup.title", Localization.Format("menu.popup.adbonus", new object[] { (float)GameplayRewards.bigMultiplier * 100f }));
+				WindowManager.Instance.ShowModal("menu.gameend.adpopup.title", Localization.Format("menu.popup.adbonus", new object[] { GameplayRewards.bigMultiplier * 100f }));
 				Storage.GameFlags.GetInfo().NextAd2Timestamp = getTimestamp(8);
 				Storage.SaveGame();
 				button.isOnCooldown = true;

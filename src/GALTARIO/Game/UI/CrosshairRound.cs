@@ -84,7 +84,7 @@ namespace GALTARIO.Game.UI
 		{
 			if (activated && instance.isLocal && !instance.isNetbot)
 			{
-				teamNumber = instance.Team == 0 ? -1 : instance.Team;
+				teamNumber = instance.Team == Scene.TeamNumber.UNKOWN ? -1 : instance.Team;
 				
 				WeaponActor weaponActor = instance as WeaponActor;
 				if (weaponActor != null)
