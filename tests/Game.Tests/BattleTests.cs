@@ -1,4 +1,4 @@
-// J13 (player control and HUD) and J14 (damage, death and respawn), in a match started from the main menu.
+// Player control and HUD, and damage, death and respawn, in a match started from the main menu.
 using GALTARIO.Common.Model;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Model;

@@ -1,4 +1,4 @@
-// J1 (start and boot chain) and J2 (save and load progress), against the API server stand-in.
+// Start and boot chain, and save and load progress, against the API server stand-in.
 using GALTARIO.Common.Service;
 using GALTARIO.Game.Model;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J23 (the older single-player kit in the DemoLevel01 scene), J24 (the demo garage) and J25 (TestSecureHTTP).
+// The older single-player kit in the DemoLevel01 scene, the demo garage, TestSecureHTTP and the test tools.
 using System.Reflection;
 using EVDEFEN.Common.UI.Window;
 using GALTARIO.Common.Service;

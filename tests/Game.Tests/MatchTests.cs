@@ -1,4 +1,4 @@
-// J11 (network settings and nickname) and J12 (quick match), from the main menu the player reaches.
+// Network settings and nickname, and quick match, from the main menu the player reaches.
 using System;
 using System.Linq;
 using GALTARIO.Common.Model;

@@ -1,4 +1,4 @@
-// J3-J7 and J10 (main menu: windows, loadout, research and purchases, upgrades, conversion, settings), from the
+// Main menu: windows, loadout, research and purchases, upgrades, conversion, settings, from the
 // main menu scene the player reaches, on clicks and keys.
 using System.Linq;
 using GALTARIO.Common.Model;

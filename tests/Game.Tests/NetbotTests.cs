@@ -1,4 +1,4 @@
-// J16 (netbots): the room's bots in a match started from the main menu.
+// Netbots: the room's bots in a match started from the main menu.
 using System.Reflection;
 using GALTARIO.Common.Model;
 using GALTARIO.Game.Actor;

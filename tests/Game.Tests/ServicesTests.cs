@@ -1,5 +1,5 @@
-// J8, J9, J18-J22 (gold store, redeem code, achievements, rewarded ads, Facebook, analytics and recording, anti-cheat
-// reports), from the main menu the player reaches, against the billing, ads, sign-in and API server stand-ins.
+// Gold store, redeem code, achievements, rewarded ads, Facebook, analytics and recording, anti-cheat
+// reports, from the main menu the player reaches, against the billing, ads, sign-in and API server stand-ins.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

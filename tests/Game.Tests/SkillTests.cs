@@ -1,4 +1,4 @@
-// J15 (skills in battle): the skill bar and keys in a match started from the main menu.
+// Skills in battle: the skill bar and keys in a match started from the main menu.
 using GALTARIO.Common.Model;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Model;

@@ -1,4 +1,4 @@
-// J17 (tutorial): the settings' tutorial button, the offline level, the way back; the first start's way in is in BootTests.
+// Tutorial: the settings' tutorial button, the offline level, the way back; the first start's way in is in BootTests.
 using GALTARIO.Common.Service;
 using GALTARIO.Game.Actor;
 using GALTARIO.Game.Model;
