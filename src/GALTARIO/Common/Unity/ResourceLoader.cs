@@ -37,10 +37,7 @@ namespace GALTARIO.Common.Unity
             if (_resourceCache.ContainsKey(path)) {
                 // Unloading frees the asset for everyone holding the cached reference, not only
                 // the caller.
-                Object cached = _resourceCache[path];
-                if (!(cached is GameObject || cached is Component)) {
-                    Resources.UnloadAsset(cached);
-                }
+                UnloadAsset(_resourceCache[path]);
                 _resourceCache.Remove(path);
             }
         }
@@ -53,11 +50,16 @@ namespace GALTARIO.Common.Unity
 
         public static void UnloadAll() {
             foreach (KeyValuePair<string, Object> resource in _resourceCache) {
-                if (!(resource.Value is GameObject || resource.Value is Component)) {
-                    Resources.UnloadAsset(resource.Value);
-                }
+                UnloadAsset(resource.Value);
             }
             _resourceCache.Clear();
+        }
+
+        // Unity refuses to unload GameObjects and Components; those only leave the cache.
+        private static void UnloadAsset(Object asset) {
+            if (!(asset is GameObject || asset is Component)) {
+                Resources.UnloadAsset(asset);
+            }
         }
     }
 }

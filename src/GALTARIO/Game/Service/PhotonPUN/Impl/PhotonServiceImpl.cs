@@ -407,9 +407,6 @@ public class PhotonServiceImpl : MonoBehaviour, IPunCallbacks, IPhotonServiceCon
 					break;
 					
 				case ErrorCode.GameIdAlreadyExists:
-					findAndJoinFreeRoom();
-					break;
-
 				case ErrorCode.GameFull:
 				case ErrorCode.GameClosed:
 					findAndJoinFreeRoom();
