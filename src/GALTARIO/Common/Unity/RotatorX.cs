@@ -55,9 +55,10 @@ namespace GALTARIO.Common.Unity
 		
 		public void RotateLeft(float rotationDegrees)
 		{
+			// Turning left lowers the value, so it stops at maxRight, the low end of the range.
 			// The check runs before the step, so one step can go past the limit by up to
 			// rotationDegrees.
-			if (localRotationX < maxLeft)
+			if (maxRight < localRotationX)
 			{
 				child.Rotate(-rotationVector * rotationDegrees);
 				localRotationX = readLocalRotation();
@@ -66,7 +67,7 @@ namespace GALTARIO.Common.Unity
 
 		public void RotateRight(float rotationDegrees)
 		{
-			if (maxRight < localRotationX)
+			if (localRotationX < maxLeft)
 			{
 				child.Rotate(rotationVector * rotationDegrees);
 				localRotationX = readLocalRotation();
@@ -79,9 +80,9 @@ namespace GALTARIO.Common.Unity
 			// to 0, the transform keeps its small remainder.
 			if (localRotationX != 0.0f) {
 				if (localRotationX > 0.0f) {
-					RotateRight(rotationDegrees);
-				} else {
 					RotateLeft(rotationDegrees);
+				} else {
+					RotateRight(rotationDegrees);
 				}
 				if (Mathf.Abs(localRotationX) < snapToZero)
 				{
