@@ -91,6 +91,11 @@ public class ResourcesMediator : MonoBehaviour
 		TypeConnector<GameResources>.Instance.SubscribeToTopic(null, OnResourcesChanged);
 	}
 
+	void OnDestroy()
+	{
+		TypeConnector<GameResources>.Instance.UnsubscribeFromTopic(null, OnResourcesChanged);
+	}
+
 	/// <summary>
 	/// Notifications arrive only on change, so the current amounts are written once at start.
 	/// </summary>
