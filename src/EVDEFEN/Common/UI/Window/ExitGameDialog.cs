@@ -42,6 +42,14 @@ namespace EVDEFEN.Common.UI.Window
                 dialogMediator.dialogType = DialogType.OK_CANCEL;
                 // Replaces any earlier callback, so only this dialog's close reaches DialogClosed.
                 dialogMediator.dialogClosedDelegate = DialogClosed;
+                // The dialog destroys its content on close, so it shows a clone of the kept copy.
+                if (dialogContent != null)
+                {
+                    GameObject content = Instantiate(dialogContent) as GameObject;
+                    content.transform.SetParent(dialogMediator.customContentRoot.transform, false);
+                    content.SetActive(true);
+                }
+                dialogMediator.customContentRoot.SetActive(dialogContent != null);
             }
             UnitySingleton<WindowManager>.Instance.ShowWindow(modalDialog);
         }
@@ -56,8 +64,7 @@ namespace EVDEFEN.Common.UI.Window
             }
             else if (dialogContent != null)
             {
-                // Takes the content back under this object after the dialog closed on anything but
-                // OK.
+                // The copy stays under this object after the dialog closed on anything but OK.
                 dialogContent.transform.SetParent(gameObject.transform, false);
             }
         }
