@@ -258,6 +258,12 @@ namespace Game.Tests
 			string panel = tool.transform.Find("Panel").GetComponent<Text>().text;
 			foreach (string line in new[] { "armando: cisterna", "*** Test GET : success!", "*** Test POST : success!", "*** Test Campaigns : success! 2", "*** Test SECURE GET : success!", "*** Test SECURE POST : success!" })
 				Assert.Contains(line, panel);
+
+			// A GET the server answers with an error and a text body reports the error.
+			int status = 0;
+			new GALTARIO.Common.Service.Http.HttpService().Get(api.Url + "api/none", null, (data, headers) => status = 200, (code, headers) => status = code);
+			Host.Wait(1);
+			Assert.Equal(404, status);
 		}
 	}
 }

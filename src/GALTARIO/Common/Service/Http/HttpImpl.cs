@@ -50,9 +50,9 @@ namespace GALTARIO.Common.Service.Http
 						}
 					}
 					
-					if (responseObj != null && success != null) {
+					if (request.response.status == 200 && responseObj != null && success != null) {
 						success(responseObj, request.response.GetHeadersDictionary());
-					} else if(fail != null && responseObj == null) {
+					} else if(fail != null && (responseObj == null || request.response.status != 200)) {
 						fail(request.response.status, request.response.GetHeadersDictionary());
 					}
 				} 
