@@ -123,9 +123,8 @@ public class SpawnPoint : MonoBehaviour
 			}
 
 			GameObject go = EVDEFEN.Common.Game.UnitySingleton<EVDEFEN.Common.Game.ObjectManager>.Instance.Instantiate("SpawnedObjects", spawnPointData.prefab, transform.position, transform.rotation);
-			// The static counter is shared by every config, so each spawned name gets a unique
-			// suffix, such as "Sentry-12".
-			go.name = string.Format ("{0}-{1}", spawnPointData.originalName, ++SpawnPointConfig.CumulativeInstanceCount);
+			// The config's counter gives each name it spawns a unique suffix, such as "Sentry-12".
+			go.name = string.Format ("{0}-{1}", spawnPointData.originalName, ++config.CumulativeInstanceCount);
 			if (!go.activeSelf)
 			{
 				go.SetActive (true);

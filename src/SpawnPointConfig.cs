@@ -2,7 +2,7 @@
  * Runs one group of spawn points against a target found by tag. Awake finds the target and the
  * child points, and squares the distance band. Update runs every spawnCheckFrequency seconds. When
  * the target has moved, it recomputes each point's squared distance, activates the points inside
- * the band, deactivates those outside it, and sorts the points nearest first. It then spawns from
+ * their band, deactivates those outside it, and sorts the points nearest first. It then spawns from
  * the ready points in that order until the live cap for instanceTag is reached. PlayerTracker
  * events pause the group on player death and resume it on start.
  */
@@ -22,10 +22,10 @@ using EVDEFEN.Common.Game;
 public class SpawnPointConfig : MonoBehaviour 
 {
 	/// <summary>
-	/// This count is static, so it is shared by all configs, and every SpawnPoint adds to it. Each
-	/// config compares that global total with its own maxCumulativeInstanceCount.
+	/// Every SpawnPoint of this config adds to this count, which Update compares with
+	/// maxCumulativeInstanceCount.
 	/// </summary>
-	public static int CumulativeInstanceCount = 0;
+	public int CumulativeInstanceCount = 0;
 
 	public float spawnCheckFrequency = 2.0f;
 	public string targetTag = "Player";
@@ -40,8 +40,8 @@ public class SpawnPointConfig : MonoBehaviour
 	private List<SpawnPoint> spawnPoints = new List<SpawnPoint>();
 	
 	/// <summary>
-	/// Squared so they compare directly with sqrMagnitude without a square root; for example, a
-	/// MaxSpawnDistance of 30 gives 900.
+	/// The config's band squared; for example, a MaxSpawnDistance of 30 gives 900. Update compares
+	/// each point's own band, squared the same way, with sqrMagnitude without a square root.
 	/// </summary>
 	public float minSpawnDistance2;
 	public float maxSpawnDistance2;
@@ -168,12 +168,15 @@ public class SpawnPointConfig : MonoBehaviour
 				SpawnPoint sp = spawnPoints[i];
 		
 				sp.targetDistance2 = (sp.transform.position - lastTargetPos).sqrMagnitude;
+				// Each point's own band, which Start fills from this config when the point sets none.
+				float min2 = sp.MinSpawnDistance * sp.MinSpawnDistance;
+				float max2 = sp.MaxSpawnDistance * sp.MaxSpawnDistance;
 				if (sp.IsActive)
 				{
 					// Both comparisons are strict. A point exactly at a band edge stays active if
 					// it is already active, and is not activated if it is inactive.
-					if (sp.targetDistance2 < minSpawnDistance2 
-					    || sp.targetDistance2 > maxSpawnDistance2)
+					if (sp.targetDistance2 < min2 
+					    || sp.targetDistance2 > max2)
 					{
 						sp.IsActive = false;
 					}
@@ -181,8 +184,8 @@ public class SpawnPointConfig : MonoBehaviour
 				else
 				{
 					if (!sp.IsExhausted
-				    	&& sp.targetDistance2 > minSpawnDistance2
-				    	&& sp.targetDistance2 < maxSpawnDistance2)
+				    	&& sp.targetDistance2 > min2
+				    	&& sp.targetDistance2 < max2)
 					{
 						sp.IsActive = true;
 					}

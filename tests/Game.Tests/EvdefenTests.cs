@@ -115,6 +115,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASpawnPointKeepsItsOwnBand_AReplayedLevelCountsItsSpawnsAfresh()
+		{
+			GameObject player = StartLevel();
+			foreach (SpawnPoint point in Object.FindObjectsOfType<SpawnPoint>())
+				if (point.transform.position.z > 0) point.MaxSpawnDistance = 22; // north, 25 away below; south is 21 away
+			player.transform.position = new Vector3(20, 0, -5);
+			Host.Wait(4);
+			Assert.Equal(1, Host.Find("SpawnedObjects").transform.childCount);
+
+			// Played again with a cap of one spawn in all, the group still gets its first.
+			Host.Start("DemoLevel01");
+			Host.Step();
+			Object.FindObjectOfType<SpawnPointConfig>().maxCumulativeInstanceCount = 1;
+			Host.Find("Player").transform.position = new Vector3(20, 0, 0);
+			Host.Wait(4);
+			Assert.Contains(GameObject.FindGameObjectsWithTag("Enemy"), e => e.name.StartsWith("EnemyMech-"));
+		}
+
+		[Fact]
 		public void TheTriggerDialogPausesTheGame_OkCallsBackOnce()
 		{
 			GameObject player = StartLevel();
