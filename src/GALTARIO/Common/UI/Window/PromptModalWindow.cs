@@ -1,7 +1,7 @@
 /*
  * Modal prompt that asks for a name. Init localizes the title, content and placeholder, stores the
- * OK and cancel handlers, and wires the OK button. OkButtonPressed accepts the trimmed input only
- * when it has at least three characters, and closes the window before passing the name on.
+ * OK and cancel handlers, and wires the OK and cancel buttons. OkButtonPressed accepts the trimmed
+ * input only when it has at least three characters, and closes the window before passing the name on.
  */
 using System;
 using UnityEngine;
@@ -33,6 +33,10 @@ namespace GALTARIO.Common.UI.Window
 			_okButton.gameObject.SetActive(true);
 			_okButton.onClick.AddListener(OkButtonPressed);
 			SelectedDefault.SetSelected(_okButton.gameObject);
+			
+			_cancelButton.gameObject.SetActive(true);
+			_cancelButton.onClick.AddListener(AutoClose);
+			_cancelButton.onClick.AddListener(CancelButtonPressed);
 			
 			_title.text = Localization.Get(title);
 			_content.text = Localization.Get(content);
