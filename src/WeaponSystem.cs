@@ -178,9 +178,9 @@ public class WeaponSystem : UnityBehaviour {
     }
 
     private void LoadWeapons() {
-        // Without the include-inactive flag only active child weapons are found. An empty result
-        // leaves weapons empty, and Start then skips activation.
-        weapons = GetComponentsInChildren<Weapon>();
+        // Inactive child weapons are found too, as all but the active one are kept off. An empty
+        // result leaves weapons empty, and Start then skips activation.
+        weapons = GetComponentsInChildren<Weapon>(true);
         if (weapons.Length == 0) {
             logger.LogError("AutoConfig did not find any weapons for WeaponSystem in: " + this.GetHierarchy());
         }
