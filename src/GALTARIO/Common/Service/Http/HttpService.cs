@@ -42,6 +42,7 @@ namespace GALTARIO.Common.Service.Http
 			
 			try {
 				 response = request.GetResponse();
+				 response.Close();
 			} catch {
 				response = null;
 				
